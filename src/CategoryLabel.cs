@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CategoryLabel : MonoBehaviour {
+	public CandyLabel label;
+
+	public Category category {
+		set {
+			label.text = CategoryManager.getCategoryName(value);
+		}
+	}
+}

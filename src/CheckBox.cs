@@ -1,0 +1,54 @@
+using UnityEngine;
+using Signals;
+
+public class CheckBox : MonoBehaviour {
+	public class Params {
+		public string	title = string.Empty;
+		public bool		is_checked = false;
+	};
+	
+	public CandyLabel	checkBoxLabel;
+	public UIToggle		checkBox;
+
+	public SignalVoid	signalCheckBoxClick = new SignalVoid();
+
+	public void createCheckBox(Params my_params) {
+		if (my_params.title.Length > 0)
+		{
+			checkBoxLabel.text = my_params.title;
+		}
+		if (my_params.is_checked)
+		{
+			check();
+		}
+		else
+		{
+			unCheck();
+		}
+	}
+
+	public void check()
+	{
+		checkBox.value = true;
+	}
+
+	public void unCheck() 
+	{
+		checkBox.value = false;
+	}
+
+	public void setValue(bool value)
+	{
+		checkBox.value = value;
+	}
+
+	public bool isChecked()
+	{
+		return checkBox.value;
+	}
+
+	public void onChange()
+	{
+		signalCheckBoxClick.Invoke();
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class CrossPromoViewer : MonoBehaviour {
+	public WebSprite		background;
+	public WebSprite		icon;
+	public ChildPrefab		prefabButton;
+	PromoGame				game;
+	private CandyButton		button;
+
+	public void init (PromoGame promo_game)
+	{
+		game = promo_game;
+		background.spriteUrl = promo_game.bigIcon;
+		icon.spriteUrl = promo_game.smallIcon;
+
+		button = prefabButton.create<CandyButton>();
+		button.buttonText = Translation._("Play");
+		button.signalOnClick.AddListener (onPlayClick);
+	}
+
+	void onPlayClick() 
+	{
+		IsPackageInstalled.openPackageOrInstall (game.package);
+	}
+}

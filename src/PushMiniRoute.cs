@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PushMiniRoute {
+    public PushMiniRoute() {
+    }
+
+    public static void startRateRoute(GameScene scene, CallbackVoid callback) {
+        Debug.Log("PushMiniRoute started");
+        callback();
+    }
+}

@@ -7,6 +7,12 @@ public delegate void TaskDelegate(CallbackPercents percents, CallbackVoid callba
 
 public delegate void TaskSimpleDelegate(CallbackVoid callback);
 
+// prepare runs once before start; start reports 0..100 and calls callback once at the end
+public interface LoadingTask {
+    void prepare();
+    void start(CallbackPercents percents, CallbackVoid callback);
+}
+
 // Loading task must take it's time to complete and call percents callback
 public class LoadingTaskSimple : LoadingTask {
     TaskDelegate _main_fn = null;

@@ -62,7 +62,7 @@ public class OpenGameRoute
         _last_callback = callback;
         _game = game;
 
-        if (_game.mode != TriviaGame.Mode.QUESTIONS)
+        if (_game.mode != TriviaGameMode.MyTurn)
         {
             success(_game);
             return;

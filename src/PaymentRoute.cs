@@ -84,7 +84,7 @@ public class PaymentRoute
         ApiPayments.Instance.isTransactionFinished(_payment_result, (check_success, status) => {
             _scene.loading.hide();
             
-            if (check_success && status != ApiPayments.TransactionStatus.Undefined)
+            if (check_success && status != ApiPayments.TransactionStatus.Unknown)
             {
                 if (status == ApiPayments.TransactionStatus.Failed)
                 {

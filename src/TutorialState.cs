@@ -1,0 +1,8 @@
+/*
+ * How a tutorial ended, as the statistics providers report it.
+ */
+public enum TutorialState
+{
+    Complete,
+    Skipped,
+}

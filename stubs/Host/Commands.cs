@@ -50,8 +50,8 @@ namespace Host {
 				if (!root.activeSelf) {
 					continue;
 				}
-				PopUp popup = root.GetComponent<PopUp>();
-				if (root.GetComponent<GameScene>() != null || (popup != null && !popup.hideStarted)) {
+				PopUp popup = root.GetComponents<PopUp>().FirstOrDefault();
+				if (root.GetComponents<GameScene>().Length > 0 || (popup != null && !popup.hideStarted)) {
 					roots.Add(root);
 				}
 			}
@@ -59,7 +59,7 @@ namespace Host {
 		}
 
 		static int Depth(GameObject root) {
-			UIPanel panel = root.GetComponent<UIPanel>();
+			UIPanel panel = root.GetComponents<UIPanel>().FirstOrDefault();
 			return panel != null ? panel.depth : 0;
 		}
 

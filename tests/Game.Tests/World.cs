@@ -93,7 +93,7 @@ namespace Game.Tests {
 		/// <summary>The open scene or pop-up of that type (top-most first), or null.</summary>
 		public T Open<T>() where T : Component {
 			foreach (GameObject root in Enumerable.Reverse(Host.Commands.OpenRoots())) {
-				T found = root.GetComponent<T>();
+				T found = root.GetComponents<T>().FirstOrDefault();
 				if (found != null) {
 					return found;
 				}

@@ -33,10 +33,10 @@ namespace Facebook.Unity {
 
 		internal static Result Call(string query, HttpMethod method, IDictionary<string, string> formData) {
 			string path = (query ?? "").Split('?')[0].Trim('/');
-			int limit = int.MaxValue;
+			int limit;
 			string limitText;
-			if (formData != null && formData.TryGetValue("limit", out limitText)) {
-				int.TryParse(limitText, out limit);
+			if (formData == null || !formData.TryGetValue("limit", out limitText) || !int.TryParse(limitText, out limit) || limit < 0) {
+				limit = int.MaxValue;
 			}
 			string me = FB.LoadSession().UserId;
 
@@ -60,7 +60,7 @@ namespace Facebook.Unity {
 
 		static Result Listing(List<Dictionary<string, object>> items, int limit) {
 			Dictionary<string, object> answer = new Dictionary<string, object>();
-			answer["data"] = items.GetRange(0, Math.Min(Math.Max(limit, 0), items.Count));
+			answer["data"] = items.GetRange(0, Math.Min(limit, items.Count));
 			return Result.Success(answer);
 		}
 

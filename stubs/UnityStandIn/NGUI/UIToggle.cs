@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIToggle: an on/off value (serialized) whose change executes the onChange
-// EventDelegates. The Host, which also calls the public onChange() methods of the toggle's object,
-// reads and flips `value`.
+// EventDelegates. A click (the OnClick message) flips it, as in NGUI; the Host, which sends that
+// message, then calls the public onChange() methods of the object when the value changed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +18,12 @@ public class UIToggle : UIWidgetContainer {
 			}
 			_value = value;
 			EventDelegate.Execute(onChange);
+		}
+	}
+
+	void OnClick() {
+		if (enabled) {
+			value = !value;
 		}
 	}
 }

@@ -487,6 +487,12 @@ namespace UnityEngine {
 			if (_types.TryGetValue(name, out type)) {
 				return type;
 			}
+			Assembly entry = Assembly.GetEntryAssembly();
+			if (entry != null) {
+				foreach (AssemblyName reference in entry.GetReferencedAssemblies()) {
+					Assembly.Load(reference);
+				}
+			}
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
 				type = a.GetType(name);
 				if (type != null) {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -47,39 +48,81 @@ namespace Game.Tests {
 		/// <summary>Ends the running game as if the process stopped; storage and server stay.</summary>
 		public void Restart() {
 			Engine.Reset();
-			ResetStatics(typeof(GameScene).Assembly);
-			ResetStatics(typeof(Engine).Assembly);
-		}
-
-		static void ResetStatics(Assembly assembly) {
-			foreach (Type type in assembly.GetTypes()) {
-				if (type.ContainsGenericParameters) {
-					continue;
-				}
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-					if (f.IsLiteral) {
-						continue;
+			foreach (KeyValuePair<FieldInfo, object> entry in _initial) {
+				FieldInfo f = entry.Key;
+				if (!f.IsInitOnly) {
+					f.SetValue(null, Fresh(entry.Value));
+				} else if (f.GetValue(null) is IList && !(f.GetValue(null) is Array)) {
+					IList list = (IList)f.GetValue(null);
+					list.Clear();
+					foreach (object item in (IList)entry.Value) {
+						list.Add(item);
 					}
-					if (f.IsInitOnly) {
-						object value = f.GetValue(null);
-						if (value is IList && !(value is Array)) {
-							((IList)value).Clear();
-						} else if (value is IDictionary) {
-							((IDictionary)value).Clear();
-						}
-					} else {
-						f.SetValue(null, null);
+				} else if (f.GetValue(null) is IDictionary) {
+					IDictionary map = (IDictionary)f.GetValue(null);
+					map.Clear();
+					foreach (DictionaryEntry item in (IDictionary)entry.Value) {
+						map.Add(item.Key, item.Value);
 					}
-				}
-				if (type.TypeInitializer != null) {
-					type.TypeInitializer.Invoke(null, null);
 				}
 			}
+		}
+
+		/// <summary>Every static field of the game and the stand-ins as its initializer left it
+		/// (.NET cannot run a static constructor twice, so a restart puts these values back).</summary>
+		static readonly Dictionary<FieldInfo, object> _initial = Snapshot();
+
+		static Dictionary<FieldInfo, object> Snapshot() {
+			Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+			foreach (Assembly assembly in new[] { typeof(GameScene).Assembly, typeof(Engine).Assembly }) {
+				foreach (Type type in assembly.GetTypes()) {
+					if (type.ContainsGenericParameters) {
+						continue;
+					}
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+					foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						if (!f.IsLiteral) {
+							initial[f] = Copy(f.GetValue(null));
+						}
+					}
+				}
+			}
+			return initial;
+		}
+
+		static object Copy(object value) {
+			if (value is Array) {
+				return ((Array)value).Clone();
+			}
+			if (value is IList || value is IDictionary) {
+				return Activator.CreateInstance(value.GetType(), value);
+			}
+			return value;
+		}
+
+		/// <summary>A value like the initializer's: collections copied, other objects made anew.</summary>
+		static object Fresh(object initial) {
+			if (initial == null || initial is string || initial.GetType().IsValueType || initial is Delegate || initial is Type) {
+				return initial;
+			}
+			if (initial is Array || initial is IList || initial is IDictionary) {
+				return Copy(initial);
+			}
+			ConstructorInfo ctor = initial.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			return ctor != null ? ctor.Invoke(null) : initial;
 		}
 
 		/// <summary>Starts the game from its first scene, as the player does.</summary>
 		public void Launch() {
 			SceneManager.LoadScene("Launch", LoadSceneMode.Additive);
+		}
+
+		/// <summary>Launches and skips the Facebook log-in, as a player who plays as a guest; returns the games list.</summary>
+		public GamesListScene StartAsGuest() {
+			Launch();
+			WaitFor<SocialLogInPopUp>();
+			Click("skipButton");
+			return WaitFor<GamesListScene>();
 		}
 
 		public bool RunUntil(Func<bool> condition, float seconds = 30f) {
@@ -102,7 +145,7 @@ namespace Game.Tests {
 		}
 
 		public T WaitFor<T>(float seconds = 30f) where T : Component {
-			Assert.True(RunUntil(() => Open<T>() != null, seconds), typeof(T).Name + " did not open; screen:\n" + Host.Commands.Screen());
+			Assert.True(RunUntil(() => Open<T>() != null, seconds), typeof(T).Name + " did not open; screen:\n" + Host.Commands.Screen() + "\nerrors:\n" + string.Join("\n", Engine.Errors));
 			return Open<T>();
 		}
 

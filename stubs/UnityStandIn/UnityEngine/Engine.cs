@@ -631,32 +631,86 @@ namespace UnityEngine {
 			return array;
 		}
 
-		/// <summary>Sets a scenes.txt value: a number, bool, string or enum, or the length of a list.</summary>
-		static void Assign(object target, string[] path, string value) {
-			for (int i = 0; i < path.Length; i++) {
-				FieldInfo f = FindField(target.GetType(), path[i]);
-				if (f == null) {
-					Debug.LogError("scenes.txt: no field " + path[i] + " in " + target.GetType().Name);
+		/// <summary>Sets a scenes.txt value: a number, bool, string or enum, or the length of a list;
+		/// "@a.b,c" makes the field point at objects the scene already holds (as a scene's references do).</summary>
+		static void Assign(Component root, string[] path, string value) {
+			object target = root;
+			GameObject owner = root.gameObject;
+			for (int i = 0; i < path.Length - 1; i++) {
+				target = Step(target, path[i]);
+				if (target == null) {
+					Debug.LogError("scenes.txt: nothing at " + string.Join(".", path, 0, i + 1) + " in " + root.name);
 					return;
 				}
-				GameObject owner = target is Component ? ((Component)target).gameObject : null;
-				if (i < path.Length - 1) {
-					target = f.GetValue(target);
-					if (target == null) {
-						return;
-					}
-					continue;
-				}
-				Type et = ElementType(f.FieldType);
-				Type ft = f.FieldType;
-				if (et != null) {
-					f.SetValue(target, MakeList(ft, et, int.Parse(value), f.Name, owner, Depth(owner)));
-				} else if (ft.IsEnum) {
-					f.SetValue(target, Enum.Parse(ft, value));
-				} else {
-					f.SetValue(target, Convert.ChangeType(value, ft, CultureInfo.InvariantCulture));
+				if (target is Component) {
+					owner = ((Component)target).gameObject;
 				}
 			}
+			FieldInfo f = FindField(target.GetType(), path[path.Length - 1]);
+			if (f == null) {
+				Debug.LogError("scenes.txt: no field " + string.Join(".", path) + " in " + root.name);
+				return;
+			}
+			Type ft = f.FieldType;
+			Type et = ElementType(ft);
+			if (value.StartsWith("@")) {
+				List<object> found = new List<object>();
+				foreach (string source in value.Substring(1).Split(',')) {
+					object item = root;
+					foreach (string name in source.Split('.')) {
+						item = item == null ? null : Step(item, name);
+					}
+					if (item is IList && et != null) {
+						foreach (object element in (IList)item) {
+							found.Add(As(element, et));
+						}
+					} else {
+						found.Add(As(item, et ?? ft));
+					}
+				}
+				f.SetValue(target, et != null ? MakeList(ft, et, found) : found[0]);
+			} else if (et != null) {
+				f.SetValue(target, MakeList(ft, et, int.Parse(value), f.Name, owner, Depth(owner)));
+			} else if (ft.IsEnum) {
+				f.SetValue(target, Enum.Parse(ft, value));
+			} else {
+				f.SetValue(target, Convert.ChangeType(value, ft, CultureInfo.InvariantCulture));
+			}
+		}
+
+		static object Step(object target, string name) {
+			int index;
+			if (target is IList && int.TryParse(name, out index)) {
+				IList list = (IList)target;
+				return index < list.Count ? list[index] : null;
+			}
+			FieldInfo f = FindField(target.GetType(), name);
+			return f == null ? null : f.GetValue(target);
+		}
+
+		/// <summary>The object, or the component of the wanted type on its game object.</summary>
+		static object As(object item, Type type) {
+			if (item == null || type.IsInstanceOfType(item)) {
+				return item;
+			}
+			GameObject go = item is Component ? ((Component)item).gameObject : item as GameObject;
+			if (go == null) {
+				return null;
+			}
+			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+		}
+
+		static object MakeList(Type listType, Type et, List<object> found) {
+			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
+			foreach (object item in found) {
+				items.Add(item);
+			}
+			if (!listType.IsArray) {
+				return items;
+			}
+			Array array = Array.CreateInstance(et, items.Count);
+			items.CopyTo(array, 0);
+			return array;
 		}
 
 		static FieldInfo FindField(Type type, string name) {

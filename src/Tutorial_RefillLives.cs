@@ -1,6 +1,6 @@
 /*
  * Shown once, the first time the lives pop-up opens with no lives left: it points at the refill
- * button, and that first refill is given by the tutorial instead of being bought.
+ * button and ends when that button is clicked; the refill is then bought as usual.
  */
 using UnityEngine;
 
@@ -25,8 +25,9 @@ public class Tutorial_RefillLives
 
 	void onRefill()
 	{
-		LifeManager.Instance.makeLivesFull();
+		LivesPopUp popup = _popup;
 		onEnd();
+		popup.signalRefillLivesClick.Invoke();
 	}
 
 	void onEnd()
@@ -47,7 +48,7 @@ public class Tutorial_RefillLives
 	void start()
 	{
 		_overlay = Tutorial.create(_popup.parentScene, _popup.tutorialRefill);
-		_overlay.tutorialText = Translation._("Out of lives? Your first refill is free!");
+		_overlay.tutorialText = Translation._("Out of lives? Refill them here!");
 		_overlay.signalSkipTutorialClick.AddListener(onEnd);
 		_overlay.signalContinueTutorialClick.AddListener(onEnd);
 		_popup.hookRefillLives = onRefill;

@@ -40,7 +40,7 @@ public class Wheel : MonoBehaviour
 		signalOnAnimationStarted.Invoke();
 
 		float angle = -(fullTurns * 360f + (int)_category * 360f / Sectors);
-		tween.runAction(disc, UTweenAction.Ease(Easing.EaseOut, UTweenAction.RotateTo(spinTime, angle))
+		tween.runAction(disc, UTweenAction.Ease(Easing.EaseOut, UTweenAction.RotateBy(spinTime, angle))
 			.then(UTweenAction.CallFunc(signalOnWheelEnd.Invoke)));
 	}
 

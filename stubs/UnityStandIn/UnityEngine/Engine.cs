@@ -229,7 +229,9 @@ namespace UnityEngine {
 
 		// MARK: - Components and activation
 
-		internal static Component AddComponent(GameObject go, Type type, bool fill) {
+		/// <summary>Adds the component; with fill, its serialized fields are filled, depth counting the
+		/// levels of placeholders made so far by the fill under way (0 when it starts here).</summary>
+		internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0) {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = go;
 			go._components.Add(c);
@@ -239,7 +241,7 @@ namespace UnityEngine {
 			}
 			_pendingAwake.Add(c);
 			if (fill) {
-				Fill(c, Depth(go));
+				Fill(c, depth);
 			}
 			if (outer) {
 				AwakePending();
@@ -600,7 +602,7 @@ namespace UnityEngine {
 				if (ft.IsAbstract || depth >= MaxFillDepth) {
 					return null;
 				}
-				return AddComponent(Child(owner, name), ft, true);
+				return AddComponent(Child(owner, name), ft, true, depth + 1);
 			}
 			if (IsPlainSerializable(ft)) {
 				object obj = ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : RuntimeHelpers.GetUninitializedObject(ft);

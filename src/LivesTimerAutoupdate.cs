@@ -5,11 +5,17 @@ public class LivesTimerAutoupdate : MonoBehaviour {
 	
 	void OnEnable () {
         LifeManager.Instance.signalOnTimeToNextChanged.AddListener(updateTimer);
+        LifeManager.Instance.signalOnLifeQuantityChanged.AddListener(onLifeQuantityChanged);
 		updateTimer(LifeManager.Instance.timeToNext);
 	}
 	
 	void OnDisable() {
         LifeManager.Instance.signalOnTimeToNextChanged.RemoveListener(updateTimer);
+        LifeManager.Instance.signalOnLifeQuantityChanged.RemoveListener(onLifeQuantityChanged);
+	}
+
+	void onLifeQuantityChanged(int count) {
+		updateTimer(LifeManager.Instance.timeToNext);
 	}
 	
 	string _full_text;

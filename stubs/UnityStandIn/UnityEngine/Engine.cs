@@ -475,8 +475,11 @@ namespace UnityEngine {
 			Component script = AddComponent(root, type, true);
 			for (int i = 2; i < def.Length; i++) {
 				int eq = def[i].IndexOf('=');
+				int plus = def[i].IndexOf('+');
 				if (eq > 0) {
 					Assign(script, def[i].Substring(0, eq).Split('.'), def[i].Substring(eq + 1));
+				} else if (plus >= 0) {
+					AddTo(script, def[i].Substring(0, plus), def[i].Substring(plus + 1));
 				}
 			}
 			AwakePending();
@@ -676,6 +679,21 @@ namespace UnityEngine {
 			} else {
 				f.SetValue(target, Convert.ChangeType(value, ft, CultureInfo.InvariantCulture));
 			}
+		}
+
+		/// <summary>Adds a component that only the scene file puts there (e.g. a prefab's own script): "a.b+Type"
+		/// on the object at a.b, "+Type" on the root; its fields are filled as usual.</summary>
+		static void AddTo(Component root, string path, string typeName) {
+			object target = root;
+			foreach (string name in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries)) {
+				target = target == null ? null : Step(target, name);
+			}
+			Type type = FindType(typeName);
+			if (!(target is Component) || type == null) {
+				Debug.LogError("scenes.txt: cannot add " + typeName + " at '" + path + "' in " + root.name);
+				return;
+			}
+			AddComponent(((Component)target).gameObject, type, true);
 		}
 
 		static object Step(object target, string name) {

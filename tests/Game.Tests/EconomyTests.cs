@@ -196,6 +196,21 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void NoLifeOffersTheLivesPopUpWhoseFreeFirstRefillGoesOnToTheNewGame() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				GameServer.Player me = Again(world, p => Lives(0, 600));
+				SkipTutorial(world);
+				world.Click("newGameButton");
+				world.WaitFor<LivesPopUp>();
+				world.Click("refillButtons[0]");
+				world.WaitFor<NewGamePopUp>();
+				Assert.Equal(3, LifeManager.Instance.lifeQuantity);
+				Assert.Equal(50, me.Coins);
+			}
+		}
+
+		[Fact]
 		public void J36_RefillLivesForCoinsAndBuyCoinsWhenShort() {
 			using (World world = new World()) {
 				world.StartAsGuest();

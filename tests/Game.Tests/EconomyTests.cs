@@ -139,14 +139,17 @@ namespace Game.Tests {
 				DateTime now = DateTime.Now;
 				bool weekend = (now.DayOfWeek == DayOfWeek.Friday && now.Hour >= 20) || now.DayOfWeek == DayOfWeek.Saturday
 					|| (now.DayOfWeek == DayOfWeek.Sunday && now.Hour < 22);
-				world.Run(3);
-				Assert.Equal(weekend, world.Open<WeekendSalePopUp>() != null);
-				if (weekend) {
-					Assert.Contains("Sale!", world.Screen());
-					world.Click("buyButton");
-					world.WaitFor<PurchasePopUp>();
-					Assert.Contains("Purchase failed!", world.Screen());
+				if (!weekend) {
+					world.Run(3);
+					Assert.Null(world.Open<WeekendSalePopUp>());
+					Assert.DoesNotContain("Sale!", world.Screen());
+					return;
 				}
+				world.WaitFor<WeekendSalePopUp>();
+				Assert.Contains("Sale!", world.Screen());
+				world.Click("buyButton");
+				world.WaitFor<PurchasePopUp>();
+				Assert.Contains("Purchase failed!", world.Screen());
 			}
 		}
 

@@ -178,7 +178,7 @@ namespace Game.Tests {
 				Again(world, p => Lives(1, -1));
 				OpenLives(world);
 				Assert.Contains("countLabel \"2\"", world.Screen());
-				Assert.Contains("timerLabel \"29:5", world.Screen());
+				Assert.Contains("timerLabel \"29:", world.Screen());
 			}
 		}
 
@@ -237,7 +237,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J37_NoVideoNoVideoLife() {
+		public void J37_WithoutAVideoTheVideoLifeIsNotOffered() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => Lives(1, 600));

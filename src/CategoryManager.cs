@@ -77,7 +77,7 @@ public class CategoryManager
             if (total >= MIN_FOR_PERFORMANCE)
             {
                 CategoryAndPerformace item = new CategoryAndPerformace();
-                item.performance = Mathf.RoundToInt(100 * stats.right / total);
+                item.performance = Mathf.RoundToInt(100f * stats.right / total);
                 item.category = i;
                 sorted_list.Add(item);
             }

@@ -156,13 +156,14 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
+		/// <summary>On a placeholder that finds none, answers as GetComponent does (the prefab's children's components).</summary>
 		public T GetComponentInChildren<T>() {
 			foreach (Component c in AllComponents(false)) {
 				if (c is T) {
 					return (T)(object)c;
 				}
 			}
-			return default(T);
+			return _placeholder ? GetComponent<T>() : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {

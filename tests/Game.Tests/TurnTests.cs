@@ -1,3 +1,5 @@
+// Playing a turn (jobs J14-J21): the category, the boxes, the questions, the boosters and the crown,
+// clicked as a player would against the server stand-in.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -5,15 +7,22 @@ using Xunit;
 
 namespace Game.Tests {
 	public class TurnTests {
+		/// <summary>Plays in a fresh world and checks that no game callback threw.</summary>
+		static void Play(Action<World> turn) {
+			using (World world = new World()) {
+				turn(world);
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
 		/// <summary>A guest past the tutorial games (server state arranged, then a fresh start) starts a game
 		/// against the built-in opponent and spins the wheel; returns the confirm pop-up.</summary>
 		static ChooseCategoryBlackPopUp Spin(World world, Action<GameServer.Player> arrange = null) {
 			world.StartAsGuest();
-			GameServer.Player me = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
 			lock (world.Server.State) {
-				me.TutorialGames = GameServer.Rules.TutorialGameCount;
+				Me(world).TutorialGames = GameServer.Rules.TutorialGameCount;
 				if (arrange != null) {
-					arrange(me);
+					arrange(Me(world));
 				}
 			}
 			world.Restart();
@@ -26,6 +35,18 @@ namespace Game.Tests {
 			return world.WaitFor<ChooseCategoryBlackPopUp>();
 		}
 
+		/// <summary>Changes my side of the game on the server, then buys a category change (the client reads
+		/// the game anew) and spins again.</summary>
+		static void Rearrange(World world, Action<GameServer.GameSide> arrange) {
+			ChooseCategoryBlackPopUp old = world.Open<ChooseCategoryBlackPopUp>();
+			lock (world.Server.State) {
+				arrange(Game(world).Sides[0]);
+			}
+			NewWheel(world, "changeQuestionButton");
+			world.Click("wheel");
+			Next(world, old);
+		}
+
 		static GameServer.Player Me(World world) {
 			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
 		}
@@ -34,15 +55,18 @@ namespace Game.Tests {
 			return world.Server.State.Games.Last();
 		}
 
-		/// <summary>Clicks and waits for a new wheel scene.</summary>
-		static WheelScene ClickToNewWheel(World world, string path) {
-			WheelScene old = world.Open<WheelScene>();
-			world.Click(path);
-			Assert.True(world.RunUntil(() => world.Open<WheelScene>() != old && world.Open<WheelScene>() != null), world.Screen());
-			return world.Open<WheelScene>();
+		static T Next<T>(World world, T old) where T : Component {
+			Assert.True(world.RunUntil(() => world.Open<T>() != old && world.Open<T>() != null), typeof(T).Name + " did not open:\n" + world.Screen());
+			return world.Open<T>();
 		}
 
-		/// <summary>Confirms the category and opens the first closed box of that kind (server board letter); returns its pop-up.</summary>
+		static WheelScene NewWheel(World world, string click) {
+			WheelScene old = world.Open<WheelScene>();
+			world.Click(click);
+			return Next(world, old);
+		}
+
+		/// <summary>Plays the category and opens the first closed box of that kind (letter of the server's board).</summary>
 		static OpenBoxBlackPopUp OpenBox(World world, char kind) {
 			world.Click("playButton");
 			world.WaitFor<BoxScene>();
@@ -51,110 +75,95 @@ namespace Game.Tests {
 			return world.WaitFor<OpenBoxBlackPopUp>();
 		}
 
-		static T Next<T>(World world, T old) where T : Component {
-			Assert.True(world.RunUntil(() => world.Open<T>() != old && world.Open<T>() != null), typeof(T).Name + " did not open:\n" + world.Screen());
-			return world.Open<T>();
-		}
-
-		/// <summary>Waits for the next question and taps its right or a wrong answer, as a player who knows.</summary>
-		static QuestionScene Answer(World world, QuestionScene old, bool right) {
+		/// <summary>Waits for a question other than old, then answers as a player who knows:
+		/// 'r' the right answer, 'w' a wrong one, 't' none until the time is up.</summary>
+		static QuestionScene Answer(World world, QuestionScene old, char answer) {
 			QuestionScene scene = Next(world, old);
+			if (answer == 't') {
+				world.Run(31);
+				return scene;
+			}
 			world.Run(1);
 			GameServer.NextMove move = Game(world).Sides[0].Move;
 			GameServer.Question q = move.Questions.Concat(move.Crowns.Where(c => c != null).SelectMany(c => c)).First(x => x.Text == scene.questionLabel.text);
-			world.Click("answers[" + scene.answers.FindIndex(a => (a._answerLabel.text == q.Answers[0]) == right) + "]/_button");
+			world.Click("answers[" + scene.answers.FindIndex(a => (a._answerLabel.text == q.Answers[0]) == (answer == 'r')) + "]/_button");
 			return scene;
 		}
 
+		/// <summary>Waits until the turn's result reached the server.</summary>
+		static void TurnSent(World world) {
+			world.WaitFor<EndLevelScene>();
+			Assert.True(world.RunUntil(() => Game(world).Sides[0].Turns == 1));
+		}
+
 		[Fact]
-		public void J14_ConfirmShowsCategoryAndPerformanceAndPlayOpensBoxes() {
-			using (World world = new World()) { try {
+		public void J14_ConfirmShowsCategoryAndPerformanceAndPlayOpensItsBoxes() {
+			Play(world => {
 				Spin(world, me => {
 					foreach (GameServer.CategoryStat stat in me.Stats) {
 						stat.Right = 2;
 						stat.Wrong = 1;
 					}
 				});
-				string name = CategoryManager.getCategoryName((Category)Game(world).Sides[0].Move.Wheel);
-				string screen = world.Screen();
-				Assert.Contains("\"" + name + "\"", screen);
-				Assert.Contains("\"Your performance: 67%\"", screen);
-
+				string name = "\"" + CategoryManager.getCategoryName((Category)Game(world).Sides[0].Move.Wheel) + "\"";
+				Assert.Contains(name, world.Screen());
+				Assert.Contains("\"Your performance: 67%\"", world.Screen());
 				world.Click("playButton");
-				BoxScene boxes = world.WaitFor<BoxScene>();
-				Assert.Contains("\"" + name + "\"", world.Screen());
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+				world.WaitFor<BoxScene>();
+				Assert.Contains(name, world.Screen());
+			});
 		}
 
 		[Fact]
 		public void J15_ChangeCategoryForCoinsCostsThePriceAndOpensANewWheel() {
-			using (World world = new World()) { try {
+			Play(world => {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
-				ClickToNewWheel(world, "changeQuestionButton");
+				NewWheel(world, "changeQuestionButton");
 				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, Me(world).Coins);
 				Assert.Equal(Me(world).Coins, Api.Instance.currentPlayer.coins);
 				Assert.NotEqual(wheel, Game(world).Sides[0].Move.Wheel);
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+			});
 		}
 
 		[Fact]
-		public void J15_WithoutEnoughCoinsTheCoinsShopOpensFirstAndClosingItReturnsToTheCategory() {
-			using (World world = new World()) { try {
+		public void J15_WithoutEnoughCoinsTheShopOpensFirstAndClosingItReturnsToTheCategory() {
+			Play(world => {
 				Spin(world, me => me.Coins = 4);
 				world.Click("changeQuestionButton");
 				world.WaitFor<CoinsPopUp>();
 				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
-				world.RunUntil(() => world.Open<CoinsPopUp>() == null && world.Open<ChooseCategoryBlackPopUp>() != null);
-				Assert.Null(world.Open<CoinsPopUp>());
-				Assert.NotNull(world.Open<ChooseCategoryBlackPopUp>());
+				Assert.True(world.RunUntil(() => world.Open<CoinsPopUp>() == null && world.Open<ChooseCategoryBlackPopUp>() != null));
 				Assert.Equal(4, Me(world).Coins);
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+			});
 		}
 
 		[Fact]
 		public void J16_WithoutAVideoOnlyTheCoinsButtonsAreOfferedAndWork() {
-			using (World world = new World()) { try {
+			Play(world => {
 				ChooseCategoryBlackPopUp popup = Spin(world);
 				Assert.False(popup.changeQuestionButtonVideo.gameObject.activeInHierarchy);
-				Assert.True(popup.changeQuestionButtonCoins.gameObject.activeInHierarchy);
-				ClickToNewWheel(world, "changeQuestionButtonCoins");
+				NewWheel(world, "changeQuestionButtonCoins");
 				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, Me(world).Coins);
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
-		}
-	
-		[Fact]
-		public void J17_ABoxIsChosenOnceItsContentShowsAndPlayStartsItsQuestion() {
-			using (World world = new World()) { try {
-				Spin(world);
-				OpenBoxBlackPopUp popup = OpenBox(world, 'q');
-				Assert.Contains("\"Simple question\"", world.Screen());
-				string board = Game(world).Sides[0].Board;
-				world.Click("buttonContinue");
-				QuestionScene question = world.WaitFor<QuestionScene>();
-				Assert.Equal(Game(world).Sides[0].Move.Questions[0].Text, question.questionLabel.text);
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+			});
 		}
 
 		[Fact]
-		public void J19_ARightAnswerWinsAPlainBoxAndTheServerCountsIt() {
-			using (World world = new World()) { try {
+		public void J17_ABoxIsChosenOnceShowsItsContentAndPlayStartsItsQuestion() {
+			Play(world => {
 				Spin(world);
 				OpenBox(world, 'q');
+				Assert.Contains("\"Simple question\"", world.Screen());
+				Assert.All(world.Open<BoxScene>().boxes, b => Assert.False(b.isEnabled));
 				world.Click("buttonContinue");
-				GameServer.Game game = Game(world);
-				int wheel = game.Sides[0].Move.Wheel;
-				Answer(world, null, true);
-				world.WaitFor<EndLevelScene>();
-				Assert.True(world.RunUntil(() => game.Sides[0].Turns == 1));
-				Assert.Equal(1, game.Successes);
-				Assert.Equal(1, Me(world).Stats[wheel].Right);
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+				QuestionScene question = world.WaitFor<QuestionScene>();
+				Assert.Equal(Game(world).Sides[0].Move.Questions[0].Text, question.questionLabel.text);
+			});
 		}
-	
+
 		[Fact]
 		public void J18_BoxBoostersCountDownOnTheServerAndKingBoxesLeavesTheCrownAndOneOther() {
-			using (World world = new World()) { try {
+			Play(world => {
 				Spin(world);
 				world.Click("playButton");
 				BoxScene scene = world.WaitFor<BoxScene>();
@@ -167,15 +176,69 @@ namespace Game.Tests {
 				string screen = world.Screen();
 				Assert.Equal(2, screen.Split("quantityLabel \"0\"").Length - 1);
 				Assert.Equal(2, screen.Split("button [button, disabled]").Length - 1);
-				int crown = Game(world).Sides[0].Board.IndexOf('c');
-				Assert.Equal(1f, scene.boxes[crown].boxNode.getAlphaWidget());
+				Assert.Equal(1f, scene.boxes[Game(world).Sides[0].Board.IndexOf('c')].boxNode.getAlphaWidget());
 				Assert.Equal(7, scene.boxes.Count(b => b.boxNode.getAlphaWidget() < 1f));
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+			});
+		}
+
+		[Theory]
+		[InlineData("qqqqqqqqq")]
+		[InlineData("QQQQQQQcq")]
+		public void J18_KingBoxesIsDisabledWithoutACrownBoxOrWithFewerThanThreeClosed(string board) {
+			Play(world => {
+				Spin(world);
+				Rearrange(world, side => side.Board = board);
+				world.Click("playButton");
+				BoxScene scene = world.WaitFor<BoxScene>();
+				world.Run(1);
+				Assert.False(scene.boosterPanel.getBoosterButton(Booster.Box_King_Boxes).isEnabled);
+				Assert.True(scene.boosterPanel.getBoosterButton(Booster.Box_X_Ray).isEnabled);
+			});
+		}
+
+		[Fact]
+		public void J19_ARightAnswerWinsAPlainBoxAndTheServerCountsIt() {
+			Play(world => {
+				Spin(world);
+				int wheel = Game(world).Sides[0].Move.Wheel;
+				OpenBox(world, 'q');
+				world.Click("buttonContinue");
+				Answer(world, null, 'r');
+				TurnSent(world);
+				Assert.Equal(1, Game(world).Successes);
+				Assert.Equal(1, Me(world).Stats[wheel].Right);
+			});
+		}
+
+		/// <summary>Two questions, one right needed; two for the crown, a wrong one ends it; three in 30 seconds:
+		/// all right, or a time-out ends it as a wrong answer; a plain box's time-out is wrong.</summary>
+		[Theory]
+		[InlineData('b', "wr", true)]
+		[InlineData('a', "w", false)]
+		[InlineData('d', "rrr", true)]
+		[InlineData('d', "t", false)]
+		[InlineData('q', "t", false)]
+		public void J19_EachBoxKindCountsItsAnswersByItsRule(char kind, string answers, bool success) {
+			Play(world => {
+				Spin(world);
+				int wheel = Game(world).Sides[0].Move.Wheel;
+				OpenBox(world, kind);
+				world.Click("buttonContinue");
+				QuestionScene last = null;
+				foreach (char answer in answers) {
+					last = Answer(world, last, answer);
+				}
+				TurnSent(world);
+				Assert.Equal(success ? 1 : 0, Game(world).Successes);
+				Assert.Equal(success ? 0 : 1, Game(world).Passes);
+				Assert.Equal(answers.Count(a => a == 'r'), Me(world).Stats[wheel].Right);
+				Assert.Equal(answers.Count(a => a != 'r'), Me(world).Stats[wheel].Wrong);
+			});
 		}
 
 		[Fact]
 		public void J20_QuestionBoostersChangeTheQuestionAndCountDown() {
-			using (World world = new World()) { try {
+			Play(world => {
 				Spin(world);
 				OpenBox(world, 'q');
 				world.Click("buttonContinue");
@@ -194,13 +257,56 @@ namespace Game.Tests {
 				Assert.False(second.boosterPanel.getBoosterButton(Booster.SkipQuestion).isEnabled);
 				world.Run(1);
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
-				Answer(world, first, false);
+				Answer(world, first, 'w');
 				world.Run(2);
 				Assert.Same(second, world.Open<QuestionScene>());
-				Answer(world, first, true);
-				world.WaitFor<EndLevelScene>();
-				Assert.True(world.RunUntil(() => Me(world).Boosters.Take(4).Sum() == 0 && Game(world).Successes == 1), string.Join(",", Me(world).Boosters));
-			} finally { Assert.Empty(UnityEngine.Engine.Errors); } }
+				Answer(world, first, 'r');
+				TurnSent(world);
+				Assert.Equal(1, Game(world).Successes);
+				Assert.True(world.RunUntil(() => Me(world).Boosters.Take(4).Sum() == 0));
+			});
+		}
+
+		[Fact]
+		public void J21_ACrownBoxOffersTheCategoriesAndARightAnswerWinsTheChosenCrown() {
+			Play(world => {
+				Spin(world);
+				OpenBox(world, 'c');
+				Assert.Contains("\"Crown\"", world.Screen());
+				world.Click("buttonContinue");
+				world.WaitFor<ChooseCrownScene>();
+				Assert.Equal(6, world.Screen().Split("_checkboxes[").Length - 1);
+				world.Click("_checkboxes[2]/button");
+				world.Click("_continueButton");
+				QuestionScene question = Answer(world, null, 'r');
+				Assert.True(question.crownSprite.gameObject.activeSelf);
+				Assert.Contains(Game(world).Sides[0].Move.Crowns[(int)Category.Art], q => q.Text == question.questionLabel.text);
+				TurnSent(world);
+				Assert.Equal(new[] { (int)Category.Art }, Game(world).Sides[0].Crowns);
+			});
+		}
+
+		[Fact]
+		public void J21_TwoRightOfferOnlyTheCrownsNotOwnedAndAWrongCrownAnswerWinsNone() {
+			Play(world => {
+				Spin(world);
+				Rearrange(world, side => side.Crowns.AddRange(new[] { 0, 2 }));
+				OpenBox(world, 'a');
+				world.Click("buttonContinue");
+				QuestionScene last = Answer(world, Answer(world, null, 'r'), 'r');
+				world.WaitFor<ChooseCrownScene>();
+				string screen = world.Screen().Substring(world.Screen().IndexOf("ChooseCrownScene"));
+				Assert.Equal(4, screen.Split("_checkboxes[").Length - 1);
+				Assert.DoesNotContain("\"History\"", screen);
+				Assert.DoesNotContain("\"Art\"", screen);
+				world.Click("_checkboxes[1]/button");
+				world.Click("_continueButton");
+				string crown = Answer(world, last, 'w').questionLabel.text;
+				Assert.Contains(Game(world).Sides[0].Move.Crowns[(int)Category.Entertainment], q => q.Text == crown);
+				TurnSent(world);
+				Assert.Equal(new[] { 0, 2 }, Game(world).Sides[0].Crowns);
+				Assert.Equal(1, Game(world).Passes);
+			});
 		}
 	}
 }

@@ -105,12 +105,11 @@ namespace Game.Tests {
 						stat.Wrong = 1;
 					}
 				});
-				string name = "\"" + CategoryManager.getCategoryName((Category)Game(world).Sides[0].Move.Wheel) + "\"";
-				Assert.Contains(name, world.Screen());
+				string name = CategoryManager.getCategoryName((Category)Game(world).Sides[0].Move.Wheel);
+				Assert.Contains("\"" + name + "\"", world.Screen());
 				Assert.Contains("\"Your performance: 67%\"", world.Screen());
 				world.Click("playButton");
-				world.WaitFor<BoxScene>();
-				Assert.Contains(name, world.Screen());
+				Assert.Equal(name, world.WaitFor<BoxScene>().categoryTitle.label.text);
 			});
 		}
 

@@ -1,6 +1,7 @@
 /*
  * Shown once, the first time the lives pop-up opens with no lives left: it points at the refill
- * button, and that first refill is given by the tutorial instead of being bought.
+ * button, and that first refill is given by the tutorial instead of being bought; the route that
+ * opened the pop-up then goes on as after a close.
  */
 using UnityEngine;
 
@@ -26,6 +27,7 @@ public class Tutorial_RefillLives
 	void onRefill()
 	{
 		LifeManager.Instance.makeLivesFull();
+		_popup.signalOnClose.Invoke();
 		onEnd();
 	}
 

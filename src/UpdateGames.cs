@@ -34,6 +34,7 @@ public class UpdateGames
         if (!_force && ApiGame.Instance.hasGamesInCache)
         {
             onGamesResult(true, ApiGame.Instance.cachedGameList);
+            return;
         }
 
         _scene.loading.show();

@@ -24,6 +24,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 		static Dictionary<string, string[]> _scenes;
 		static List<Component> _pendingAwake;
+		static int _fillBase;
 
 		static float _time;
 		static float _deltaTime;
@@ -236,10 +237,11 @@ namespace UnityEngine {
 			bool outer = _pendingAwake == null;
 			if (outer) {
 				_pendingAwake = new List<Component>();
+				_fillBase = Depth(go);
 			}
 			_pendingAwake.Add(c);
 			if (fill) {
-				Fill(c, Depth(go));
+				Fill(c, Depth(go) - _fillBase);
 			}
 			if (outer) {
 				AwakePending();
@@ -470,6 +472,7 @@ namespace UnityEngine {
 				return;
 			}
 			_pendingAwake = new List<Component>();
+			_fillBase = 0;
 			GameObject root = new GameObject(name);
 			root._placeholder = true;
 			Component script = AddComponent(root, type, true);

@@ -24,6 +24,8 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 		static Dictionary<string, string[]> _scenes;
 		static List<Component> _pendingAwake;
+		/// <summary>Tree depth where the current fill began: a component added at run time (a prefab's
+		/// clone deep in a scene) is filled as deeply as a scene's root.</summary>
 		static int _fillBase;
 
 		static float _time;

@@ -24,6 +24,8 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 		static Dictionary<string, string[]> _scenes;
 		static List<Component> _pendingAwake;
+		/// <summary>Tree depth where the current fill began: a placeholder answering GetComponent is a prefab's root.</summary>
+		static int _fillFrom;
 
 		static float _time;
 		static float _deltaTime;
@@ -239,12 +241,23 @@ namespace UnityEngine {
 			}
 			_pendingAwake.Add(c);
 			if (fill) {
-				Fill(c, Depth(go));
+				Fill(c, Depth(go) - _fillFrom);
 			}
 			if (outer) {
 				AwakePending();
 			}
 			return c;
+		}
+
+		/// <summary>A component a placeholder lacks, filled as its prefab would be wherever the placeholder sits.</summary>
+		internal static Component AddPrefabComponent(GameObject go, Type type) {
+			int outer = _fillFrom;
+			_fillFrom = Depth(go);
+			try {
+				return AddComponent(go, type, true);
+			} finally {
+				_fillFrom = outer;
+			}
 		}
 
 		static void AwakePending() {
@@ -475,8 +488,11 @@ namespace UnityEngine {
 			Component script = AddComponent(root, type, true);
 			for (int i = 2; i < def.Length; i++) {
 				int eq = def[i].IndexOf('=');
+				int colon = def[i].IndexOf(':');
 				if (eq > 0) {
 					Assign(script, def[i].Substring(0, eq).Split('.'), def[i].Substring(eq + 1));
+				} else if (colon > 0) {
+					AddComponent(Child(root, def[i].Substring(0, colon)), FindType(def[i].Substring(colon + 1)), true);
 				}
 			}
 			AwakePending();
@@ -685,6 +701,10 @@ namespace UnityEngine {
 				return index < list.Count ? list[index] : null;
 			}
 			FieldInfo f = FindField(target.GetType(), name);
+			if (f == null && target is Component) {
+				Transform child = ((Component)target).transform.Find(name);
+				return child == null ? null : child.GetComponents<MonoBehaviour>().FirstOrDefault();
+			}
 			return f == null ? null : f.GetValue(target);
 		}
 

@@ -141,7 +141,7 @@ namespace UnityEngine {
 				}
 			}
 			if (_placeholder && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type)) {
-				return Engine.AddComponent(this, type, true);
+				return Engine.AddPrefabComponent(this, type);
 			}
 			return null;
 		}

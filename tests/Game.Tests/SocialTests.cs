@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	/// <summary>Jobs of Facebook friends, sharing, like and rate (J38-J45, J03), played by two devices
+	/// Ann (Facebook 100) and Bob (Facebook 200), friends of each other, against one server.</summary>
+	public class SocialTests {
+		const string AnnFriends = "[{\"id\":\"200\",\"name\":\"Bob Ray\"}]";
+		const string BobFriends = "[{\"id\":\"100\",\"name\":\"Ann Lee\"}]";
+
+		/// <summary>The server's player for that Facebook user, past the tutorial games.</summary>
+		static GameServer.Player Player(World world, string fbId, int tutorial) {
+			lock (world.Server.State) {
+				GameServer.Player p = world.Server.State.CreatePlayer();
+				p.FacebookId = fbId;
+				p.GameTutorial = tutorial;
+				p.TutorialGames = GameServer.Rules.TutorialGameCount;
+				return p;
+			}
+		}
+
+		/// <summary>Starts Ann's or Bob's device, logging in to Facebook when asked, up to the games list.</summary>
+		static void Start(World world, string fbId) {
+			bool ann = fbId == "100";
+			world.Device(ann ? "ann" : "bob", fbId, ann ? "Ann Lee" : "Bob Ray", ann ? AnnFriends : BobFriends);
+			world.Launch();
+			world.RunUntil(() => world.Open<SocialLogInPopUp>() != null || world.Open<GamesListScene>() != null);
+			if (world.Open<SocialLogInPopUp>() != null) {
+				world.Click("logInButton");
+			}
+			world.WaitFor<GamesListScene>();
+		}
+
+		/// <summary>Closes the pop-ups a player passes by until the one named opens (true), or until
+		/// none has opened for two seconds (false).</summary>
+		static bool Reach(World world, string name) {
+			float quiet = 0;
+			bool found = false;
+			world.RunUntil(() => {
+				GameObject top = Host.Commands.TopMost();
+				if (top != null && top.name == name) {
+					return found = true;
+				}
+				if (top != null && top.GetComponents<PopUp>().Length > 0) {
+					Host.Commands.Call("PopUpBackground", "onCloseClick");
+					quiet = 0;
+				} else {
+					quiet += Time.deltaTime;
+				}
+				return quiet > 2;
+			}, 60);
+			return found;
+		}
+
+		static string Top() {
+			return Host.Commands.TopMost().name;
+		}
+
+		/// <summary>What the stand-ins print (feed posts, invites, opened URLs) while it is alive.</summary>
+		sealed class Printed : IDisposable {
+			readonly TextWriter _was = Console.Out;
+			readonly StringWriter _text = new StringWriter();
+
+			public Printed() {
+				Console.SetOut(TextWriter.Synchronized(_text));
+			}
+
+			public override string ToString() {
+				return _text.ToString();
+			}
+
+			public void Dispose() {
+				Console.SetOut(_was);
+			}
+		}
+
+		[Fact]
+		public void J38_J40_AskedFriendSendsALifeBackAndAcceptingTheGiftAddsIt() {
+			using (World world = new World()) {
+				Player(world, "100", 2);
+				Player(world, "200", 2);
+				Start(world, "100");
+				Reach(world, null);
+				world.Click("livesButton");
+				world.WaitFor<LivesPopUp>();
+				world.Click("askFriendsButtons[0]");
+				Assert.True(Reach(world, "FriendListPopUp"));
+				Assert.Contains("\"Bob Ray\"", world.Screen());
+				world.Click("friendButton");
+				world.WaitFor<LivesPopUp>();
+				Reach(world, null);
+				world.Click("newGameButton");
+				world.WaitFor<NewGamePopUp>();
+				world.Click("_okButton");
+				world.WaitFor<WheelScene>();
+				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
+				Engine.Pause(true);
+
+				Start(world, "200");
+				world.RunUntil(() => RequestsManager.Instance.getRequestQuantity() == 1);
+				Reach(world, null);
+				world.Click("messagesButton/button");
+				LetterPopUp letter = world.WaitFor<LetterPopUp>();
+				Assert.Equal("Ann asked for help. Send life?", letter.sendLives.label.text);
+				world.Click("sendLives/actionButton");
+				world.RunUntil(() => !letter.sendLives.gameObject.activeSelf);
+
+				Start(world, "100");
+				Reach(world, null);
+				world.Click("messagesButton/button");
+				letter = world.WaitFor<LetterPopUp>();
+				Assert.Equal("Bob gave you a life!", letter.acceptLives.label.text);
+				world.Click("acceptLives/actionButton");
+				Assert.True(world.RunUntil(() => LifeManager.Instance.lifeQuantity == 3));
+				Assert.Equal(0, RequestsManager.Instance.getRequestQuantity());
+			}
+		}
+
+		[Fact]
+		public void J40_RequestsWhosePayloadDoesNotDecodeAreDropped() {
+			using (World world = new World()) {
+				Player(world, "100", 2);
+				Start(world, "100");
+				List<string> bob = new List<string> { "200" };
+				RequestsManager.Instance.sendLives(bob, delegate { });
+				string ask = "{\"type\":\"ask\",\"object\":\"life\"}";
+				FB.AppRequest("wrong key", bob, data: "PL:" + Crypto.encode(ask, "another key"));
+				FB.AppRequest("not Base64", bob, data: "PL:%%%%%%%%");
+				FB.AppRequest("no marker", bob, data: ask);
+				world.Run(1);
+
+				Start(world, "200");
+				Assert.True(world.RunUntil(() => RequestsManager.Instance.getRequestQuantity() > 0, 5));
+				world.Run(1);
+				Assert.Single(RequestsManager.Instance.sendLiveRequests);
+				Assert.Empty(RequestsManager.Instance.askForLivesRequests);
+			}
+		}
+
+		[Fact]
+		public void J39_SendLivesIsOfferedOnAFreshStartAndNotAgainWithin36Hours() {
+			using (World world = new World()) {
+				Player(world, "100", 12).Launch = 4;
+				Start(world, "100");
+				Assert.True(Reach(world, "FriendListPopUp"));
+				world.Click("friendButton");
+				world.Run(1);
+				Engine.Pause(true);
+				world.Restart();
+				world.Launch();
+				world.WaitFor<GamesListScene>();
+				Assert.False(Reach(world, "FriendListPopUp"));
+
+				Start(world, "200");
+				Assert.True(world.RunUntil(() => RequestsManager.Instance.sendLiveRequests.Count == 1, 5));
+			}
+		}
+
+		[Fact]
+		public void J41_InviteFromMessagesPromisesCoinsOpensTheInviteAndComesBack() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				Player(world, "100", 2);
+				Start(world, "100");
+				Reach(world, null);
+				world.Click("messagesButton/button");
+				world.WaitFor<LetterPopUp>();
+				world.Click("inviteButtons[0]");
+				Assert.True(Reach(world, "InviteForCoinsPopUp"));
+				Assert.Contains("for each friend +10\"", world.Screen());
+				world.Click("continueButton");
+				Assert.True(Reach(world, "LetterPopUp"));
+				Assert.Contains("[Facebook] app invite https://fb.me/APP_LINK_ID", printed.ToString());
+			}
+		}
+
+		[Fact]
+		public void J42_ReferralRewardForAFriendWhoJoinedSharesAndAddsCoins() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				GameServer.Player ann = Player(world, "100", 8);
+				ann.Referral.Add(Player(world, "200", 2).Id);
+				Start(world, "100");
+				Assert.True(Reach(world, "ReferralFriendPopUp"));
+				Assert.Equal("Free coins", world.Open<MessagePopUp>().popUpBackground.popUpTitle.text);
+				world.Click("continueButton");
+				Assert.True(Reach(world, "SharePermissionsPopUp"));
+				world.Click("yesButton");
+				Assert.True(world.RunUntil(() => Api.Instance.currentPlayer.coins == GameServer.Rules.StartCoins + 10));
+				Assert.Empty(ann.Referral);
+				Assert.Equal(GameServer.Rules.StartCoins + 10, Api.Instance.currentPlayer.coins);
+				Assert.Contains("I have received the gift! x10 coins!", printed.ToString());
+			}
+		}
+	}
+}

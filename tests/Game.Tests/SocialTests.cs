@@ -37,7 +37,7 @@ namespace Game.Tests {
 		}
 
 		/// <summary>Closes the pop-ups a player passes by until the one named opens (true), or until
-		/// none has opened for two seconds (false).</summary>
+		/// none has opened for eight seconds (false).</summary>
 		static bool Reach(World world, string name) {
 			float quiet = 0;
 			bool found = false;
@@ -52,7 +52,7 @@ namespace Game.Tests {
 				} else {
 					quiet += Time.deltaTime;
 				}
-				return quiet > 2;
+				return quiet > 8;
 			}, 60);
 			return found;
 		}
@@ -195,6 +195,158 @@ namespace Game.Tests {
 				Assert.Empty(ann.Referral);
 				Assert.Equal(GameServer.Rules.StartCoins + 10, Api.Instance.currentPlayer.coins);
 				Assert.Contains("I have received the gift! x10 coins!", printed.ToString());
+			}
+		}
+
+		/// <summary>Starts a game against a random opponent; returns the server's game.</summary>
+		static GameServer.Game NewGame(World world) {
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			world.WaitFor<WheelScene>();
+			lock (world.Server.State) {
+				return world.Server.State.Games.Last();
+			}
+		}
+
+		/// <summary>Leaves the wheel for a games list opened again (not a fresh start).</summary>
+		static void Back(World world) {
+			world.Click("buttonBack");
+			world.WaitFor<GamesListScene>();
+		}
+
+		[Fact]
+		public void J43_ShareAfterATurnAsksToPublishThenPostsTheQuestion() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				GameServer.Player ann = Player(world, "100", 2);
+				Start(world, "100");
+				Reach(world, null);
+				GameServer.GameSide side = NewGame(world).SideOf(ann);
+				world.Click("wheel");
+				world.WaitFor<ChooseCategoryBlackPopUp>();
+				world.Click("playButton");
+				world.WaitFor<BoxScene>();
+				world.Click("boxes[" + side.Board.IndexOf('q') + "]/buttonBox");
+				world.WaitFor<OpenBoxBlackPopUp>();
+				world.Click("buttonContinue");
+				string question = world.WaitFor<QuestionScene>().questionLabel.text;
+				world.Click("answers[0]/_button");
+				world.WaitFor<EndLevelScene>();
+				Assert.True(world.RunUntil(() => Host.Commands.Find("continueButton") != null));
+				Assert.Contains("checkbox [x]", world.Screen());
+				world.Click("continueButton");
+				Assert.True(Reach(world, "SharePermissionsPopUp"));
+				world.Click("yesButton");
+				Assert.True(world.RunUntil(() => printed.ToString().Contains("feed post")));
+				Assert.Contains("\"name\":" + Facebook.MiniJSON.Json.Serialize(question), printed.ToString());
+				Assert.Contains("publish_actions", AccessToken.CurrentAccessToken.Permissions);
+			}
+		}
+
+		[Fact]
+		public void J43_UntickedShareBoxIsRememberedFromLevelUpToNewCrown() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				GameServer.Player ann = Player(world, "100", 2);
+				Start(world, "100");
+				Reach(world, null);
+				Engine.Pause(true);
+				lock (world.Server.State) {
+					ann.Experience = GameServer.Rules.LevelStart(2);
+					ann.Rank = 300;
+				}
+				world.Restart();
+				world.Launch();
+				world.WaitFor<GamesListScene>();
+				Assert.True(Reach(world, "LevelUpPopUp"));
+				world.Click("shareCheckBox/checkbox");
+				world.Click("okButton");
+				Assert.True(Reach(world, "NewCrownPopUp"));
+				Assert.Contains("checkbox [ ]", world.Screen());
+				world.Click("shareCheckBox/checkbox");
+				world.Click("okButton");
+				Assert.True(Reach(world, "SharePermissionsPopUp"));
+				world.Click("yesButton");
+				Assert.True(world.RunUntil(() => printed.ToString().Contains("feed post")));
+				Assert.Contains("New crown", printed.ToString());
+				Assert.DoesNotContain("Level Up", printed.ToString());
+			}
+		}
+
+		[Fact]
+		public void J43_J03_ShareOfAnEndedGameWithoutFacebookOffersLogInThatRestartsOnLoading() {
+			using (World world = new World()) {
+				world.Device("ann", "100", "Ann Lee", AnnFriends);
+				world.StartAsGuest();
+				lock (world.Server.State) {
+					GameServer.Player guest = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+					guest.GameTutorial = 2;
+					guest.TutorialGames = GameServer.Rules.TutorialGameCount;
+				}
+				world.Restart();
+				world.StartAsGuest();
+				Reach(world, null);
+				GameServer.Game game = NewGame(world);
+				Back(world);
+				Reach(world, null);
+				lock (world.Server.State) {
+					game.DeadlineMs = 0;
+				}
+				world.Click("refreshButton");
+				Assert.True(world.RunUntil(() => Host.Commands.Find("gamesEnded/listGrid/oneItemPrefab") != null));
+				world.Click("gamesEnded/listGrid/oneItemPrefab");
+				world.WaitFor<EndedGameScene>();
+				world.Click("continueButton");
+				Assert.True(Reach(world, "SocialLogIn"));
+				world.Click("logInButton");
+				world.WaitFor<LoadingScene>();
+				Assert.True(world.RunUntil(() => world.Open<LoadingScene>() == null && world.Open<GamesListScene>() != null));
+				Assert.Equal("100", world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId).FacebookId);
+				Assert.True(ApiAuth.Instance.isSocialLoggedIn);
+			}
+		}
+
+		[Fact]
+		public void J44_LikeIsOfferedOnceOnAGamesListOpenedAgainAndOpensTheGamesPage() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				Player(world, "100", 13);
+				Start(world, "100");
+				Assert.False(Reach(world, "LikeGamePopUp"));
+				NewGame(world);
+				Back(world);
+				Assert.True(Reach(world, "LikeGamePopUp"));
+				world.Click("continueButton");
+				Assert.Contains("OpenURL https://www.facebook.com/YOUR_FB_PAGE_ID/", printed.ToString());
+				Reach(world, null);
+				NewGame(world);
+				Back(world);
+				Assert.False(Reach(world, "LikeGamePopUp"));
+			}
+		}
+
+		[Fact]
+		public void J45_RateIsOfferedOnceEverAndOpensTheStorePage() {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
+				Player(world, "100", 3);
+				Start(world, "100");
+				Reach(world, null);
+				NewGame(world);
+				Back(world);
+				Assert.True(Reach(world, "RateGamePopUp"));
+				Assert.False(LikeGamePopUp.isShown());
+				world.Click("continueButton");
+				Assert.Contains("OpenURL market://details?id=YOUR_ANDROID_PACKAGE_ID", printed.ToString());
+				Engine.Pause(true);
+				world.Restart();
+				world.Launch();
+				world.WaitFor<GamesListScene>();
+				Reach(world, null);
+				NewGame(world);
+				Back(world);
+				Assert.False(Reach(world, "RateGamePopUp"));
 			}
 		}
 	}

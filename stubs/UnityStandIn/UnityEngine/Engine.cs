@@ -684,7 +684,12 @@ namespace UnityEngine {
 						found.Add(As(item, et ?? ft));
 					}
 				}
+				Component stale = f.GetValue(target) as Component;
 				f.SetValue(target, et != null ? MakeList(ft, et, found) : found[0]);
+				if (stale != null && stale != found[0] && stale.gameObject.name == f.Name && stale.transform.parent == owner.transform) {
+					// the blank the field was filled with gives way to the object it points at
+					Object.Destroy(stale.gameObject);
+				}
 			} else if (et != null) {
 				f.SetValue(target, MakeList(ft, et, int.Parse(value), f.Name, owner, Depth(owner)));
 			} else if (ft.IsEnum) {

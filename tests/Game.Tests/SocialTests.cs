@@ -57,8 +57,21 @@ namespace Game.Tests {
 			return found;
 		}
 
-		static string Top() {
-			return Host.Commands.TopMost().name;
+		/// <summary>Starts a game against a random opponent; returns the server's game.</summary>
+		static GameServer.Game NewGame(World world) {
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			world.WaitFor<WheelScene>();
+			lock (world.Server.State) {
+				return world.Server.State.Games.Last();
+			}
+		}
+
+		/// <summary>Leaves the wheel for a games list opened again (not a fresh start).</summary>
+		static void Back(World world) {
+			world.Click("buttonBack");
+			world.WaitFor<GamesListScene>();
 		}
 
 		/// <summary>What the stand-ins print (feed posts, invites, opened URLs) while it is alive.</summary>
@@ -94,15 +107,12 @@ namespace Game.Tests {
 				world.Click("friendButton");
 				world.WaitFor<LivesPopUp>();
 				Reach(world, null);
-				world.Click("newGameButton");
-				world.WaitFor<NewGamePopUp>();
-				world.Click("_okButton");
-				world.WaitFor<WheelScene>();
+				NewGame(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
 				Engine.Pause(true);
 
 				Start(world, "200");
-				world.RunUntil(() => RequestsManager.Instance.getRequestQuantity() == 1);
+				Assert.True(world.RunUntil(() => RequestsManager.Instance.getRequestQuantity() == 1));
 				Reach(world, null);
 				world.Click("messagesButton/button");
 				LetterPopUp letter = world.WaitFor<LetterPopUp>();
@@ -193,26 +203,8 @@ namespace Game.Tests {
 				world.Click("yesButton");
 				Assert.True(world.RunUntil(() => Api.Instance.currentPlayer.coins == GameServer.Rules.StartCoins + 10));
 				Assert.Empty(ann.Referral);
-				Assert.Equal(GameServer.Rules.StartCoins + 10, Api.Instance.currentPlayer.coins);
 				Assert.Contains("I have received the gift! x10 coins!", printed.ToString());
 			}
-		}
-
-		/// <summary>Starts a game against a random opponent; returns the server's game.</summary>
-		static GameServer.Game NewGame(World world) {
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
-			lock (world.Server.State) {
-				return world.Server.State.Games.Last();
-			}
-		}
-
-		/// <summary>Leaves the wheel for a games list opened again (not a fresh start).</summary>
-		static void Back(World world) {
-			world.Click("buttonBack");
-			world.WaitFor<GamesListScene>();
 		}
 
 		[Fact]

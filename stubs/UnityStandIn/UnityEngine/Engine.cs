@@ -478,10 +478,13 @@ namespace UnityEngine {
 			for (int i = 2; i < def.Length; i++) {
 				int eq = def[i].IndexOf('=');
 				int plus = def[i].IndexOf('+');
+				int colon = def[i].IndexOf(':');
 				if (eq > 0) {
 					Assign(script, def[i].Substring(0, eq).Split('.'), def[i].Substring(eq + 1));
 				} else if (plus >= 0) {
 					AddTo(script, def[i].Substring(0, plus), def[i].Substring(plus + 1));
+				} else if (colon > 0) {
+					AddComponent(Child(root, def[i].Substring(0, colon)), FindType(def[i].Substring(colon + 1)), true);
 				}
 			}
 			AwakePending();
@@ -673,7 +676,12 @@ namespace UnityEngine {
 						found.Add(As(item, et ?? ft));
 					}
 				}
+				Component stale = f.GetValue(target) as Component;
 				f.SetValue(target, et != null ? MakeList(ft, et, found) : found[0]);
+				if (stale != null && stale != found[0] && stale.gameObject.name == f.Name && stale.transform.parent == owner.transform) {
+					// the blank the field was filled with gives way to the object it points at
+					Object.Destroy(stale.gameObject);
+				}
 			} else if (et != null) {
 				f.SetValue(target, MakeList(ft, et, int.Parse(value), f.Name, owner, Depth(owner)));
 			} else if (ft.IsEnum) {
@@ -705,6 +713,10 @@ namespace UnityEngine {
 				return index < list.Count ? list[index] : null;
 			}
 			FieldInfo f = FindField(target.GetType(), name);
+			if (f == null && target is Component) {
+				Transform child = ((Component)target).transform.Find(name);
+				return child == null ? null : child.GetComponents<MonoBehaviour>().FirstOrDefault();
+			}
 			return f == null ? null : f.GetValue(target);
 		}
 

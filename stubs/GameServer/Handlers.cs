@@ -155,7 +155,30 @@ public partial class Handlers {
 		data["a_token"] = player.AToken;
 		data["serverTime"] = now;
 		data["player"] = Views.Player(player);
+		data["promo"] = promo();
 		return Reply.Ok(data);
+	}
+
+	/// <summary>The cross-promotion list as PromoGames.cs and PromoGame.cs read it: one made-up game, in the
+	/// zones the games list's button (bottom) and the "More Games" pop-up (popup) read.</summary>
+	static JsonObject promo() {
+		JsonObject package = new JsonObject();
+		package["androidPackage"] = "com.example.wordmatch";
+		JsonObject game = new JsonObject();
+		game["title"] = "Word Match";
+		game["description"] = "Find the hidden words!";
+		game["image"] = "https://trivia.example/promo/wordmatch-icon.png";
+		game["bigImage"] = "https://trivia.example/promo/wordmatch.png";
+		game["package"] = package;
+		JsonObject games = new JsonObject();
+		games["wordmatch"] = game;
+		JsonObject zones = new JsonObject();
+		zones["bottom"] = Json.Strings(new[] { "wordmatch" });
+		zones["popup"] = Json.Strings(new[] { "wordmatch" });
+		JsonObject o = new JsonObject();
+		o["zones"] = zones;
+		o["games"] = games;
+		return o;
 	}
 
 	static Player takeable(Player player, string facebookId) {

@@ -229,7 +229,9 @@ namespace UnityEngine {
 
 		// MARK: - Components and activation
 
-		internal static Component AddComponent(GameObject go, Type type, bool fill) {
+		/// <summary>Filling counts its depth from where it starts: a placeholder asked for a component on
+		/// demand fills it as a prefab of its own (depth 0).</summary>
+		internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0) {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = go;
 			go._components.Add(c);
@@ -239,7 +241,7 @@ namespace UnityEngine {
 			}
 			_pendingAwake.Add(c);
 			if (fill) {
-				Fill(c, Depth(go));
+				Fill(c, depth);
 			}
 			if (outer) {
 				AwakePending();
@@ -475,7 +477,10 @@ namespace UnityEngine {
 			Component script = AddComponent(root, type, true);
 			for (int i = 2; i < def.Length; i++) {
 				int eq = def[i].IndexOf('=');
-				if (eq > 0) {
+				int plus = def[i].IndexOf('+');
+				if (plus >= 0 && (eq < 0 || plus < eq)) {
+					AddScript(script, def[i]);
+				} else if (eq > 0) {
 					Assign(script, def[i].Substring(0, eq).Split('.'), def[i].Substring(eq + 1));
 				}
 			}
@@ -600,7 +605,7 @@ namespace UnityEngine {
 				if (ft.IsAbstract || depth >= MaxFillDepth) {
 					return null;
 				}
-				return AddComponent(Child(owner, name), ft, true);
+				return AddComponent(Child(owner, name), ft, true, depth + 1);
 			}
 			if (IsPlainSerializable(ft)) {
 				object obj = ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : RuntimeHelpers.GetUninitializedObject(ft);
@@ -620,7 +625,7 @@ namespace UnityEngine {
 		static object MakeList(Type listType, Type et, int count, string name, GameObject owner, int depth) {
 			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
 			for (int i = 0; i < count; i++) {
-				object item = et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth + 1);
+				object item = et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth);
 				items.Add(item);
 			}
 			if (!listType.IsArray) {
@@ -675,6 +680,37 @@ namespace UnityEngine {
 				f.SetValue(target, Enum.Parse(ft, value));
 			} else {
 				f.SetValue(target, Convert.ChangeType(value, ft, CultureInfo.InvariantCulture));
+			}
+		}
+
+		/// <summary>"a.b+Script": a script the scene holds on the object at a.b (the root when empty) that no
+		/// field points at, e.g. a label's auto-update script; a last name that is no field names a new child
+		/// object. "a+Script.f=v" also sets a field of the added script.</summary>
+		static void AddScript(Component root, string entry) {
+			int plus = entry.IndexOf('+');
+			object target = root;
+			if (plus > 0) {
+				string[] path = entry.Substring(0, plus).Split('.');
+				for (int i = 0; i < path.Length && target != null; i++) {
+					object next = Step(target, path[i]);
+					if (next == null && i == path.Length - 1 && target is Component) {
+						Transform found = ((Component)target).transform.Find(path[i]);
+						next = found != null ? found.gameObject : Child(((Component)target).gameObject, path[i]);
+					}
+					target = next;
+				}
+			}
+			string[] script = entry.Substring(plus + 1).Split(new[] { '.' }, 2);
+			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			Type type = FindType(script[0]);
+			if (go == null || type == null) {
+				Debug.LogError("scenes.txt: cannot add " + entry + " in " + root.name);
+				return;
+			}
+			Component added = AddComponent(go, type, true, Depth(go));
+			int eq = script.Length > 1 ? script[1].IndexOf('=') : -1;
+			if (eq > 0) {
+				Assign(added, script[1].Substring(0, eq).Split('.'), script[1].Substring(eq + 1));
 			}
 		}
 

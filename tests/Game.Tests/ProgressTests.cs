@@ -1,0 +1,190 @@
+// Jobs J46-J57 (progress, HUD, ads, promotion and services), each played from "Launch" as a player would.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	public class ProgressTests {
+		static GameServer.Player Me(World world) {
+			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+		}
+
+		/// <summary>The app goes to the background (KeyValue saves on pause), the process ends and the player starts it again.</summary>
+		static void StartAgain(World world) {
+			Host.Commands.Execute("pause");
+			world.Restart();
+			world.StartAsGuest();
+		}
+
+		/// <summary>The app goes to the background and back: the games list reloads the player from the server.</summary>
+		static void PauseResume(World world) {
+			Host.Commands.Execute("pause");
+			Host.Commands.Execute("resume");
+			world.Run(2);
+		}
+
+		/// <summary>The text of the label at the end of that path under the scene or pop-up (others may be open above it).</summary>
+		static string Label(Component root, string path) {
+			string[] names = path.Split('/');
+			foreach (Transform t in root.GetComponentsInChildren<Transform>()) {
+				Transform at = t;
+				int i = names.Length - 1;
+				while (i >= 0 && at != null && at.name == names[i]) {
+					at = at.parent;
+					i--;
+				}
+				if (i < 0) {
+					return t.GetComponents<UILabel>().First().text;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The pop-up's close button (wired by hand in the pop-up prefabs).</summary>
+		static void Close() {
+			Assert.Equal("", Host.Commands.Execute("call PopUpBackground onCloseClick"));
+		}
+
+		/// <summary>A new game against a random opponent (a life is spent), then Back to the games list.</summary>
+		static void SpendALife(World world) {
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			world.WaitFor<WheelScene>();
+			world.Run(1);
+			Host.Commands.Execute("back");
+			Assert.True(world.RunUntil(() => world.Open<WheelScene>() == null));
+			world.Run(1);
+		}
+
+		/// <summary>From the games list: a new game (not a tutorial one), the wheel, a question box whose time
+		/// runs out; returns the end-of-turn scene once its Continue shows.</summary>
+		static EndLevelScene LostTurn(World world) {
+			lock (world.Server.State) {
+				Me(world).TutorialGames = 4;
+			}
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			world.WaitFor<WheelScene>();
+			world.Click("wheel");
+			world.WaitFor<ChooseCategoryBlackPopUp>();
+			world.Click("playButton");
+			world.WaitFor<BoxScene>();
+			world.Click("boxes[" + world.Server.State.Games.Last().SideOf(Me(world)).Board.IndexOf('q') + "]/buttonBox");
+			world.WaitFor<OpenBoxBlackPopUp>();
+			world.Click("buttonContinue");
+			world.WaitFor<QuestionScene>();
+			EndLevelScene end = world.WaitFor<EndLevelScene>(60);
+			Assert.True(world.RunUntil(() => end.continueButton.gameObject.activeSelf));
+			return end;
+		}
+
+		[Fact]
+		public void J46_LevelUpShowsOnceForANewLevel() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				lock (world.Server.State) {
+					Me(world).Experience = 600;
+				}
+				StartAgain(world);
+				Assert.Equal("2", world.WaitFor<LevelUpPopUp>().playerLevel.levelLabel.text);
+				world.Click("okButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+
+				StartAgain(world);
+				Assert.False(world.RunUntil(() => world.Open<LevelUpPopUp>() != null, 3));
+			}
+		}
+
+		[Fact]
+		public void J47_NewCrownShowsOnceThenTheCrownTab() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				lock (world.Server.State) {
+					Me(world).Rank = 320;
+				}
+				StartAgain(world);
+				world.WaitFor<NewCrownPopUp>();
+				world.Click("okButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				RankPopUp rank = world.WaitFor<RankPopUp>();
+				Assert.True(rank.tabs[(int)RankPopUp.Tab.League].isChecked);
+				Assert.Equal("Bronze crown 1", Label(rank, "currentCrown/title/label"));
+				Assert.True(rank.obtainedCrowns[1].gameObject.activeSelf);
+				Close();
+
+				StartAgain(world);
+				Assert.False(world.RunUntil(() => world.Open<NewCrownPopUp>() != null, 3));
+			}
+		}
+
+		static List<string> Rows(RankList list) {
+			List<string> rows = new List<string>();
+			foreach (Transform t in list.listGrid.transform) {
+				RankList_OneRow row = t.GetComponents<RankList_OneRow>().First();
+				rows.Add(row.labelPlace.text + " " + row.labelName.text + " " + row.playerRank.rankLabel.text);
+			}
+			return rows;
+		}
+
+		[Fact]
+		public void J48_RankTabsShowTheServersLeaderboards() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				Assert.Equal("rankButton is disabled", Host.Commands.Click("rankButton"));
+				lock (world.Server.State) {
+					Me(world).Rank = 320;
+					world.Server.State.FindPlayer("bot1").Rank = 900;
+					world.Server.State.FindPlayer("bot2").Rank = 350;
+				}
+				PauseResume(world);
+				world.Click("rankButton");
+				RankPopUp rank = world.WaitFor<RankPopUp>();
+				Assert.Equal(new[] { "1 Quizbot Max 350", "2 Me 320" }, Rows(rank.leagueList));
+				world.Click("tabs[1]/button");
+				world.Run(0.1f);
+				Assert.Equal(new[] { "1 Me 320", "2 Quizbot Zoe 0" }, Rows(rank.countryList));
+				world.Click("tabs[2]/button");
+				world.Run(0.1f);
+				Assert.Equal(new[] { "1 Quizbot Ada 900", "2 Quizbot Max 350", "3 Me 320", "4 Quizbot Zoe 0" }, Rows(rank.worldList));
+				Assert.False(rank.leagueList.gameObject.activeSelf);
+				Assert.True(rank.worldList.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void J49_HudFollowsTheServersPlayerAndTheLives() {
+			using (World world = new World()) {
+				GamesListScene list = world.StartAsGuest();
+				world.Click("buttonSkip");
+				Assert.Equal(new[] { "50", "3", "Full", "1", "0/500", "0" }, new[] { Label(list, "coinsLabel"), Label(list, "countLabel"),
+					Label(list, "livesButton/timerLabel"), Label(list, "progress/level/levelLabel"), Label(list, "progressLabel"), Label(list, "rankLabel/label") });
+				lock (world.Server.State) {
+					Me(world).Coins = 80;
+					Me(world).Experience = 600;
+					Me(world).Rank = 320;
+					Me(world).Boosters[5] = 7;
+				}
+				PauseResume(world);
+				Assert.Equal(new[] { "80", "2", "100/1000", "320" }, new[] { Label(list, "coinsLabel"), Label(list, "progress/level/levelLabel"),
+					Label(list, "progressLabel"), Label(list, "rankButton/progress/rankLabel/label") });
+				Assert.Equal("", Host.Commands.Click("rankButton"));
+				world.WaitFor<RankPopUp>();
+				Close();
+
+				SpendALife(world);
+				list = world.Open<GamesListScene>();
+				Assert.Equal("2", Label(list, "countLabel"));
+				Assert.Matches("^(30:00|29:5[0-9])$", Label(list, "livesButton/timerLabel"));
+			}
+		}
+	}
+}

@@ -186,5 +186,192 @@ namespace Game.Tests {
 				Assert.Matches("^(30:00|29:5[0-9])$", Label(list, "livesButton/timerLabel"));
 			}
 		}
+
+		[Fact]
+		public void J49_RequestBadgeCountsAFriendsGift() {
+			using (World world = new World()) {
+				world.Device("friend", "f2", "Bea", "[{\"id\":\"f1\",\"name\":\"Al\"}]");
+				world.Launch();
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("logInButton");
+				world.WaitFor<GamesListScene>();
+				bool? sent = null;
+				RequestsManager.Instance.sendLives(new List<string> { "f1" }, ok => sent = ok);
+				Assert.True(world.RunUntil(() => sent == true));
+
+				world.Device("me", "f1", "Al", "[{\"id\":\"f2\",\"name\":\"Bea\"}]");
+				world.Launch();
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("logInButton");
+				CounterRequests badge = world.WaitFor<GamesListScene>().messagesButton.GetComponents<CounterRequests>().First();
+				Assert.True(world.RunUntil(() => badge.counterParent.gameObject.activeSelf));
+				Assert.Equal("1", badge.counterLabel.text);
+			}
+		}
+
+		[Fact]
+		public void J50_NoFillLeavesTheEndOfTurnBannerPlaceEmpty() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				EndLevelScene end = LostTurn(world);
+				Assert.False(end.banner.isShown);
+				Assert.Equal(0, end.banner.bannerParent.transform.childCount);
+				Assert.Equal(EndLevelScene.Mode.Lose, end.layoutModes.layout);
+				world.Click("continueButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				world.WaitFor<OpponentTurnBlackPopUp>();
+			}
+		}
+
+		[Fact]
+		public void J51_NoVideoLivesPopUpOffersNoneAndNothingHangs() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				SpendALife(world);
+				world.Click("buttonSkip");
+				world.Click("livesButton");
+				Assert.Equal(LivesPopUp.Mode.NotFullNoVideo, world.WaitFor<LivesPopUp>().layoutModes.layout);
+				Close();
+				Assert.True(world.RunUntil(() => world.Open<LivesPopUp>() == null));
+				world.Click("livesButton");
+				world.WaitFor<LivesPopUp>();
+			}
+		}
+
+		[Fact]
+		public void J52_MoreGamesFromTheServersPromoList() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				world.Click("crossPromoButton/button");
+				CrossPromoPopUp promo = world.WaitFor<CrossPromoPopUp>();
+				Assert.Equal(1, promo.itemList.transform.childCount);
+				StringWriter output = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(output);
+				try {
+					world.Click("oneItemPrefab/parent/prefab");
+				} finally {
+					Console.SetOut(console);
+				}
+				Assert.Contains("OpenURL market://details?id=com.example.wordmatch", output.ToString());
+			}
+		}
+
+		[Fact]
+		public void J53_TheTurnPassesThroughThePushCheckToTheList() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				LostTurn(world);
+				world.Click("continueButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				world.WaitFor<OpponentTurnBlackPopUp>();
+				world.Click("continueButton");
+				world.WaitFor<GamesListScene>();
+				Assert.False(world.RunUntil(() => Engine.Roots.Any(r => r.name == "NotificationPopUp"), 3));
+			}
+		}
+
+		[Fact]
+		public void J54_AnalyticsProvidersGetTheGamesEvents() {
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try {
+				using (World world = new World()) {
+					world.StartAsGuest();
+					world.Click("buttonSkip");
+					lock (world.Server.State) {
+						Me(world).Experience = 600;
+					}
+					PauseResume(world);
+					world.Click("saleButton");
+					world.WaitFor<StarterPackPopUp>();
+					world.Click("buyButton");
+					world.WaitFor<PurchasePopUp>();
+					world.Click("continueButton");
+					SpendALife(world);
+				}
+			} finally {
+				Console.SetOut(console);
+			}
+			string log = output.ToString();
+			foreach (string line in new[] {
+				"[Tapjoy] user p1", "[devtodev] initialize", "[Unity Analytics] user p1",
+				"[Facebook] app event Tut - 1Lan-1 Skip", "[Tapjoy] event Tutorial / 1Lan-1 Skip", "[Unity Analytics] Tutorial - 1Lan-1 Skip",
+				"[Facebook] app event fb_mobile_level_achieved {\"fb_level\":\"2\"}", "[Tapjoy] user level 2", "[devtodev] level up 2", "[Unity Analytics] LevelUp",
+				"[Tapjoy] event Payment.Cancel / Promo (starter_pack_6, 0002)", "[Unity Analytics] Payment.Cancel",
+				"[Facebook] app event Game - New-Game", "[Tapjoy] event Game / New-Game", "[Unity Analytics] Game - New-Game" }) {
+				Assert.Contains(line, log);
+			}
+		}
+
+		[Fact]
+		public void J55_MusicAndSoundSwitchesSurviveARestart() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				world.Click("musicButton/button");
+				world.Click("soundButton/button");
+				Assert.False(NGUITools.isSoundOn);
+				StartAgain(world);
+				world.Run(1);
+				Assert.False(SoundManager.isMusicOn);
+				Assert.False(NGUITools.isSoundOn);
+				foreach (SettingsButton button in world.Open<GamesListScene>().GetComponentsInChildren<SettingsButton>()) {
+					Assert.Equal("spriteOff", button.icon.sprite2D.name);
+				}
+				world.Click("buttonSkip");
+				world.Click("soundButton/button");
+				Assert.True(NGUITools.isSoundOn);
+			}
+		}
+
+		[Fact]
+		public void J56_LanguageCountryAndPricesFromTheLocale() {
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try {
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				using (World world = new World()) {
+					world.StartAsGuest();
+					world.Click("buttonSkip");
+					Assert.Equal(new[] { "de", "de", "de" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+					world.Click("saleButton");
+					Assert.Equal("only: $5,99", Label(world.WaitFor<StarterPackPopUp>(), "labelPrice/label"));
+
+					CultureInfo.CurrentCulture = new CultureInfo("it-CH");
+					world.Device("device2");
+					world.StartAsGuest();
+					Assert.Equal(new[] { "en", "en", "ch" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+				}
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
+		public void J57_PrefsAndSecuredValuesSurviveARestart() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				PaymentsManager.PaymentResult payment = new PaymentsManager.PaymentResult { paymentId = "pay-7", transactionId = "tr-7" };
+				SecuredKeyValue.write("last", payment);
+				SecuredKeyValue.writeArray("all", new List<PaymentsManager.PaymentResult> { payment, payment }, "other");
+				string token = PlayerPrefs.GetString("auth.token");
+				StartAgain(world);
+
+				Assert.Equal(token, PlayerPrefs.GetString("auth.token"));
+				Assert.Equal("tr-7", SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null).transactionId);
+				Assert.Null(SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null, "other"));
+				Assert.Equal(new[] { "pay-7", "pay-7" }, SecuredKeyValue.readArray<PaymentsManager.PaymentResult>("all", "other").Select(p => p.paymentId));
+				string stored = File.ReadAllText(Path.Combine(Application.persistentDataPath, "prefs.json"));
+				Assert.DoesNotContain("pay-7", stored);
+				Assert.DoesNotContain("\"last\"", stored);
+			}
+		}
 	}
 }

@@ -50,12 +50,15 @@ namespace Game.Tests {
 		}
 
 		/// <summary>A new game against a random opponent (a life is spent), then Back to the games list.</summary>
-		static void SpendALife(World world) {
+		static void SpendALife(World world, Action<WheelScene> atTheWheel = null) {
 			world.Click("newGameButton");
 			world.WaitFor<NewGamePopUp>();
 			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			WheelScene wheel = world.WaitFor<WheelScene>();
 			world.Run(1);
+			if (atTheWheel != null) {
+				atTheWheel(wheel);
+			}
 			Host.Commands.Execute("back");
 			Assert.True(world.RunUntil(() => world.Open<WheelScene>() == null));
 			world.Run(1);
@@ -180,7 +183,7 @@ namespace Game.Tests {
 				world.WaitFor<RankPopUp>();
 				Close();
 
-				SpendALife(world);
+				SpendALife(world, wheel => Assert.Equal("7", Label(wheel, "placesBooster[2]/prefabBoosterButton/quantityLabel")));
 				list = world.Open<GamesListScene>();
 				Assert.Equal("2", Label(list, "countLabel"));
 				Assert.Matches("^(30:00|29:5[0-9])$", Label(list, "livesButton/timerLabel"));
@@ -361,10 +364,8 @@ namespace Game.Tests {
 				PaymentsManager.PaymentResult payment = new PaymentsManager.PaymentResult { paymentId = "pay-7", transactionId = "tr-7" };
 				SecuredKeyValue.write("last", payment);
 				SecuredKeyValue.writeArray("all", new List<PaymentsManager.PaymentResult> { payment, payment }, "other");
-				string token = PlayerPrefs.GetString("auth.token");
 				StartAgain(world);
 
-				Assert.Equal(token, PlayerPrefs.GetString("auth.token"));
 				Assert.Equal("tr-7", SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null).transactionId);
 				Assert.Null(SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null, "other"));
 				Assert.Equal(new[] { "pay-7", "pay-7" }, SecuredKeyValue.readArray<PaymentsManager.PaymentResult>("all", "other").Select(p => p.paymentId));

@@ -230,7 +230,8 @@ namespace UnityEngine {
 		// MARK: - Components and activation
 
 		/// <summary>Adds the component; with fill, its serialized fields are filled, depth counting the
-		/// levels of placeholders made so far by the fill under way (0 when it starts here).</summary>
+		/// levels of placeholders made so far by the fill under way (0 when it starts here: a placeholder
+		/// asked for a component on demand fills it as a prefab of its own).</summary>
 		internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0) {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = go;
@@ -478,13 +479,10 @@ namespace UnityEngine {
 			for (int i = 2; i < def.Length; i++) {
 				int eq = def[i].IndexOf('=');
 				int plus = def[i].IndexOf('+');
-				int colon = def[i].IndexOf(':');
-				if (eq > 0) {
+				if (plus >= 0 && (eq < 0 || plus < eq)) {
+					AddScript(script, def[i]);
+				} else if (eq > 0) {
 					Assign(script, def[i].Substring(0, eq).Split('.'), def[i].Substring(eq + 1));
-				} else if (plus >= 0) {
-					AddTo(script, def[i].Substring(0, plus), def[i].Substring(plus + 1));
-				} else if (colon > 0) {
-					AddComponent(Child(root, def[i].Substring(0, colon)), FindType(def[i].Substring(colon + 1)), true);
 				}
 			}
 			AwakePending();
@@ -628,7 +626,7 @@ namespace UnityEngine {
 		static object MakeList(Type listType, Type et, int count, string name, GameObject owner, int depth) {
 			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
 			for (int i = 0; i < count; i++) {
-				object item = et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth + 1);
+				object item = et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth);
 				items.Add(item);
 			}
 			if (!listType.IsArray) {
@@ -691,19 +689,35 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Adds a component that only the scene file puts there (e.g. a prefab's own script): "a.b+Type"
-		/// on the object at a.b, "+Type" on the root; its fields are filled as usual.</summary>
-		static void AddTo(Component root, string path, string typeName) {
+		/// <summary>"a.b+Script": a script the scene holds on the object at a.b (the root when empty) that no
+		/// field points at, e.g. a label's auto-update script; a last name that is no field names a new child
+		/// object. "a+Script.f=v" also sets a field of the added script.</summary>
+		static void AddScript(Component root, string entry) {
+			int plus = entry.IndexOf('+');
 			object target = root;
-			foreach (string name in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries)) {
-				target = target == null ? null : Step(target, name);
+			if (plus > 0) {
+				string[] path = entry.Substring(0, plus).Split('.');
+				for (int i = 0; i < path.Length && target != null; i++) {
+					object next = Step(target, path[i]);
+					if (next == null && i == path.Length - 1 && target is Component) {
+						Transform found = ((Component)target).transform.Find(path[i]);
+						next = found != null ? found.gameObject : Child(((Component)target).gameObject, path[i]);
+					}
+					target = next;
+				}
 			}
-			Type type = FindType(typeName);
-			if (!(target is Component) || type == null) {
-				Debug.LogError("scenes.txt: cannot add " + typeName + " at '" + path + "' in " + root.name);
+			string[] script = entry.Substring(plus + 1).Split(new[] { '.' }, 2);
+			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			Type type = FindType(script[0]);
+			if (go == null || type == null) {
+				Debug.LogError("scenes.txt: cannot add " + entry + " in " + root.name);
 				return;
 			}
-			AddComponent(((Component)target).gameObject, type, true);
+			Component added = AddComponent(go, type, true, Depth(go));
+			int eq = script.Length > 1 ? script[1].IndexOf('=') : -1;
+			if (eq > 0) {
+				Assign(added, script[1].Substring(0, eq).Split('.'), script[1].Substring(eq + 1));
+			}
 		}
 
 		static object Step(object target, string name) {

@@ -1,0 +1,378 @@
+// Jobs J46-J57 (progress, HUD, ads, promotion and services), each played from "Launch" as a player would.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	public class ProgressTests {
+		static GameServer.Player Me(World world) {
+			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+		}
+
+		/// <summary>The app goes to the background (KeyValue saves on pause), the process ends and the player starts it again.</summary>
+		static void StartAgain(World world) {
+			Host.Commands.Execute("pause");
+			world.Restart();
+			world.StartAsGuest();
+		}
+
+		/// <summary>The app goes to the background and back: the games list reloads the player from the server.</summary>
+		static void PauseResume(World world) {
+			Host.Commands.Execute("pause");
+			Host.Commands.Execute("resume");
+			world.Run(2);
+		}
+
+		/// <summary>The text of the label at the end of that path under the scene or pop-up (others may be open above it).</summary>
+		static string Label(Component root, string path) {
+			string[] names = path.Split('/');
+			foreach (Transform t in root.GetComponentsInChildren<Transform>()) {
+				Transform at = t;
+				int i = names.Length - 1;
+				while (i >= 0 && at != null && at.name == names[i]) {
+					at = at.parent;
+					i--;
+				}
+				if (i < 0) {
+					return t.GetComponents<UILabel>().First().text;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The pop-up's close button (wired by hand in the pop-up prefabs).</summary>
+		static void Close() {
+			Assert.Equal("", Host.Commands.Execute("call PopUpBackground onCloseClick"));
+		}
+
+		/// <summary>A new game against a random opponent (a life is spent), then Back to the games list.</summary>
+		static void SpendALife(World world, Action<WheelScene> atTheWheel = null) {
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			WheelScene wheel = world.WaitFor<WheelScene>();
+			world.Run(1);
+			if (atTheWheel != null) {
+				atTheWheel(wheel);
+			}
+			Host.Commands.Execute("back");
+			Assert.True(world.RunUntil(() => world.Open<WheelScene>() == null));
+			world.Run(1);
+		}
+
+		/// <summary>From the games list: a new game (not a tutorial one), the wheel, a question box whose time
+		/// runs out; returns the end-of-turn scene once its Continue shows.</summary>
+		static EndLevelScene LostTurn(World world) {
+			lock (world.Server.State) {
+				Me(world).TutorialGames = 4;
+			}
+			world.Click("newGameButton");
+			world.WaitFor<NewGamePopUp>();
+			world.Click("_okButton");
+			world.WaitFor<WheelScene>();
+			world.Click("wheel");
+			world.WaitFor<ChooseCategoryBlackPopUp>();
+			world.Click("playButton");
+			world.WaitFor<BoxScene>();
+			world.Click("boxes[" + world.Server.State.Games.Last().SideOf(Me(world)).Board.IndexOf('q') + "]/buttonBox");
+			world.WaitFor<OpenBoxBlackPopUp>();
+			world.Click("buttonContinue");
+			world.WaitFor<QuestionScene>();
+			EndLevelScene end = world.WaitFor<EndLevelScene>(60);
+			Assert.True(world.RunUntil(() => end.continueButton.gameObject.activeSelf));
+			return end;
+		}
+
+		[Fact]
+		public void J46_LevelUpShowsOnceForANewLevel() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				lock (world.Server.State) {
+					Me(world).Experience = 600;
+				}
+				StartAgain(world);
+				Assert.Equal("2", world.WaitFor<LevelUpPopUp>().playerLevel.levelLabel.text);
+				world.Click("okButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+
+				StartAgain(world);
+				Assert.False(world.RunUntil(() => world.Open<LevelUpPopUp>() != null, 3));
+			}
+		}
+
+		[Fact]
+		public void J47_NewCrownShowsOnceThenTheCrownTab() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				lock (world.Server.State) {
+					Me(world).Rank = 320;
+				}
+				StartAgain(world);
+				world.WaitFor<NewCrownPopUp>();
+				world.Click("okButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				RankPopUp rank = world.WaitFor<RankPopUp>();
+				Assert.True(rank.tabs[(int)RankPopUp.Tab.League].isChecked);
+				Assert.Equal("Bronze crown 1", Label(rank, "currentCrown/title/label"));
+				Assert.True(rank.obtainedCrowns[1].gameObject.activeSelf);
+				Close();
+
+				StartAgain(world);
+				Assert.False(world.RunUntil(() => world.Open<NewCrownPopUp>() != null, 3));
+			}
+		}
+
+		static List<string> Rows(RankList list) {
+			List<string> rows = new List<string>();
+			foreach (Transform t in list.listGrid.transform) {
+				RankList_OneRow row = t.GetComponents<RankList_OneRow>().First();
+				rows.Add(row.labelPlace.text + " " + row.labelName.text + " " + row.playerRank.rankLabel.text);
+			}
+			return rows;
+		}
+
+		[Fact]
+		public void J48_RankTabsShowTheServersLeaderboards() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				Assert.Equal("rankButton is disabled", Host.Commands.Click("rankButton"));
+				lock (world.Server.State) {
+					Me(world).Rank = 320;
+					world.Server.State.FindPlayer("bot1").Rank = 900;
+					world.Server.State.FindPlayer("bot2").Rank = 350;
+				}
+				PauseResume(world);
+				world.Click("rankButton");
+				RankPopUp rank = world.WaitFor<RankPopUp>();
+				Assert.Equal(new[] { "1 Quizbot Max 350", "2 Me 320" }, Rows(rank.leagueList));
+				world.Click("tabs[1]/button");
+				world.Run(0.1f);
+				Assert.Equal(new[] { "1 Me 320", "2 Quizbot Zoe 0" }, Rows(rank.countryList));
+				world.Click("tabs[2]/button");
+				world.Run(0.1f);
+				Assert.Equal(new[] { "1 Quizbot Ada 900", "2 Quizbot Max 350", "3 Me 320", "4 Quizbot Zoe 0" }, Rows(rank.worldList));
+				Assert.False(rank.leagueList.gameObject.activeSelf);
+				Assert.True(rank.worldList.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void J49_HudFollowsTheServersPlayerAndTheLives() {
+			using (World world = new World()) {
+				GamesListScene list = world.StartAsGuest();
+				world.Click("buttonSkip");
+				Assert.Equal(new[] { "50", "3", "Full", "1", "0/500", "0" }, new[] { Label(list, "coinsLabel"), Label(list, "countLabel"),
+					Label(list, "livesButton/timerLabel"), Label(list, "progress/level/levelLabel"), Label(list, "progressLabel"), Label(list, "rankLabel/label") });
+				lock (world.Server.State) {
+					Me(world).Coins = 80;
+					Me(world).Experience = 600;
+					Me(world).Rank = 320;
+					Me(world).Boosters[5] = 7;
+				}
+				PauseResume(world);
+				Assert.Equal(new[] { "80", "2", "100/1000", "320" }, new[] { Label(list, "coinsLabel"), Label(list, "progress/level/levelLabel"),
+					Label(list, "progressLabel"), Label(list, "rankButton/progress/rankLabel/label") });
+				Assert.Equal("", Host.Commands.Click("rankButton"));
+				world.WaitFor<RankPopUp>();
+				Close();
+
+				SpendALife(world, wheel => Assert.Equal("7", Label(wheel, "placesBooster[2]/prefabBoosterButton/quantityLabel")));
+				list = world.Open<GamesListScene>();
+				Assert.Equal("2", Label(list, "countLabel"));
+				Assert.Matches("^(30:00|29:5[0-9])$", Label(list, "livesButton/timerLabel"));
+			}
+		}
+
+		[Fact]
+		public void J49_RequestBadgeCountsAFriendsGift() {
+			using (World world = new World()) {
+				world.Device("friend", "f2", "Bea", "[{\"id\":\"f1\",\"name\":\"Al\"}]");
+				world.Launch();
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("logInButton");
+				world.WaitFor<GamesListScene>();
+				bool? sent = null;
+				RequestsManager.Instance.sendLives(new List<string> { "f1" }, ok => sent = ok);
+				Assert.True(world.RunUntil(() => sent == true));
+
+				world.Device("me", "f1", "Al", "[{\"id\":\"f2\",\"name\":\"Bea\"}]");
+				world.Launch();
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("logInButton");
+				CounterRequests badge = world.WaitFor<GamesListScene>().messagesButton.GetComponents<CounterRequests>().First();
+				Assert.True(world.RunUntil(() => badge.counterParent.gameObject.activeSelf));
+				Assert.Equal("1", badge.counterLabel.text);
+			}
+		}
+
+		[Fact]
+		public void J50_NoFillLeavesTheEndOfTurnBannerPlaceEmpty() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				EndLevelScene end = LostTurn(world);
+				Assert.False(end.banner.isShown);
+				Assert.Equal(0, end.banner.bannerParent.transform.childCount);
+				Assert.Equal(EndLevelScene.Mode.Lose, end.layoutModes.layout);
+				world.Click("continueButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				world.WaitFor<OpponentTurnBlackPopUp>();
+			}
+		}
+
+		[Fact]
+		public void J51_NoVideoLivesPopUpOffersNoneAndNothingHangs() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				SpendALife(world);
+				world.Click("buttonSkip");
+				world.Click("livesButton");
+				Assert.Equal(LivesPopUp.Mode.NotFullNoVideo, world.WaitFor<LivesPopUp>().layoutModes.layout);
+				Close();
+				Assert.True(world.RunUntil(() => world.Open<LivesPopUp>() == null));
+				world.Click("livesButton");
+				world.WaitFor<LivesPopUp>();
+			}
+		}
+
+		[Fact]
+		public void J52_MoreGamesFromTheServersPromoList() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				world.Click("crossPromoButton/button");
+				CrossPromoPopUp promo = world.WaitFor<CrossPromoPopUp>();
+				Assert.Equal(1, promo.itemList.transform.childCount);
+				StringWriter output = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(output);
+				try {
+					world.Click("oneItemPrefab/parent/prefab");
+				} finally {
+					Console.SetOut(console);
+				}
+				Assert.Contains("OpenURL market://details?id=com.example.wordmatch", output.ToString());
+			}
+		}
+
+		[Fact]
+		public void J53_TheTurnPassesThroughThePushCheckToTheList() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				LostTurn(world);
+				world.Click("continueButton");
+				world.WaitFor<SocialLogInPopUp>();
+				world.Click("skipButton");
+				world.WaitFor<OpponentTurnBlackPopUp>();
+				world.Click("continueButton");
+				world.WaitFor<GamesListScene>();
+				Assert.False(world.RunUntil(() => Engine.Roots.Any(r => r.name == "NotificationPopUp"), 3));
+			}
+		}
+
+		[Fact]
+		public void J54_AnalyticsProvidersGetTheGamesEvents() {
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try {
+				using (World world = new World()) {
+					world.StartAsGuest();
+					world.Click("buttonSkip");
+					lock (world.Server.State) {
+						Me(world).Experience = 600;
+					}
+					PauseResume(world);
+					world.Click("saleButton");
+					world.WaitFor<StarterPackPopUp>();
+					world.Click("buyButton");
+					world.WaitFor<PurchasePopUp>();
+					world.Click("continueButton");
+					SpendALife(world);
+				}
+			} finally {
+				Console.SetOut(console);
+			}
+			string log = output.ToString();
+			foreach (string line in new[] {
+				"[Tapjoy] user p1", "[devtodev] initialize", "[Unity Analytics] user p1",
+				"[Facebook] app event Tut - 1Lan-1 Skip", "[Tapjoy] event Tutorial / 1Lan-1 Skip", "[Unity Analytics] Tutorial - 1Lan-1 Skip",
+				"[Facebook] app event fb_mobile_level_achieved {\"fb_level\":\"2\"}", "[Tapjoy] user level 2", "[devtodev] level up 2", "[Unity Analytics] LevelUp",
+				"[Tapjoy] event Payment.Cancel / Promo (starter_pack_6, 0002)", "[Unity Analytics] Payment.Cancel",
+				"[Facebook] app event Game - New-Game", "[Tapjoy] event Game / New-Game", "[Unity Analytics] Game - New-Game" }) {
+				Assert.Contains(line, log);
+			}
+		}
+
+		[Fact]
+		public void J55_MusicAndSoundSwitchesSurviveARestart() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				world.Click("buttonSkip");
+				world.Click("musicButton/button");
+				world.Click("soundButton/button");
+				Assert.False(NGUITools.isSoundOn);
+				StartAgain(world);
+				world.Run(1);
+				Assert.False(SoundManager.isMusicOn);
+				Assert.False(NGUITools.isSoundOn);
+				foreach (SettingsButton button in world.Open<GamesListScene>().GetComponentsInChildren<SettingsButton>()) {
+					Assert.Equal("spriteOff", button.icon.sprite2D.name);
+				}
+				world.Click("buttonSkip");
+				world.Click("soundButton/button");
+				Assert.True(NGUITools.isSoundOn);
+			}
+		}
+
+		[Fact]
+		public void J56_LanguageCountryAndPricesFromTheLocale() {
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try {
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				using (World world = new World()) {
+					world.StartAsGuest();
+					world.Click("buttonSkip");
+					Assert.Equal(new[] { "de", "de", "de" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+					world.Click("saleButton");
+					Assert.Equal("only: $5,99", Label(world.WaitFor<StarterPackPopUp>(), "labelPrice/label"));
+
+					CultureInfo.CurrentCulture = new CultureInfo("it-CH");
+					world.Device("device2");
+					world.StartAsGuest();
+					Assert.Equal(new[] { "en", "en", "ch" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+				}
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
+		public void J57_PrefsAndSecuredValuesSurviveARestart() {
+			using (World world = new World()) {
+				world.StartAsGuest();
+				PaymentsManager.PaymentResult payment = new PaymentsManager.PaymentResult { paymentId = "pay-7", transactionId = "tr-7" };
+				SecuredKeyValue.write("last", payment);
+				SecuredKeyValue.writeArray("all", new List<PaymentsManager.PaymentResult> { payment, payment }, "other");
+				StartAgain(world);
+
+				Assert.Equal("tr-7", SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null).transactionId);
+				Assert.Null(SecuredKeyValue.read<PaymentsManager.PaymentResult>("last", null, "other"));
+				Assert.Equal(new[] { "pay-7", "pay-7" }, SecuredKeyValue.readArray<PaymentsManager.PaymentResult>("all", "other").Select(p => p.paymentId));
+				string stored = File.ReadAllText(Path.Combine(Application.persistentDataPath, "prefs.json"));
+				Assert.DoesNotContain("pay-7", stored);
+				Assert.DoesNotContain("\"last\"", stored);
+			}
+		}
+	}
+}

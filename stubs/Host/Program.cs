@@ -37,6 +37,8 @@ namespace Host {
 					}
 					Console.WriteLine("> " + command);
 					if (command == "quit") {
+						// Unity writes PlayerPrefs to disk when the application quits.
+						PlayerPrefs.Save();
 						return;
 					}
 					if (command.StartsWith("wait")) {

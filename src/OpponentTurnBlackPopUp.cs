@@ -82,7 +82,7 @@ public class OpponentTurnBlackPopUp : PopUp
 
     void initContinueArrow()
     {
-        tutorialArrow.gameObject.SetActive(false);
+        tutorialArrow.gameObject.SetActive(true);
     }
 	
 	void Start ()

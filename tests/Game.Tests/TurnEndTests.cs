@@ -192,8 +192,11 @@ namespace Game.Tests {
 			world.Click("tutorialNewGame/buttonSkip");
 		}
 
-		/// <summary>Bob starts a game with his friend Ann and passes the turn to her with a wrong answer.</summary>
-		static ServerGame StartWithAnn(World world, bool askedToShare) {
+		/// <summary>Bob starts a game with his friend Ann and passes her the turn with a wrong answer;
+		/// then Ann opens it from her list.</summary>
+		static ServerGame AnnOpensBobsGame(World world) {
+			SignIn(world, "ann", "fb1", "Ann");
+			SignIn(world, "bob", "fb2", "Bob", AnnAsFriend);
 			world.Click("newGameButton");
 			world.WaitFor<NewGamePopUp>();
 			world.Click("_opponentsGroup/checkboxes[0]/button");
@@ -201,33 +204,50 @@ namespace Game.Tests {
 			world.WaitFor<ChooseOpponentPopUp>();
 			world.Click("oneItemPrefab/button");
 			world.WaitFor<WheelScene>();
-			ServerGame game = world.Server.State.Games.Last();
+			ServerGame game = world.Server.State.Games.Single();
 			Spin(world);
 			OpenBox(world, game, 'q');
 			Answer(world, game, false);
 			Continue(world);
-			if (askedToShare) {
-				world.WaitFor<MessagePopUp>();
-				world.Click("noButton");
-			}
+			world.WaitFor<MessagePopUp>();
+			world.Click("noButton");
 			world.WaitFor<OpponentTurnBlackPopUp>();
 			world.Click("continueButton");
 			world.WaitFor<GamesListScene>();
+
+			SignIn(world, "ann", "fb1", "Ann");
+			world.Click("gamesMyTurn/listGrid/oneItemPrefab");
+			world.WaitFor<WheelScene>();
+			MessagePopUp confirm = world.WaitFor<MessagePopUp>();
+			Assert.Equal("ConfirmGamePopUp", confirm.name);
+			Assert.Contains("\"" + game.Sides[0].Player.Name + " has started the game with you. Would you like to play with this opponent?\"", world.Screen());
+			Assert.False(MySide(world, game).Confirmed);
 			return game;
 		}
 
 		[Fact]
-		public void J24_InviteeAcceptsOneGameAndDeclinesAnother() {
+		public void J24_InviteeAcceptsAGameAFriendStarted() {
 			using (World world = new World()) {
-				SignIn(world, "ann", "fb1", "Ann");
-				SignIn(world, "bob", "fb2", "Bob", AnnAsFriend);
-				ServerGame first = StartWithAnn(world, true);
+				ServerGame game = AnnOpensBobsGame(world);
+				WheelScene wheel = world.Open<WheelScene>();
+				world.Click("yesButton");
+				Assert.True(world.RunUntil(() => world.Open<WheelScene>() != wheel && world.Open<WheelScene>() != null));
+				Assert.True(MySide(world, game).Confirmed);
 				world.Run(1);
-				SignIn(world, "bob", "fb2", "Bob", AnnAsFriend);
-				ServerGame second = StartWithAnn(world, false);
-				SignIn(world, "ann", "fb1", "Ann");
-				world.Run(1);
-				System.Console.WriteLine("ANN " + world.Screen());
+				Assert.Null(world.Open<MessagePopUp>());
+			}
+		}
+
+		[Fact]
+		public void J24_InviteeDeclinesAGameAFriendStarted() {
+			using (World world = new World()) {
+				ServerGame game = AnnOpensBobsGame(world);
+				world.Click("noButton");
+				EndedGameScene ended = world.WaitFor<EndedGameScene>();
+				Assert.Equal("You have not confirmed the game", ended.descriptionLabel.text);
+				Assert.True(game.Finished);
+				Assert.False(MySide(world, game).Confirmed);
+				Assert.DoesNotContain(game.Sides, side => side.Winner);
 			}
 		}
 

@@ -9,6 +9,14 @@ namespace Game.Tests {
 	public class TurnEndTests {
 		const string AnnAsFriend = "[{\"id\":\"fb1\",\"name\":\"Ann\"}]";
 
+		/// <summary>Plays in a fresh world and checks that no game callback threw.</summary>
+		static void Play(System.Action<World> test) {
+			using (World world = new World()) {
+				test(world);
+				Assert.Empty(UnityEngine.Engine.Errors);
+			}
+		}
+
 		/// <summary>A guest starts a game against the built-in opponent (past the guided games unless guided is the number of games before).</summary>
 		static ServerGame NewGame(World world, int guided = GameServer.Rules.TutorialGameCount) {
 			world.StartAsGuest();
@@ -97,7 +105,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J22_TurnEndReachesServerShowsRightAnswerAndExperienceAndContinueLeadsOn() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
 				OpenBox(world, game, 'q');
@@ -112,12 +120,12 @@ namespace Game.Tests {
 				SkipShare(world);
 				Assert.True(world.RunUntil(() => world.Open<EndLevelScene>() == null && world.Open<WheelScene>() != null));
 				Assert.Null(world.Open<OpponentTurnBlackPopUp>());
-			}
+			});
 		}
 
 		[Fact]
 		public void J22_UnreachableServerShowsRetryAndRetrySendsTheTurn() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
 				OpenBox(world, game, 'q');
@@ -142,12 +150,12 @@ namespace Game.Tests {
 				} finally {
 					again.Stop();
 				}
-			}
+			});
 		}
 
 		[Fact]
 		public void J23_WrongAnswerPassesTheTurnThenTheListAndTheOpponentPlays() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
 				OpenBox(world, game, 'q');
@@ -161,12 +169,12 @@ namespace Game.Tests {
 				world.WaitFor<GamesListScene>();
 				Assert.True(world.RunUntil(() => game.Mover == MySide(world, game)));
 				Assert.Equal(1, game.Other(MySide(world, game)).Turns);
-			}
+			});
 		}
 
 		[Fact]
 		public void J23_ThirdRightBoxInARowPassesTheTurnAsForced() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				lock (world.Server.State) {
 					game.Successes = GameServer.Rules.SuccessesPerTurn - 1;
@@ -177,7 +185,7 @@ namespace Game.Tests {
 				Continue(world);
 				SkipShare(world);
 				Assert.Equal("The turn goes to the opponent because you answered correctly a lot of questions one after another.", world.WaitFor<OpponentTurnBlackPopUp>().descriptionLabel.text);
-			}
+			});
 		}
 
 		/// <summary>Signs in with Facebook on the device and skips the "click New Game" tutorial.</summary>
@@ -227,7 +235,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J24_InviteeAcceptsAGameAFriendStarted() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = AnnOpensBobsGame(world);
 				WheelScene wheel = world.Open<WheelScene>();
 				world.Click("yesButton");
@@ -235,12 +243,12 @@ namespace Game.Tests {
 				Assert.True(MySide(world, game).Confirmed);
 				world.Run(1);
 				Assert.Null(world.Open<MessagePopUp>());
-			}
+			});
 		}
 
 		[Fact]
 		public void J24_InviteeDeclinesAGameAFriendStarted() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = AnnOpensBobsGame(world);
 				world.Click("noButton");
 				EndedGameScene ended = world.WaitFor<EndedGameScene>();
@@ -248,12 +256,12 @@ namespace Game.Tests {
 				Assert.True(game.Finished);
 				Assert.False(MySide(world, game).Confirmed);
 				Assert.DoesNotContain(game.Sides, side => side.Winner);
-			}
+			});
 		}
 
 		[Fact]
 		public void J25_CapitulateNoLeavesTheGameYesEndsItLost() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				world.Run(1);
 				world.Click("capitulateButton");
@@ -268,12 +276,12 @@ namespace Game.Tests {
 				Assert.True(game.Finished);
 				Assert.True(game.Other(MySide(world, game)).Winner);
 				Assert.Equal(1, Me(world).GamesLost);
-			}
+			});
 		}
 
 		[Fact]
 		public void J26_WonGameShowsTitlePlayersAndScoresAndBackLeadsToTheList() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world);
 				lock (world.Server.State) {
 					MySide(world, game).Crowns.AddRange(new[] { 1, 2, 3, 4, 5 });
@@ -293,12 +301,12 @@ namespace Game.Tests {
 				world.Run(1);
 				world.Click("buttonBack");
 				Assert.True(world.RunUntil(() => world.Open<EndedGameScene>() == null && world.Open<GamesListScene>() != null));
-			}
+			});
 		}
 
 		[Fact]
 		public void J27_FirstGuidedGameOverlaysShowTheirTextsAndEndOnSkipOrContinue() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world, 0);
 				Assert.Equal("Let's spin the wheel!", Overlay(world, "tutorialWheelSpin"));
 				EndOverlay(world, "tutorialWheelSpin", "buttonSkip");
@@ -338,12 +346,12 @@ namespace Game.Tests {
 				Assert.Equal("You will be receiving experience and stars when you win each game. You need more stars to become the top player.", Overlay(world, "tutorialWinGame"));
 				EndOverlay(world, "tutorialWinGame", "buttonContinue");
 				Assert.True(world.Open<EndedGameScene>().tutorialArrows.gameObject.activeSelf);
-			}
+			});
 		}
 
 		[Fact]
 		public void J27_SecondGuidedGameBoosterOverlaysEndOnTheBoosterOrContinue() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world, 1);
 				Spin(world);
 				Assert.Equal("I have a surprise for you. This x-ray will help you to see the content of all boxes.", Overlay(world, "tutorialBoosterXRay"));
@@ -358,12 +366,12 @@ namespace Game.Tests {
 				world.WaitFor<QuestionScene>();
 				Assert.Equal("This Booster helps to eliminate 2 wrong answers. Let's try!", Overlay(world, "tutorialBoosterBomb"));
 				EndOverlay(world, "tutorialBoosterBomb", "buttonContinue");
-			}
+			});
 		}
 
 		[Fact]
 		public void J27_ThirdGuidedGameOpponentTurnShowsTheContinueArrow() {
-			using (World world = new World()) {
+			Play(world => {
 				ServerGame game = NewGame(world, 2);
 				Spin(world);
 				OpenBox(world, game, 'q');
@@ -371,7 +379,7 @@ namespace Game.Tests {
 				Continue(world);
 				SkipShare(world);
 				Assert.True(world.WaitFor<OpponentTurnBlackPopUp>().tutorialArrow.gameObject.activeSelf);
-			}
+			});
 		}
 	}
 }

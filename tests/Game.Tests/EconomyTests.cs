@@ -8,13 +8,9 @@ namespace Game.Tests {
 	public class EconomyTests {
 		const long DayMs = 24L * 3600 * 1000;
 
-		static GameServer.Player Me(World world) {
-			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
-		}
-
 		/// <summary>Stops the game, arranges the server's player (and the device's storage), starts again.</summary>
 		static GameServer.Player Again(World world, Action<GameServer.Player> arrange) {
-			GameServer.Player me = Me(world);
+			GameServer.Player me = world.Me;
 			Engine.Pause(true);
 			world.Restart();
 			arrange(me);
@@ -22,21 +18,15 @@ namespace Game.Tests {
 			return me;
 		}
 
-		/// <summary>Waits for the tutorial overlay of the top-most screen and skips it.</summary>
-		static void SkipTutorial(World world) {
-			Assert.True(world.RunUntil(() => Host.Commands.TopMost().GetComponentsInChildren<Tutorial>().Length > 0));
-			world.Click("buttonSkip");
-		}
-
 		/// <summary>A first start, then a new game against a random opponent up to its wheel.</summary>
 		static void Wheel(World world) {
 			world.StartAsGuest();
-			SkipTutorial(world);
+			world.SkipTutorial();
 			world.Click("newGameButton");
 			world.WaitFor<NewGamePopUp>();
 			world.Click("_okButton");
 			world.WaitFor<WheelScene>();
-			SkipTutorial(world);
+			world.SkipTutorial();
 		}
 
 		/// <summary>The server's day number for this device (ApiBonus sends the device's UTC offset).</summary>
@@ -78,7 +68,7 @@ namespace Game.Tests {
 				world.Click("rows[0]/priceButton");
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("+1 King Boxes", world.Screen());
-				Assert.Equal(36, Me(world).Coins);
+				Assert.Equal(36, world.Me.Coins);
 				Assert.Contains("quantityLabel \"2\"", world.Screen());
 				world.Click("continueButton");
 
@@ -86,7 +76,7 @@ namespace Game.Tests {
 				world.WaitFor<BuyBoosterPopUp>();
 				world.Click("rows[3]/priceButton");
 				world.WaitFor<CoinsPopUp>();
-				Assert.Equal(36, Me(world).Coins);
+				Assert.Equal(36, world.Me.Coins);
 			}
 		}
 
@@ -95,14 +85,14 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				Wheel(world);
 				lock (world.Server.State) {
-					Me(world).Coins = 5;
+					world.Me.Coins = 5;
 				}
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
 				world.WaitFor<BuyBoosterPopUp>();
 				world.Click("rows[0]/priceButton");
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("Purchase failed!", world.Screen());
-				Assert.Equal(1, Me(world).Boosters[4]);
+				Assert.Equal(1, world.Me.Boosters[4]);
 				world.Click("continueButton");
 				world.WaitFor<BuyBoosterPopUp>();
 			}
@@ -112,17 +102,17 @@ namespace Game.Tests {
 		public void J32_StarterPackInFirstDaysAndBuyingFailsUnpaid() {
 			using (World world = new World()) {
 				world.StartAsGuest();
-				SkipTutorial(world);
+				world.SkipTutorial();
 				Assert.Contains("Starter Pack", world.Screen());
 				world.Click("saleButton");
 				world.WaitFor<StarterPackPopUp>();
 				world.Click("buyButton");
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("Purchase failed!", world.Screen());
-				Assert.Equal(50, Me(world).Coins);
+				Assert.Equal(50, world.Me.Coins);
 
 				Again(world, p => p.CreatedMs -= 3 * DayMs + 60000);
-				SkipTutorial(world);
+				world.SkipTutorial();
 				Assert.Null(Host.Commands.Find("saleButton"));
 			}
 		}
@@ -176,7 +166,7 @@ namespace Game.Tests {
 				Wheel(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
 				Again(world, p => Lives(1, -1));
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				Assert.Contains("countLabel \"2\"", world.Screen());
 				Assert.Contains("timerLabel \"29:", world.Screen());
@@ -192,7 +182,7 @@ namespace Game.Tests {
 					p.UnlimitedLivesStartMs = GameServer.Rules.NowMs();
 					p.UnlimitedLivesMs = 3600 * 1000L;
 				});
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				Assert.Contains("countLabel \"∞\"", world.Screen());
 				Assert.Contains("popUpTitle \"Lives\"", world.Screen());
@@ -207,14 +197,14 @@ namespace Game.Tests {
 					Lives(1, 600);
 					p.Coins = 13;
 				});
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				world.Click("refillButtons[0]");
 				Assert.True(world.RunUntil(() => LifeManager.Instance.lifeQuantity == 3));
 				Assert.Equal(4, me.Coins);
 
 				Again(world, p => Lives(2, 600));
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				world.Click("refillButtons[0]");
 				world.WaitFor<CoinsPopUp>();
@@ -227,7 +217,7 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => Lives(1, 600));
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				Assert.Contains("refillButtons[0]", world.Screen());
 				Assert.DoesNotContain("rewardButtons", world.Screen());
@@ -245,7 +235,7 @@ namespace Game.Tests {
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("+10 coins", world.Screen());
 				world.Click("continueButton");
-				SkipTutorial(world);
+				world.SkipTutorial();
 				Assert.Equal(60, me.Coins);
 			}
 		}
@@ -314,13 +304,13 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => Lives(0, -2000));
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				Assert.Contains("countLabel \"2\"", world.Screen());
 				Assert.Contains("timerLabel \"26:", world.Screen());
 
 				Again(world, p => Lives(2, 1));
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				System.Threading.Thread.Sleep(2100);
 				world.Run(1.1f);
@@ -332,7 +322,7 @@ namespace Game.Tests {
 					p.UnlimitedLivesStartMs = GameServer.Rules.NowMs() - 2 * 3600 * 1000L;
 					p.UnlimitedLivesMs = 3600 * 1000L;
 				});
-				SkipTutorial(world);
+				world.SkipTutorial();
 				OpenLives(world);
 				Assert.Contains("countLabel \"3\"", world.Screen());
 				Assert.Contains("timerLabel \"Full\"", world.Screen());

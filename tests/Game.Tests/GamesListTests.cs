@@ -13,13 +13,8 @@ namespace Game.Tests {
 		/// <summary>Signs in as a guest and skips the "click New Game" tutorial; returns the server's player.</summary>
 		static ServerPlayer Guest(World world) {
 			world.StartAsGuest();
-			SkipTutorial(world);
-			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
-		}
-
-		static void SkipTutorial(World world) {
-			world.RunUntil(() => Host.Commands.Find("tutorialNewGame/buttonSkip") != null);
-			world.Click("tutorialNewGame/buttonSkip");
+			world.SkipTutorial();
+			return world.Me;
 		}
 
 		/// <summary>The Back key once the open scene has faded in; skips the tutorial the list shows again.</summary>
@@ -27,7 +22,7 @@ namespace Game.Tests {
 			world.Run(1);
 			Host.Commands.Execute("back");
 			world.RunUntil(() => world.Open<GamesListScene>() != null && Host.Commands.OpenRoots().Count == 1);
-			SkipTutorial(world);
+			world.SkipTutorial();
 		}
 
 		/// <summary>Server state: a game of the player's against the opponent (null: a new real player).</summary>
@@ -226,7 +221,7 @@ namespace Game.Tests {
 				world.WaitFor<SocialLogInPopUp>();
 				world.Click("logInButton");
 				world.WaitFor<GamesListScene>();
-				SkipTutorial(world);
+				world.SkipTutorial();
 				ServerPlayer friend = world.Server.State.FindBySocial("fb2");
 
 				NewGame(world, "_opponentsGroup/checkboxes[0]/button");

@@ -9,10 +9,6 @@ using Xunit;
 
 namespace Game.Tests {
 	public class ProgressTests {
-		static GameServer.Player Me(World world) {
-			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
-		}
-
 		/// <summary>The app goes to the background (KeyValue saves on pause), the process ends and the player starts it again.</summary>
 		static void StartAgain(World world) {
 			Host.Commands.Execute("pause");
@@ -68,7 +64,7 @@ namespace Game.Tests {
 		/// runs out; returns the end-of-turn scene once its Continue shows.</summary>
 		static EndLevelScene LostTurn(World world) {
 			lock (world.Server.State) {
-				Me(world).TutorialGames = 4;
+				world.Me.TutorialGames = 4;
 			}
 			world.Click("newGameButton");
 			world.WaitFor<NewGamePopUp>();
@@ -78,7 +74,7 @@ namespace Game.Tests {
 			world.WaitFor<ChooseCategoryBlackPopUp>();
 			world.Click("playButton");
 			world.WaitFor<BoxScene>();
-			world.Click("boxes[" + world.Server.State.Games.Last().SideOf(Me(world)).Board.IndexOf('q') + "]/buttonBox");
+			world.Click("boxes[" + world.Server.State.Games.Last().SideOf(world.Me).Board.IndexOf('q') + "]/buttonBox");
 			world.WaitFor<OpenBoxBlackPopUp>();
 			world.Click("buttonContinue");
 			world.WaitFor<QuestionScene>();
@@ -92,7 +88,7 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				lock (world.Server.State) {
-					Me(world).Experience = 600;
+					world.Me.Experience = 600;
 				}
 				StartAgain(world);
 				Assert.Equal("2", world.WaitFor<LevelUpPopUp>().playerLevel.levelLabel.text);
@@ -110,7 +106,7 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				lock (world.Server.State) {
-					Me(world).Rank = 320;
+					world.Me.Rank = 320;
 				}
 				StartAgain(world);
 				world.WaitFor<NewCrownPopUp>();
@@ -144,7 +140,7 @@ namespace Game.Tests {
 				world.Click("buttonSkip");
 				Assert.Equal("rankButton is disabled", Host.Commands.Click("rankButton"));
 				lock (world.Server.State) {
-					Me(world).Rank = 320;
+					world.Me.Rank = 320;
 					world.Server.State.FindPlayer("bot1").Rank = 900;
 					world.Server.State.FindPlayer("bot2").Rank = 350;
 				}
@@ -171,10 +167,10 @@ namespace Game.Tests {
 				Assert.Equal(new[] { "50", "3", "Full", "1", "0/500", "0" }, new[] { Label(list, "coinsLabel"), Label(list, "countLabel"),
 					Label(list, "livesButton/timerLabel"), Label(list, "progress/level/levelLabel"), Label(list, "progressLabel"), Label(list, "rankLabel/label") });
 				lock (world.Server.State) {
-					Me(world).Coins = 80;
-					Me(world).Experience = 600;
-					Me(world).Rank = 320;
-					Me(world).Boosters[5] = 7;
+					world.Me.Coins = 80;
+					world.Me.Experience = 600;
+					world.Me.Rank = 320;
+					world.Me.Boosters[5] = 7;
 				}
 				PauseResume(world);
 				Assert.Equal(new[] { "80", "2", "100/1000", "320" }, new[] { Label(list, "coinsLabel"), Label(list, "progress/level/levelLabel"),
@@ -290,7 +286,7 @@ namespace Game.Tests {
 					world.StartAsGuest();
 					world.Click("buttonSkip");
 					lock (world.Server.State) {
-						Me(world).Experience = 600;
+						world.Me.Experience = 600;
 					}
 					PauseResume(world);
 					world.Click("saleButton");
@@ -343,14 +339,14 @@ namespace Game.Tests {
 				using (World world = new World()) {
 					world.StartAsGuest();
 					world.Click("buttonSkip");
-					Assert.Equal(new[] { "de", "de", "de" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+					Assert.Equal(new[] { "de", "de", "de" }, new[] { Localization.language, world.Me.Lang, world.Me.Country });
 					world.Click("saleButton");
 					Assert.Equal("only: $5,99", Label(world.WaitFor<StarterPackPopUp>(), "labelPrice/label"));
 
 					CultureInfo.CurrentCulture = new CultureInfo("it-CH");
 					world.Device("device2");
 					world.StartAsGuest();
-					Assert.Equal(new[] { "en", "en", "ch" }, new[] { Localization.language, Me(world).Lang, Me(world).Country });
+					Assert.Equal(new[] { "en", "en", "ch" }, new[] { Localization.language, world.Me.Lang, world.Me.Country });
 				}
 			} finally {
 				CultureInfo.CurrentCulture = culture;

@@ -21,7 +21,7 @@ namespace Game.Tests {
 		static ServerGame NewGame(World world, int guided = GameServer.Rules.TutorialGameCount) {
 			world.StartAsGuest();
 			lock (world.Server.State) {
-				Me(world).TutorialGames = guided;
+				world.Me.TutorialGames = guided;
 			}
 			world.Click("newGameButton");
 			world.WaitFor<NewGamePopUp>();
@@ -30,12 +30,8 @@ namespace Game.Tests {
 			return world.Server.State.Games.Last();
 		}
 
-		static ServerPlayer Me(World world) {
-			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
-		}
-
 		static GameServer.GameSide MySide(World world, ServerGame game) {
-			return game.SideOf(Me(world));
+			return game.SideOf(world.Me);
 		}
 
 		/// <summary>Spins the wheel and plays its category.</summary>
@@ -113,7 +109,7 @@ namespace Game.Tests {
 				EndLevelScene end = world.WaitFor<EndLevelScene>();
 				Assert.True(world.RunUntil(() => end.continueButton.gameObject.activeSelf));
 				Assert.Equal(1, MySide(world, game).Turns);
-				Assert.Equal(1, Me(world).Stats.Sum(s => s.Right));
+				Assert.Equal(1, world.Me.Stats.Sum(s => s.Right));
 				Assert.Equal(right, end.answerCenter._answerLabel.text);
 				Assert.Equal("+" + GameServer.Rules.XpRight, end.experienceProgress.animationLabel.text);
 				Continue(world);
@@ -275,7 +271,7 @@ namespace Game.Tests {
 				Assert.Equal("You lose!", world.WaitFor<EndedGameScene>().titleLabel.text);
 				Assert.True(game.Finished);
 				Assert.True(game.Other(MySide(world, game)).Winner);
-				Assert.Equal(1, Me(world).GamesLost);
+				Assert.Equal(1, world.Me.GamesLost);
 			});
 		}
 

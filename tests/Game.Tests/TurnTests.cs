@@ -20,9 +20,9 @@ namespace Game.Tests {
 		static ChooseCategoryBlackPopUp Spin(World world, Action<GameServer.Player> arrange = null) {
 			world.StartAsGuest();
 			lock (world.Server.State) {
-				Me(world).TutorialGames = GameServer.Rules.TutorialGameCount;
+				world.Me.TutorialGames = GameServer.Rules.TutorialGameCount;
 				if (arrange != null) {
-					arrange(Me(world));
+					arrange(world.Me);
 				}
 			}
 			world.Restart();
@@ -45,10 +45,6 @@ namespace Game.Tests {
 			NewWheel(world, "changeQuestionButton");
 			world.Click("wheel");
 			Next(world, old);
-		}
-
-		static GameServer.Player Me(World world) {
-			return world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
 		}
 
 		static GameServer.Game Game(World world) {
@@ -119,8 +115,8 @@ namespace Game.Tests {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
 				NewWheel(world, "changeQuestionButton");
-				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, Me(world).Coins);
-				Assert.Equal(Me(world).Coins, Api.Instance.currentPlayer.coins);
+				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, world.Me.Coins);
+				Assert.Equal(world.Me.Coins, Api.Instance.currentPlayer.coins);
 				Assert.NotEqual(wheel, Game(world).Sides[0].Move.Wheel);
 			});
 		}
@@ -133,7 +129,7 @@ namespace Game.Tests {
 				world.WaitFor<CoinsPopUp>();
 				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
 				Assert.True(world.RunUntil(() => world.Open<CoinsPopUp>() == null && world.Open<ChooseCategoryBlackPopUp>() != null));
-				Assert.Equal(4, Me(world).Coins);
+				Assert.Equal(4, world.Me.Coins);
 			});
 		}
 
@@ -143,7 +139,7 @@ namespace Game.Tests {
 				ChooseCategoryBlackPopUp popup = Spin(world);
 				Assert.False(popup.changeQuestionButtonVideo.gameObject.activeInHierarchy);
 				NewWheel(world, "changeQuestionButtonCoins");
-				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, Me(world).Coins);
+				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, world.Me.Coins);
 			});
 		}
 
@@ -171,7 +167,7 @@ namespace Game.Tests {
 				world.Run(4);
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
 				world.Run(0.5f);
-				Assert.Equal(new[] { 1, 1, 1, 1, 0, 0 }, Me(world).Boosters);
+				Assert.Equal(new[] { 1, 1, 1, 1, 0, 0 }, world.Me.Boosters);
 				string screen = world.Screen();
 				Assert.Equal(2, screen.Split("quantityLabel \"0\"").Length - 1);
 				Assert.Equal(2, screen.Split("button [button, disabled]").Length - 1);
@@ -205,7 +201,7 @@ namespace Game.Tests {
 				Answer(world, null, 'r');
 				TurnSent(world);
 				Assert.Equal(1, Game(world).Successes);
-				Assert.Equal(1, Me(world).Stats[wheel].Right);
+				Assert.Equal(1, world.Me.Stats[wheel].Right);
 			});
 		}
 
@@ -230,8 +226,8 @@ namespace Game.Tests {
 				TurnSent(world);
 				Assert.Equal(success ? 1 : 0, Game(world).Successes);
 				Assert.Equal(success ? 0 : 1, Game(world).Passes);
-				Assert.Equal(answers.Count(a => a == 'r'), Me(world).Stats[wheel].Right);
-				Assert.Equal(answers.Count(a => a != 'r'), Me(world).Stats[wheel].Wrong);
+				Assert.Equal(answers.Count(a => a == 'r'), world.Me.Stats[wheel].Right);
+				Assert.Equal(answers.Count(a => a != 'r'), world.Me.Stats[wheel].Wrong);
 			});
 		}
 
@@ -262,7 +258,7 @@ namespace Game.Tests {
 				Answer(world, first, 'r');
 				TurnSent(world);
 				Assert.Equal(1, Game(world).Successes);
-				Assert.True(world.RunUntil(() => Me(world).Boosters.Take(4).Sum() == 0));
+				Assert.True(world.RunUntil(() => world.Me.Boosters.Take(4).Sum() == 0));
 			});
 		}
 

@@ -125,6 +125,17 @@ namespace Game.Tests {
 			return WaitFor<GamesListScene>();
 		}
 
+		/// <summary>The server's record of the signed-in player.</summary>
+		public GameServer.Player Me {
+			get { return Server.State.FindPlayer(Api.Instance.currentPlayer.playerId); }
+		}
+
+		/// <summary>Waits for the tutorial overlay of the top-most screen and skips it.</summary>
+		public void SkipTutorial() {
+			Assert.True(RunUntil(() => Host.Commands.TopMost().GetComponentsInChildren<Tutorial>().Length > 0), Screen());
+			Click("buttonSkip");
+		}
+
 		public bool RunUntil(Func<bool> condition, float seconds = 30f) {
 			return Engine.RunUntil(condition, seconds);
 		}

@@ -456,11 +456,6 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Whether scenes.txt names the scene (Unity's build settings).</summary>
-		public static bool HasScene(string name) {
-			return Scenes.ContainsKey(name);
-		}
-
 		static void LoadSceneNow(string name) {
 			string[] def;
 			if (!Scenes.TryGetValue(name, out def)) {
@@ -624,17 +619,11 @@ namespace UnityEngine {
 		}
 
 		static object MakeList(Type listType, Type et, int count, string name, GameObject owner, int depth) {
-			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
+			List<object> items = new List<object>();
 			for (int i = 0; i < count; i++) {
-				object item = et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth);
-				items.Add(item);
+				items.Add(et == typeof(Color) ? (object)Color.white : Make(et, name + "[" + i + "]", owner, depth));
 			}
-			if (!listType.IsArray) {
-				return items;
-			}
-			Array array = Array.CreateInstance(et, count);
-			items.CopyTo(array, 0);
-			return array;
+			return MakeList(listType, et, items);
 		}
 
 		/// <summary>Sets a scenes.txt value: a number, bool, string or enum, or the length of a list;

@@ -89,7 +89,7 @@ public partial class Handlers {
 		if (!Rules.InAppProducts.ContainsKey(productId)) {
 			return Reply.Fail();
 		}
-		Payment payment = _state.CreatePayment(me, productId);
+		Payment payment = _state.CreatePayment();
 		JsonObject o = new JsonObject();
 		o["paymentId"] = payment.PaymentId;
 		o["shortPaymentId"] = payment.ShortId;

@@ -9,7 +9,6 @@ namespace GameServer;
 
 public class Question {
 	public string Id;
-	public int Category;
 	public string Text;
 	public string[] Answers;
 
@@ -49,7 +48,6 @@ public class QuestionBank {
 					}
 					Question q = new Question();
 					q.Id = (string)item["id"];
-					q.Category = category;
 					q.Text = (string)item["q"];
 					q.Answers = new string[4];
 					for (int i = 0; i < 4; i++) {

@@ -138,14 +138,11 @@ public class Game {
 public class Payment {
 	public string PaymentId;
 	public string ShortId;
-	public string PlayerId;
-	public string ProductId;
 }
 
 public class State {
 	public readonly List<Player> Players = new List<Player>();
 	public readonly List<Game> Games = new List<Game>();
-	public readonly List<Payment> Payments = new List<Payment>();
 	/// <summary>Session token to player id.</summary>
 	public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
 	public readonly QuestionBank Questions;
@@ -195,22 +192,12 @@ public class State {
 		return "g" + _nextGame;
 	}
 
-	public Payment CreatePayment(Player player, string productId) {
+	public Payment CreatePayment() {
 		_nextPayment++;
 		Payment payment = new Payment();
 		payment.PaymentId = NewToken();
 		payment.ShortId = _nextPayment.ToString();
-		payment.PlayerId = player.Id;
-		payment.ProductId = productId;
-		Payments.Add(payment);
 		return payment;
-	}
-
-	/// <summary>Gives the player a pending payment for an in-app product, as a paid purchase would; returns its payment id.</summary>
-	public string AddPendingPayment(Player player, string productId) {
-		Payment payment = CreatePayment(player, productId);
-		player.PendingPayments.Add(new PendingPayment { ProductId = productId, PaymentId = payment.PaymentId });
-		return payment.PaymentId;
 	}
 
 	public Player FindPlayer(string id) {

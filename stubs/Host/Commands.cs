@@ -9,9 +9,6 @@ using UnityEngine;
 
 namespace Host {
 	public static class Commands {
-		/// <summary>Unity's "Ignore Raycast" layer: clicks pass through objects on it.</summary>
-		public const int IgnoreRaycastLayer = 2;
-
 		const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		/// <summary>Runs one command other than wait and quit; returns what to print.</summary>
@@ -121,7 +118,7 @@ namespace Host {
 
 		/// <summary>Why a click on the object would not reach it, or null.</summary>
 		static string Refusal(GameObject go) {
-			if (go.layer == IgnoreRaycastLayer) {
+			if (go.layer == BlockGUI.IgnoreRaycastLayer) {
 				return "blocked";
 			}
 			foreach (UIButton button in go.GetComponents<UIButton>()) {

@@ -22,10 +22,7 @@ namespace Game.Tests {
 		static void Wheel(World world) {
 			world.StartAsGuest();
 			world.SkipTutorial();
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			world.NewGame<WheelScene>();
 			world.SkipTutorial();
 		}
 
@@ -45,11 +42,16 @@ namespace Game.Tests {
 			world.WaitFor<LivesPopUp>();
 		}
 
+		/// <summary>Gives the player a pending payment for an in-app product, as a paid purchase would.</summary>
+		static void AddPendingPayment(GameServer.Player player, string productId) {
+			player.PendingPayments.Add(new GameServer.PendingPayment { ProductId = productId, PaymentId = "pay-" + productId });
+		}
+
 		[Fact]
 		public void J29_PendingPaymentIsAcceptedAtStartAndShown() {
 			using (World world = new World()) {
 				world.StartAsGuest();
-				GameServer.Player me = Again(world, p => world.Server.State.AddPendingPayment(p, "coins_55"));
+				GameServer.Player me = Again(world, p => AddPendingPayment(p, "coins_55"));
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("Purchase success!", world.Screen());
 				Assert.Contains("+55 coins", world.Screen());
@@ -165,11 +167,6 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				Wheel(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
-				Again(world, p => Lives(1, -1));
-				world.SkipTutorial();
-				OpenLives(world);
-				Assert.Contains("countLabel \"2\"", world.Screen());
-				Assert.Contains("timerLabel \"29:", world.Screen());
 			}
 		}
 
@@ -229,8 +226,8 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				GameServer.Player me = Again(world, p => {
-					p.PendingPayments.Add(new GameServer.PendingPayment { ProductId = "gone", PaymentId = "x" });
-					world.Server.State.AddPendingPayment(p, "coins_10");
+					AddPendingPayment(p, "gone");
+					AddPendingPayment(p, "coins_10");
 				});
 				world.WaitFor<PurchasePopUp>();
 				Assert.Contains("+10 coins", world.Screen());

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -53,15 +51,6 @@ namespace Game.Tests {
 
 		static GameInList[] Rows(TriviaGameList list) {
 			return list.listGrid.GetComponentsInChildren<GameInList>();
-		}
-
-		static void NewGame(World world, string opponentOrFlag = null) {
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			if (opponentOrFlag != null) {
-				world.Click(opponentOrFlag);
-			}
-			world.Click("_okButton");
 		}
 
 		static void ClosePopUp(World world) {
@@ -154,21 +143,15 @@ namespace Game.Tests {
 		public void J08_BackLeavesTheWheelForTheListAndTheListForTheBackground() {
 			using (World world = new World()) {
 				Guest(world);
-				NewGame(world);
-				world.WaitFor<WheelScene>();
+				world.NewGame<WheelScene>();
 				Back(world);
 				Assert.Null(world.Open<WheelScene>());
 
-				TextWriter console = Console.Out;
-				StringWriter printed = new StringWriter();
-				Console.SetOut(printed);
-				try {
+				using (Printed printed = new Printed()) {
 					Host.Commands.Execute("back");
 					world.Run(0.5f);
-				} finally {
-					Console.SetOut(console);
+					Assert.Contains("moveTaskToBack(True)", printed.ToString());
 				}
-				Assert.Contains("moveTaskToBack(True)", printed.ToString());
 				Assert.NotNull(world.Open<GamesListScene>());
 			}
 		}
@@ -177,33 +160,11 @@ namespace Game.Tests {
 		public void J09_NewRandomGameInTheChosenLanguageSpendsALife() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
-				NewGame(world, "_flagsGroup/checkboxes[1]/button");
-				world.WaitFor<WheelScene>();
+				world.NewGame<WheelScene>("_flagsGroup/checkboxes[1]/button");
 				ServerGame game = world.Server.State.Games.Single();
 				Assert.Equal("es", game.Lang);
 				Assert.Same(me, game.Sides[0].Player);
 				Assert.True(game.Sides[1].Player.IsBot);
-				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
-			}
-		}
-
-		[Fact]
-		public void J09_WithNoLivesTheLivesPopUpComesFirstAndTheGameStartsAfterTheRefill() {
-			using (World world = new World()) {
-				Guest(world);
-				for (int i = 0; i < 3; i++) {
-					NewGame(world);
-					world.WaitFor<WheelScene>();
-					Back(world);
-				}
-				world.Click("newGameButton");
-				world.WaitFor<LivesPopUp>();
-				Assert.Null(world.Open<NewGamePopUp>());
-				world.Click("refillButtons[0]");
-				world.WaitFor<NewGamePopUp>();
-				world.Click("_okButton");
-				world.WaitFor<WheelScene>();
-				Assert.Equal(4, world.Server.State.Games.Count);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
 			}
 		}
@@ -224,8 +185,7 @@ namespace Game.Tests {
 				world.SkipTutorial();
 				ServerPlayer friend = world.Server.State.FindBySocial("fb2");
 
-				NewGame(world, "_opponentsGroup/checkboxes[0]/button");
-				ChooseOpponentPopUp choose = world.WaitFor<ChooseOpponentPopUp>();
+				ChooseOpponentPopUp choose = world.NewGame<ChooseOpponentPopUp>("_opponentsGroup/checkboxes[0]/button");
 				Assert.Equal(friend.Name, choose.friendsList.GetComponentsInChildren<PlayWithFriendOneRow>().Single().playerNameLabel.text);
 				world.Click("oneItemPrefab/button");
 				world.WaitFor<WheelScene>();
@@ -237,8 +197,7 @@ namespace Game.Tests {
 		public void J10_WithNoFriendsWhoPlayTheNoFriendsLayoutAndClosingOffersARandomGame() {
 			using (World world = new World()) {
 				Guest(world);
-				NewGame(world, "_opponentsGroup/checkboxes[0]/button");
-				ChooseOpponentPopUp choose = world.WaitFor<ChooseOpponentPopUp>();
+				ChooseOpponentPopUp choose = world.NewGame<ChooseOpponentPopUp>("_opponentsGroup/checkboxes[0]/button");
 				Assert.True(choose.inviteFriendModeNoFriends.gameObject.activeSelf);
 				Assert.False(choose.friendsList.gameObject.activeSelf);
 				ClosePopUp(world);

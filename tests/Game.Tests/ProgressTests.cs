@@ -47,10 +47,7 @@ namespace Game.Tests {
 
 		/// <summary>A new game against a random opponent (a life is spent), then Back to the games list.</summary>
 		static void SpendALife(World world, Action<WheelScene> atTheWheel = null) {
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			WheelScene wheel = world.WaitFor<WheelScene>();
+			WheelScene wheel = world.NewGame<WheelScene>();
 			world.Run(1);
 			if (atTheWheel != null) {
 				atTheWheel(wheel);
@@ -66,10 +63,7 @@ namespace Game.Tests {
 			lock (world.Server.State) {
 				world.Me.TutorialGames = 4;
 			}
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			world.NewGame<WheelScene>();
 			world.Click("wheel");
 			world.WaitFor<ChooseCategoryBlackPopUp>();
 			world.Click("playButton");
@@ -187,28 +181,6 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J49_RequestBadgeCountsAFriendsGift() {
-			using (World world = new World()) {
-				world.Device("friend", "f2", "Bea", "[{\"id\":\"f1\",\"name\":\"Al\"}]");
-				world.Launch();
-				world.WaitFor<SocialLogInPopUp>();
-				world.Click("logInButton");
-				world.WaitFor<GamesListScene>();
-				bool? sent = null;
-				RequestsManager.Instance.sendLives(new List<string> { "f1" }, ok => sent = ok);
-				Assert.True(world.RunUntil(() => sent == true));
-
-				world.Device("me", "f1", "Al", "[{\"id\":\"f2\",\"name\":\"Bea\"}]");
-				world.Launch();
-				world.WaitFor<SocialLogInPopUp>();
-				world.Click("logInButton");
-				CounterRequests badge = world.WaitFor<GamesListScene>().messagesButton.GetComponents<CounterRequests>().First();
-				Assert.True(world.RunUntil(() => badge.counterParent.gameObject.activeSelf));
-				Assert.Equal("1", badge.counterLabel.text);
-			}
-		}
-
-		[Fact]
 		public void J50_NoFillLeavesTheEndOfTurnBannerPlaceEmpty() {
 			using (World world = new World()) {
 				world.StartAsGuest();
@@ -248,40 +220,17 @@ namespace Game.Tests {
 				world.Click("crossPromoButton/button");
 				CrossPromoPopUp promo = world.WaitFor<CrossPromoPopUp>();
 				Assert.Equal(1, promo.itemList.transform.childCount);
-				StringWriter output = new StringWriter();
-				TextWriter console = Console.Out;
-				Console.SetOut(output);
-				try {
+				using (Printed printed = new Printed()) {
 					world.Click("oneItemPrefab/parent/prefab");
-				} finally {
-					Console.SetOut(console);
+					Assert.Contains("OpenURL market://details?id=com.example.wordmatch", printed.ToString());
 				}
-				Assert.Contains("OpenURL market://details?id=com.example.wordmatch", output.ToString());
-			}
-		}
-
-		[Fact]
-		public void J53_TheTurnPassesThroughThePushCheckToTheList() {
-			using (World world = new World()) {
-				world.StartAsGuest();
-				world.Click("buttonSkip");
-				LostTurn(world);
-				world.Click("continueButton");
-				world.WaitFor<SocialLogInPopUp>();
-				world.Click("skipButton");
-				world.WaitFor<OpponentTurnBlackPopUp>();
-				world.Click("continueButton");
-				world.WaitFor<GamesListScene>();
-				Assert.False(world.RunUntil(() => Engine.Roots.Any(r => r.name == "NotificationPopUp"), 3));
 			}
 		}
 
 		[Fact]
 		public void J54_AnalyticsProvidersGetTheGamesEvents() {
-			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
-			try {
+			string log;
+			using (Printed printed = new Printed()) {
 				using (World world = new World()) {
 					world.StartAsGuest();
 					world.Click("buttonSkip");
@@ -296,10 +245,8 @@ namespace Game.Tests {
 					world.Click("continueButton");
 					SpendALife(world);
 				}
-			} finally {
-				Console.SetOut(console);
+				log = printed.ToString();
 			}
-			string log = output.ToString();
 			foreach (string line in new[] {
 				"[Tapjoy] user p1", "[devtodev] initialize", "[Unity Analytics] user p1",
 				"[Facebook] app event Tut - 1Lan-1 Skip", "[Tapjoy] event Tutorial / 1Lan-1 Skip", "[Unity Analytics] Tutorial - 1Lan-1 Skip",

@@ -44,10 +44,7 @@ namespace Game.Tests {
 		public void J13_WheelSpinsToTheServersCategoryAndOpensTheCategoryPopUp() {
 			using (World world = new World()) {
 				StartAndWaitForTutorial(world);
-				world.Click("newGameButton");
-				world.WaitFor<NewGamePopUp>();
-				world.Click("_okButton");
-				WheelScene scene = world.WaitFor<WheelScene>();
+				WheelScene scene = world.NewGame<WheelScene>();
 				Assert.True(world.RunUntil(() => scene.GetComponentsInChildren<Tutorial>().Length > 0));
 				Assert.Equal(new[] { "wheel", "buttonSkip", "buttonContinue" }, Clickable(world));
 				int category = world.Server.State.Games.Single().Sides[0].Move.Wheel;
@@ -108,10 +105,7 @@ namespace Game.Tests {
 			using (World world = new World()) {
 				GamesListScene list = StartAndWaitForTutorial(world);
 				for (int i = 0; i < LifeManager.Instance.fullLivesCount; i++) {
-					world.Click("newGameButton");
-					world.WaitFor<NewGamePopUp>();
-					world.Click("_okButton");
-					world.WaitFor<WheelScene>();
+					world.NewGame<WheelScene>();
 					Assert.True(world.RunUntil(() => world.Open<GamesListScene>() == null));
 					Host.Commands.Execute("back");
 					list = world.WaitFor<GamesListScene>();
@@ -122,6 +116,7 @@ namespace Game.Tests {
 
 				world.Click("newGameButton");
 				world.WaitFor<LivesPopUp>();
+				Assert.Null(world.Open<NewGamePopUp>());
 				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill")));
 				Assert.Equal(new[] { "refillButtons[0]" }, Clickable(world));
 				world.Click("refillButtons[0]");

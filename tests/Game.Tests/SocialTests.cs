@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
@@ -59,10 +57,7 @@ namespace Game.Tests {
 
 		/// <summary>Starts a game against a random opponent; returns the server's game.</summary>
 		static GameServer.Game NewGame(World world) {
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			world.NewGame<WheelScene>();
 			lock (world.Server.State) {
 				return world.Server.State.Games.Last();
 			}
@@ -72,24 +67,6 @@ namespace Game.Tests {
 		static void Back(World world) {
 			world.Click("buttonBack");
 			world.WaitFor<GamesListScene>();
-		}
-
-		/// <summary>What the stand-ins print (feed posts, invites, opened URLs) while it is alive.</summary>
-		sealed class Printed : IDisposable {
-			readonly TextWriter _was = Console.Out;
-			readonly StringWriter _text = new StringWriter();
-
-			public Printed() {
-				Console.SetOut(TextWriter.Synchronized(_text));
-			}
-
-			public override string ToString() {
-				return _text.ToString();
-			}
-
-			public void Dispose() {
-				Console.SetOut(_was);
-			}
 		}
 
 		[Fact]
@@ -168,6 +145,9 @@ namespace Game.Tests {
 
 				Start(world, "200");
 				Assert.True(world.RunUntil(() => RequestsManager.Instance.sendLiveRequests.Count == 1, 5));
+				CounterRequests badge = world.Open<GamesListScene>().messagesButton.GetComponents<CounterRequests>().First();
+				Assert.True(world.RunUntil(() => badge.counterParent.gameObject.activeSelf));
+				Assert.Equal("1", badge.counterLabel.text);
 			}
 		}
 

@@ -2,6 +2,7 @@
 // capitulation, the ended game and the guided games' tutorials, clicked as a player would.
 using System.Linq;
 using Xunit;
+using static Game.Tests.World;
 using ServerGame = GameServer.Game;
 using ServerPlayer = GameServer.Player;
 
@@ -9,24 +10,13 @@ namespace Game.Tests {
 	public class TurnEndTests {
 		const string AnnAsFriend = "[{\"id\":\"fb1\",\"name\":\"Ann\"}]";
 
-		/// <summary>Plays in a fresh world and checks that no game callback threw.</summary>
-		static void Play(System.Action<World> test) {
-			using (World world = new World()) {
-				test(world);
-				Assert.Empty(UnityEngine.Engine.Errors);
-			}
-		}
-
 		/// <summary>A guest starts a game against the built-in opponent (past the guided games unless guided is the number of games before).</summary>
 		static ServerGame NewGame(World world, int guided = GameServer.Rules.TutorialGameCount) {
 			world.StartAsGuest();
 			lock (world.Server.State) {
 				world.Me.TutorialGames = guided;
 			}
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			world.NewGame<WheelScene>();
 			return world.Server.State.Games.Last();
 		}
 
@@ -150,7 +140,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J23_WrongAnswerPassesTheTurnThenTheListAndTheOpponentPlays() {
+		public void J23_J53_WrongAnswerPassesTheTurnThenTheListAndTheOpponentPlays() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
@@ -201,11 +191,7 @@ namespace Game.Tests {
 		static ServerGame AnnOpensBobsGame(World world) {
 			SignIn(world, "ann", "fb1", "Ann");
 			SignIn(world, "bob", "fb2", "Bob", AnnAsFriend);
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_opponentsGroup/checkboxes[0]/button");
-			world.Click("_okButton");
-			world.WaitFor<ChooseOpponentPopUp>();
+			world.NewGame<ChooseOpponentPopUp>("_opponentsGroup/checkboxes[0]/button");
 			world.Click("oneItemPrefab/button");
 			world.WaitFor<WheelScene>();
 			ServerGame game = world.Server.State.Games.Single();

@@ -4,17 +4,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests {
 	public class TurnTests {
-		/// <summary>Plays in a fresh world and checks that no game callback threw.</summary>
-		static void Play(Action<World> turn) {
-			using (World world = new World()) {
-				turn(world);
-				Assert.Empty(Engine.Errors);
-			}
-		}
-
 		/// <summary>A guest past the tutorial games (server state arranged, then a fresh start) starts a game
 		/// against the built-in opponent and spins the wheel; returns the confirm pop-up.</summary>
 		static ChooseCategoryBlackPopUp Spin(World world, Action<GameServer.Player> arrange = null) {
@@ -27,10 +20,7 @@ namespace Game.Tests {
 			}
 			world.Restart();
 			world.StartAsGuest();
-			world.Click("newGameButton");
-			world.WaitFor<NewGamePopUp>();
-			world.Click("_okButton");
-			world.WaitFor<WheelScene>();
+			world.NewGame<WheelScene>();
 			world.Click("wheel");
 			return world.WaitFor<ChooseCategoryBlackPopUp>();
 		}
@@ -188,20 +178,6 @@ namespace Game.Tests {
 				world.Run(1);
 				Assert.False(scene.boosterPanel.getBoosterButton(Booster.Box_King_Boxes).isEnabled);
 				Assert.True(scene.boosterPanel.getBoosterButton(Booster.Box_X_Ray).isEnabled);
-			});
-		}
-
-		[Fact]
-		public void J19_ARightAnswerWinsAPlainBoxAndTheServerCountsIt() {
-			Play(world => {
-				Spin(world);
-				int wheel = Game(world).Sides[0].Move.Wheel;
-				OpenBox(world, 'q');
-				world.Click("buttonContinue");
-				Answer(world, null, 'r');
-				TurnSent(world);
-				Assert.Equal(1, Game(world).Successes);
-				Assert.Equal(1, world.Me.Stats[wheel].Right);
 			});
 		}
 

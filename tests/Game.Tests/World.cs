@@ -112,6 +112,14 @@ namespace Game.Tests {
 			return ctor != null ? ctor.Invoke(null) : initial;
 		}
 
+		/// <summary>Plays in a fresh world and checks that no game callback threw.</summary>
+		public static void Play(Action<World> test) {
+			using (World world = new World()) {
+				test(world);
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
 		/// <summary>Starts the game from its first scene, as the player does.</summary>
 		public void Launch() {
 			SceneManager.LoadScene("Launch", LoadSceneMode.Additive);
@@ -123,6 +131,18 @@ namespace Game.Tests {
 			WaitFor<SocialLogInPopUp>();
 			Click("skipButton");
 			return WaitFor<GamesListScene>();
+		}
+
+		/// <summary>From the games list: a new game, with the option of its pop-up clicked if given (a language,
+		/// or friends as the opponent); returns the screen it leads to, the wheel for a random opponent.</summary>
+		public T NewGame<T>(string option = null) where T : Component {
+			Click("newGameButton");
+			WaitFor<NewGamePopUp>();
+			if (option != null) {
+				Click(option);
+			}
+			Click("_okButton");
+			return WaitFor<T>();
 		}
 
 		/// <summary>The server's record of the signed-in player.</summary>
@@ -177,6 +197,24 @@ namespace Game.Tests {
 				Directory.Delete(_dir, true);
 			} catch (IOException) {
 			}
+		}
+	}
+
+	/// <summary>What the game and the stand-ins print (feed posts, invites, opened URLs, events) while it is alive.</summary>
+	public sealed class Printed : IDisposable {
+		readonly TextWriter _was = Console.Out;
+		readonly StringWriter _text = new StringWriter();
+
+		public Printed() {
+			Console.SetOut(TextWriter.Synchronized(_text));
+		}
+
+		public override string ToString() {
+			return _text.ToString();
+		}
+
+		public void Dispose() {
+			Console.SetOut(_was);
 		}
 	}
 }

@@ -53,11 +53,11 @@ namespace Facebook.Unity {
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
-			Answer(callback, () => FacebookGraph.AppRequest(message, to, data, null));
+			Answer(callback, () => FacebookGraph.AppRequest(to, data));
 		}
 
 		public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
-			Answer(callback, () => FacebookGraph.AppRequest(message, to, data, actionType.ToString().ToLowerInvariant()));
+			Answer(callback, () => FacebookGraph.AppRequest(to, data));
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) {
@@ -69,9 +69,7 @@ namespace Facebook.Unity {
 		public static class Mobile {
 			public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null) {
 				Debug.Log("[Facebook] app invite " + appLinkUrl);
-				Dictionary<string, object> answer = new Dictionary<string, object>();
-				answer["didComplete"] = true;
-				Answer(callback, () => Result.Success(answer));
+				Answer(callback, () => Result.Success(new Dictionary<string, object>()));
 			}
 		}
 
@@ -113,12 +111,7 @@ namespace Facebook.Unity {
 				session["permissions"] = granted;
 				File.WriteAllText(SessionPath, Json.Serialize(session));
 				Debug.Log("[Facebook] logged in as " + userId + " (" + userName + ")");
-
-				Dictionary<string, object> answer = new Dictionary<string, object>();
-				answer["user_id"] = userId;
-				answer["access_token"] = token;
-				answer["granted_permissions"] = granted;
-				return Result.Success(answer);
+				return Result.Success(new Dictionary<string, object>());
 			});
 		}
 

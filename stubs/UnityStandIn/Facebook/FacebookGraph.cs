@@ -4,8 +4,8 @@
 //   answer of /me/friends and /me/invitable_friends.
 // - FB_SHARED_DIR (default GAME_DATA_DIR/../fb-shared), shared by every host: one file
 //   <id>.json per request and recipient, already in the Graph shape of an entry of
-//   /me/apprequests: {"id":"<request>_<to>","from":{"id","name"},"to":{"id"[,"name"]},
-//   "message","data"(when given),"action_type"(turn requests),"created_time"}.
+//   /me/apprequests: {"id":"<request>_<to>","from":{"id","name"},"to":{"id"},"data"(when given),
+//   "created_time"}.
 //   The recipient's /me/apprequests lists them; DELETE /<id> by the recipient removes one.
 // - POST /me/feed answers success.
 using System;
@@ -48,9 +48,7 @@ namespace Facebook.Unity {
 			}
 			if (method == HttpMethod.POST && path == "me/feed") {
 				Debug.Log("[Facebook] feed post " + Json.Serialize(formData));
-				Dictionary<string, object> posted = new Dictionary<string, object>();
-				posted["id"] = me + "_" + NewId();
-				return Result.Success(posted);
+				return Result.Success(new Dictionary<string, object>());
 			}
 			if (method == HttpMethod.DELETE && SafeId.IsMatch(path)) {
 				return DeleteRequest(path, me);
@@ -95,14 +93,13 @@ namespace Facebook.Unity {
 			return friends;
 		}
 
-		internal static Result AppRequest(string message, IEnumerable<string> to, string data, string actionType) {
+		internal static Result AppRequest(IEnumerable<string> to, string data) {
 			AccessToken session = FB.LoadSession();
 			if (session == null || !FB.IsLoggedIn) {
 				Debug.Log("[Facebook] app request dialog closed: not logged in");
 				return Result.Cancel();
 			}
 			List<object> sentTo = new List<object>();
-			List<Dictionary<string, object>> friends = Friends();
 			string requestId = NewId();
 			Directory.CreateDirectory(SharedDir);
 			foreach (string recipient in to ?? new string[0]) {
@@ -111,11 +108,6 @@ namespace Facebook.Unity {
 				}
 				Dictionary<string, object> toEntry = new Dictionary<string, object>();
 				toEntry["id"] = recipient;
-				foreach (Dictionary<string, object> friend in friends) {
-					if ((string)friend["id"] == recipient) {
-						toEntry["name"] = friend["name"];
-					}
-				}
 				Dictionary<string, object> from = new Dictionary<string, object>();
 				from["id"] = session.UserId;
 				from["name"] = FB.UserName;
@@ -123,12 +115,8 @@ namespace Facebook.Unity {
 				request["id"] = requestId + "_" + recipient;
 				request["from"] = from;
 				request["to"] = toEntry;
-				request["message"] = message;
 				if (!string.IsNullOrEmpty(data)) {
 					request["data"] = data;
-				}
-				if (actionType != null) {
-					request["action_type"] = actionType;
 				}
 				request["created_time"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'+0000'", CultureInfo.InvariantCulture);
 
@@ -142,10 +130,7 @@ namespace Facebook.Unity {
 				return Result.Cancel();
 			}
 			Debug.Log("[Facebook] app request " + requestId + " sent to " + Json.Serialize(sentTo));
-			Dictionary<string, object> answer = new Dictionary<string, object>();
-			answer["request"] = requestId;
-			answer["to"] = sentTo;
-			return Result.Success(answer);
+			return Result.Success(new Dictionary<string, object>());
 		}
 
 		/// <summary>The requests in FB_SHARED_DIR sent to that user, newest first.</summary>
@@ -174,9 +159,7 @@ namespace Facebook.Unity {
 				return Result.Failure("Request " + id + " does not exist or cannot be deleted");
 			}
 			File.Delete(file);
-			Dictionary<string, object> answer = new Dictionary<string, object>();
-			answer["success"] = true;
-			return Result.Success(answer);
+			return Result.Success(new Dictionary<string, object>());
 		}
 
 		static Dictionary<string, object> ReadRequest(string file) {

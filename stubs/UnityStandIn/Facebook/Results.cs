@@ -11,7 +11,6 @@ namespace Facebook.Unity {
 	public interface IResult {
 		string Error { get; }
 		IDictionary<string, object> ResultDictionary { get; }
-		string RawResult { get; }
 		bool Cancelled { get; }
 	}
 
@@ -44,18 +43,16 @@ namespace Facebook.Unity {
 		public IEnumerable<string> Permissions { get; private set; }
 	}
 
-	/// <summary>One answer for every kind of call: the raw JSON text and its MiniJSON reading.</summary>
+	/// <summary>One answer for every kind of call: the MiniJSON reading of its JSON text.</summary>
 	internal class Result : ILoginResult, IGraphResult, IAppRequestResult, IAppInviteResult {
 		Result(Dictionary<string, object> answer, string error, bool cancelled) {
-			RawResult = Json.Serialize(answer);
-			ResultDictionary = Json.Deserialize(RawResult) as Dictionary<string, object>;
+			ResultDictionary = Json.Deserialize(Json.Serialize(answer)) as Dictionary<string, object>;
 			Error = error;
 			Cancelled = cancelled;
 		}
 
 		public string Error { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
-		public string RawResult { get; private set; }
 		public bool Cancelled { get; private set; }
 
 		internal static Result Success(Dictionary<string, object> answer) {

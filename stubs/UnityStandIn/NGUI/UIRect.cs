@@ -1,6 +1,5 @@
 // Stand-in for NGUI's UIRect: the abstract base of widgets and panels. It holds the alpha, the
-// corners in world space, the effective alpha seen through the UIRects above it, and the four
-// anchors: a side set on a target follows that target's rectangle (relative 0 = its left/bottom
+// corners in world space and the four anchors: a side set on a target follows that target's rectangle (relative 0 = its left/bottom
 // edge, 1 = its right/top edge, plus an absolute offset). Anchors are applied at Start, every
 // frame for AnchorUpdate.OnUpdate, once more after ResetAnchors, and at once by UpdateAnchors.
 using System;
@@ -52,25 +51,6 @@ public abstract class UIRect : MonoBehaviour {
 	public abstract Vector3[] worldCorners { get; }
 
 	public Transform cachedTransform { get { return transform; } }
-
-	/// <summary>The alpha seen on screen: this rect's alpha times the finalAlpha of the nearest
-	/// UIRect above it (stand-in helper for the Host; NGUI multiplies alphas the same way).</summary>
-	public float finalAlpha {
-		get {
-			UIRect above = ParentRect();
-			return above != null ? alpha * above.finalAlpha : alpha;
-		}
-	}
-
-	UIRect ParentRect() {
-		for (Transform t = transform.parent; t != null; t = t.parent) {
-			UIRect[] rects = t.GetComponents<UIRect>();
-			if (rects.Length > 0) {
-				return rects[0];
-			}
-		}
-		return null;
-	}
 
 	/// <summary>Anchors all four sides to the edges of the object's rectangle.</summary>
 	public void SetAnchor(GameObject go) {

@@ -34,7 +34,6 @@ namespace UnityEngine {
 
 		public static float time { get { return _time; } }
 		public static float deltaTime { get { return _deltaTime; } }
-		public static int frameCount { get { return _frame; } }
 		public static IList<GameObject> Roots { get { return _roots.ToArray(); } }
 
 		// MARK: - Frames

@@ -24,14 +24,6 @@ namespace UnityEngine.Events {
 		}
 
 		protected Delegate[] Listeners { get { return _listeners.ToArray(); } }
-
-		public void RemoveAllListeners() {
-			_listeners.Clear();
-		}
-
-		public int GetListenerCount() {
-			return _listeners.Count;
-		}
 	}
 
 	[Serializable]

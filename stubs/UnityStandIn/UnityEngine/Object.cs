@@ -67,10 +67,6 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object {
-			return (T)Engine.Clone(original, null);
-		}
-
 		public static Object Instantiate(Object original, Transform parent) {
 			return Engine.Clone(original, parent);
 		}
@@ -250,10 +246,6 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			return Engine.StartCoroutine(this, routine);
 		}
-
-		public void StopAllCoroutines() {
-			Engine.StopCoroutines(this);
-		}
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -300,15 +292,6 @@ namespace UnityEngine {
 				}
 			}
 			return null;
-		}
-
-		public bool IsChildOf(Transform parent) {
-			for (Transform t = this; t != null; t = t._parent) {
-				if (t == parent) {
-					return true;
-				}
-			}
-			return false;
 		}
 
 		/// <summary>World position: parents' offsets and scales, rotation left out (UI is flat).</summary>

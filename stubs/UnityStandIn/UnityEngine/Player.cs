@@ -32,7 +32,6 @@ namespace UnityEngine {
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float unscaledDeltaTime { get { return Engine.deltaTime; } }
 		public static float realtimeSinceStartup { get { return Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 
 	public static class Application {
@@ -124,21 +123,13 @@ namespace UnityEngine {
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetInt32() : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0) {
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "") {
 			JsonElement e;
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 
 		public static void Save() {
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
@@ -155,10 +146,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute {
-		public readonly string header;
-
 		public HeaderAttribute(string header) {
-			this.header = header;
 		}
 	}
 
@@ -168,10 +156,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0;
-
 		public RequireComponent(Type requiredComponent) {
-			m_Type0 = requiredComponent;
 		}
 	}
 

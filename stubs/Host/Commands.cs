@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's input and screen: the commands a person types to play the game
-// (screen, click, call, back, pause, resume). Used by Program's loop and by the tests.
+// (screen, click, type, call, back, pause, resume). Used by Program's loop and by the tests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,9 @@ namespace Host {
 				case "call":
 					string[] parts = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					return parts.Length == 2 ? Call(parts[0], parts[1]) : "usage: call TYPE METHOD";
+				case "type":
+					string[] typed = arg.Split(new[] { ' ' }, 2);
+					return typed.Length == 2 ? TypeText(typed[0], typed[1]) : "usage: type NAME TEXT";
 				case "back":
 					Input.PressKey(KeyCode.Escape);
 					return "";
@@ -39,7 +42,7 @@ namespace Host {
 					Engine.Pause(false);
 					return "";
 				default:
-					return "commands: screen, click NAME|A/B/NAME[#N], call TYPE METHOD, wait SECONDS, back, pause, resume, quit";
+					return "commands: screen, click NAME|A/B/NAME[#N], type NAME TEXT, call TYPE METHOD, wait SECONDS, back, pause, resume, quit";
 			}
 		}
 
@@ -141,13 +144,12 @@ namespace Host {
 				path = path.Substring(0, hash);
 			}
 			string[] names = path.Split('/');
-			GameObject top = TopMost();
-			if (top == null) {
-				return null;
-			}
-			foreach (Transform t in top.GetComponentsInChildren<Transform>()) {
-				if (Matches(t, names) && --nth == 0) {
-					return t.gameObject;
+			List<GameObject> roots = OpenRoots();
+			for (int i = roots.Count - 1; i >= 0; i--) {
+				foreach (Transform t in roots[i].GetComponentsInChildren<Transform>()) {
+					if (Matches(t, names) && --nth == 0) {
+						return t.gameObject;
+					}
 				}
 			}
 			return null;
@@ -166,7 +168,7 @@ namespace Host {
 		public static string Click(string path) {
 			GameObject go = Find(path);
 			if (go == null) {
-				return "no active object " + path + " in the top-most scene or pop-up";
+				return "no active object " + path + " in the open scenes and pop-ups";
 			}
 			string why = Refusal(go);
 			if (why != null) {
@@ -179,8 +181,15 @@ namespace Host {
 				Invoke(c, FindHandler(c, "onClick", true));
 			}
 			if (toggle != null && toggle.value != before) {
-				foreach (Component c in go.GetComponents<Component>()) {
-					Invoke(c, FindHandler(c, "onChange", true));
+				// NGUI hands the change to the handler the scene wired: the nearest one up the parents
+				for (Transform t = go.transform; t != null; t = t.parent) {
+					Component[] wired = t.GetComponents<Component>().Where(c => FindHandler(c, "onChange", true) != null).ToArray();
+					foreach (Component c in wired) {
+						Invoke(c, FindHandler(c, "onChange", true));
+					}
+					if (wired.Length > 0) {
+						break;
+					}
 				}
 			}
 			return "";
@@ -200,6 +209,19 @@ namespace Host {
 			} catch (TargetInvocationException e) {
 				Engine.ReportError(e.InnerException);
 			}
+		}
+
+		// MARK: - type
+
+		/// <summary>Types the text into the active text field NAME, as a person would before its handler runs.</summary>
+		public static string TypeText(string path, string text) {
+			GameObject go = Find(path);
+			UIInput input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
+			if (input == null) {
+				return "no active text field " + path + " in the open scenes and pop-ups";
+			}
+			input.value = text;
+			return "";
 		}
 
 		// MARK: - call

@@ -301,7 +301,7 @@ namespace Game.Tests {
 			}
 			string log = output.ToString();
 			foreach (string line in new[] {
-				"[Tapjoy] user p1", "[devtodev] initialize", "[Unity Analytics] user p1",
+				"[Tapjoy] install", "[Tapjoy] user p1", "[devtodev] initialize", "[Unity Analytics] user p1",
 				"[Facebook] app event Tut - 1Lan-1 Skip", "[Tapjoy] event Tutorial / 1Lan-1 Skip", "[Unity Analytics] Tutorial - 1Lan-1 Skip",
 				"[Facebook] app event fb_mobile_level_achieved {\"fb_level\":\"2\"}", "[Tapjoy] user level 2", "[devtodev] level up 2", "[Unity Analytics] LevelUp",
 				"[Tapjoy] event Payment.Cancel / Promo (starter_pack_6, 0002)", "[Unity Analytics] Payment.Cancel",

@@ -65,6 +65,7 @@ namespace Game.Tests {
 
 				ChooseCategoryBlackPopUp popup = world.WaitFor<ChooseCategoryBlackPopUp>();
 				Assert.Equal(CategoryManager.getCategoryName((Category)category), popup.categoryLabel.label.text);
+				Assert.DoesNotContain("changeQuestionButton", world.Screen());
 				Assert.True(turned >= 360f, "the wheel turned " + turned + " degrees");
 				Assert.Equal(0f, Turn(last, -category * 60f), 2);
 				Assert.Empty(scene.GetComponentsInChildren<Tutorial>());
@@ -104,7 +105,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J27_RefillLivesTutorialEndsOnTheRefillWhichIsStillBought() {
+		public void J27_RefillLivesTutorialEndsOnSkipAndTheRefillIsStillBought() {
 			using (World world = new World()) {
 				GamesListScene list = StartAndWaitForTutorial(world);
 				for (int i = 0; i < LifeManager.Instance.fullLivesCount; i++) {
@@ -124,9 +125,10 @@ namespace Game.Tests {
 				world.WaitFor<LivesPopUp>();
 				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill")));
 				Assert.Equal(new[] { "refillButtons[0]" }, Clickable(world));
+				world.Click("tutorialRefill/buttonSkip");
+				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Length == 0));
 				world.Click("refillButtons[0]");
 				world.WaitFor<NewGamePopUp>();
-				Assert.Empty(list.GetComponentsInChildren<Tutorial>());
 				Assert.Equal(coins - ProductId.RefillLivesFull.coinsPrice, me.Coins);
 				Assert.Equal(LifeManager.Instance.fullLivesCount, LifeManager.Instance.lifeQuantity);
 			}

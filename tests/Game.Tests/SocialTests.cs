@@ -10,7 +10,7 @@ namespace Game.Tests {
 	/// <summary>Jobs of Facebook friends, sharing, like and rate (J38-J45, J03), played by two devices
 	/// Ann (Facebook 100) and Bob (Facebook 200), friends of each other, against one server.</summary>
 	public class SocialTests {
-		const string AnnFriends = "[{\"id\":\"200\",\"name\":\"Bob Ray\"}]";
+		const string AnnFriends = "[{\"id\":\"200\",\"name\":\"Bob Ray\"},{\"id\":\"300\",\"name\":\"Cid Fox\"}]";
 		const string BobFriends = "[{\"id\":\"100\",\"name\":\"Ann Lee\"}]";
 
 		/// <summary>The server's player for that Facebook user, past the tutorial games.</summary>
@@ -94,7 +94,8 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J38_J40_AskedFriendSendsALifeBackAndAcceptingTheGiftAddsIt() {
-			using (World world = new World()) {
+			using (World world = new World())
+			using (Printed printed = new Printed()) {
 				Player(world, "100", 2);
 				Player(world, "200", 2);
 				Start(world, "100");
@@ -104,8 +105,14 @@ namespace Game.Tests {
 				world.Click("askFriendsButtons[0]");
 				Assert.True(Reach(world, "FriendListPopUp"));
 				Assert.Contains("\"Bob Ray\"", world.Screen());
+				world.Click("checkBox#2");
+				Assert.Contains("\"Cid Fox\"", world.Screen());
+				Assert.Equal("", Host.Commands.Execute("type searchInput bo"));
+				Assert.Equal("", Host.Commands.Execute("call FriendListPopUp onSearch"));
+				Assert.DoesNotContain("Cid Fox", world.Screen());
 				world.Click("friendButton");
 				world.WaitFor<LivesPopUp>();
+				Assert.Contains("sent to [\"200\"]", printed.ToString());
 				Reach(world, null);
 				NewGame(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
@@ -128,6 +135,7 @@ namespace Game.Tests {
 				world.Click("acceptLives/actionButton");
 				Assert.True(world.RunUntil(() => LifeManager.Instance.lifeQuantity == 3));
 				Assert.Equal(0, RequestsManager.Instance.getRequestQuantity());
+				Assert.DoesNotContain("counterLabel", world.Screen());
 			}
 		}
 

@@ -44,6 +44,8 @@ namespace Game.Tests {
 				world.Click("skipButton");
 				MessagePopUp error = world.WaitFor<MessagePopUp>();
 				Assert.Equal("NoInternetPopUp", error.gameObject.name);
+				Assert.DoesNotContain("yesButton", world.Screen());
+				Assert.DoesNotContain("noButton", world.Screen());
 
 				GameServer.Server again = GameServer.Server.Start(port);
 				try {

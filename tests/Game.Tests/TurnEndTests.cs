@@ -234,6 +234,7 @@ namespace Game.Tests {
 			Play(world => {
 				ServerGame game = AnnOpensBobsGame(world);
 				WheelScene wheel = world.Open<WheelScene>();
+				Assert.DoesNotContain("continueButton", world.Screen());
 				world.Click("yesButton");
 				Assert.True(world.RunUntil(() => world.Open<WheelScene>() != wheel && world.Open<WheelScene>() != null));
 				Assert.True(MySide(world, game).Confirmed);
@@ -249,6 +250,7 @@ namespace Game.Tests {
 				world.Click("noButton");
 				EndedGameScene ended = world.WaitFor<EndedGameScene>();
 				Assert.Equal("You have not confirmed the game", ended.descriptionLabel.text);
+				Assert.DoesNotContain("rematchButton", world.Screen());
 				Assert.True(game.Finished);
 				Assert.False(MySide(world, game).Confirmed);
 				Assert.DoesNotContain(game.Sides, side => side.Winner);
@@ -262,6 +264,7 @@ namespace Game.Tests {
 				world.Run(1);
 				world.Click("capitulateButton");
 				Assert.Equal("LoseGamePopUp", world.WaitFor<MessagePopUp>().name);
+				Assert.DoesNotContain("continueButton", world.Screen());
 				world.Click("noButton");
 				Assert.True(world.RunUntil(() => world.Open<MessagePopUp>() == null));
 				Assert.False(game.Finished);

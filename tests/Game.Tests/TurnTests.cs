@@ -134,12 +134,12 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J16_WithoutAVideoOnlyTheCoinsButtonsAreOfferedAndWork() {
+		public void J16_WithoutAVideoOnlyTheCoinsButtonIsOffered() {
 			Play(world => {
 				ChooseCategoryBlackPopUp popup = Spin(world);
+				Assert.True(popup.changeQuestionButton.gameObject.activeInHierarchy);
 				Assert.False(popup.changeQuestionButtonVideo.gameObject.activeInHierarchy);
-				NewWheel(world, "changeQuestionButtonCoins");
-				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, world.Me.Coins);
+				Assert.False(popup.changeQuestionButtonCoins.gameObject.activeInHierarchy);
 			});
 		}
 

@@ -641,6 +641,7 @@ namespace UnityEngine {
 					owner = ((Component)target).gameObject;
 				}
 			}
+			target = Holder(target, path[path.Length - 1]);
 			FieldInfo f = FindField(target.GetType(), path[path.Length - 1]);
 			if (f == null) {
 				Debug.LogError("scenes.txt: no field " + string.Join(".", path) + " in " + root.name);
@@ -680,7 +681,8 @@ namespace UnityEngine {
 
 		/// <summary>"a.b+Script": a script the scene holds on the object at a.b (the root when empty) that no
 		/// field points at, e.g. a label's auto-update script; a last name that is no field names a new child
-		/// object. "a+Script.f=v" also sets a field of the added script.</summary>
+		/// object. "a+Script.f=v" also sets a field of the added script; a script in a namespace is named in
+		/// full ("a+Name.Space.Script"), with no field set.</summary>
 		static void AddScript(Component root, string entry) {
 			int plus = entry.IndexOf('+');
 			object target = root;
@@ -695,7 +697,8 @@ namespace UnityEngine {
 					target = next;
 				}
 			}
-			string[] script = entry.Substring(plus + 1).Split(new[] { '.' }, 2);
+			string rest = entry.Substring(plus + 1);
+			string[] script = rest.Contains('=') ? rest.Split(new[] { '.' }, 2) : new[] { rest };
 			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
 			Type type = FindType(script[0]);
 			if (go == null || type == null) {
@@ -715,12 +718,25 @@ namespace UnityEngine {
 				IList list = (IList)target;
 				return index < list.Count ? list[index] : null;
 			}
+			target = Holder(target, name);
 			FieldInfo f = FindField(target.GetType(), name);
 			if (f == null && target is Component) {
 				Transform child = ((Component)target).transform.Find(name);
 				return child == null ? null : child.GetComponents<MonoBehaviour>().FirstOrDefault();
 			}
 			return f == null ? null : f.GetValue(target);
+		}
+
+		/// <summary>What holds the named field: the object, or else another script on its game object.</summary>
+		static object Holder(object target, string name) {
+			if (FindField(target.GetType(), name) == null && target is Component) {
+				foreach (MonoBehaviour b in ((Component)target).GetComponents<MonoBehaviour>()) {
+					if (FindField(b.GetType(), name) != null) {
+						return b;
+					}
+				}
+			}
+			return target;
 		}
 
 		/// <summary>The object, or the component of the wanted type on its game object.</summary>

@@ -83,10 +83,11 @@ public partial class Handlers {
 	/// <summary>
 	/// Finds the player by the Facebook entry, then by a_token, then by the device entry (a
 	/// player already tied to another Facebook user is not taken for a Facebook sign-in), else
-	/// creates one; then links both ids to that player.
+	/// creates one; then links both ids to that player and names it by its Facebook name.
 	/// </summary>
 	Reply auth(JsonObject root) {
 		string facebookId = null;
+		string facebookName = null;
 		string deviceId = null;
 		string country = null;
 		string lang = null;
@@ -101,6 +102,7 @@ public partial class Handlers {
 				string provider = Json.Str(entry, "id");
 				if (provider == "facebook") {
 					facebookId = user;
+					facebookName = nameIn(Json.Str(entry, "token"));
 				} else if (provider == "device") {
 					deviceId = user;
 				} else {
@@ -129,7 +131,13 @@ public partial class Handlers {
 			player = _state.CreatePlayer();
 		}
 		if (facebookId != null) {
+			if (player.FacebookId == null) {
+				player.ReferralPending = true;
+			}
 			player.FacebookId = facebookId;
+			if (facebookName != null) {
+				player.Name = facebookName;
+			}
 		}
 		if (deviceId != null && !player.DeviceIds.Contains(deviceId)) {
 			foreach (Player other in _state.Players) {
@@ -181,6 +189,13 @@ public partial class Handlers {
 		return o;
 	}
 
+	/// <summary>The user's name that the Facebook stand-in's access token carries after its ':' (the real
+	/// server asks Facebook for it with the token).</summary>
+	static string nameIn(string token) {
+		int colon = token == null ? -1 : token.IndexOf(':');
+		return colon < 0 ? null : Uri.UnescapeDataString(token.Substring(colon + 1));
+	}
+
 	static Player takeable(Player player, string facebookId) {
 		if (player != null && facebookId != null && player.FacebookId != null && player.FacebookId != facebookId) {
 			return null;
@@ -203,8 +218,12 @@ public partial class Handlers {
 		foreach (Player p in _state.Players) {
 			if (p != me && p.ServiceId != null && ids.Contains(p.ServiceId)) {
 				result.Add(Views.PlayerShort(p));
+				if (me.ReferralPending) {
+					p.Referral.Add(me.Id);
+				}
 			}
 		}
+		me.ReferralPending = false;
 		return Reply.Ok(result);
 	}
 

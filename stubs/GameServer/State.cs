@@ -44,6 +44,9 @@ public class Player {
 	public List<int> PaymentHistory = new List<int>();
 	public List<PendingPayment> PendingPayments = new List<PendingPayment>();
 	public List<string> Referral = new List<string>();
+	/// <summary>Set at the first Facebook sign-in: the next /play/friends/ adds this player's id to the
+	/// referral list of each friend who already plays.</summary>
+	public bool ReferralPending;
 	/// <summary>Local day number of the last daily-bonus claim (-1: never), and the slot claimed then.</summary>
 	public int BonusDay = -1;
 	public int BonusSlot;

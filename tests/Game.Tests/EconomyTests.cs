@@ -213,14 +213,19 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J37_WithoutAVideoTheVideoLifeIsNotOffered() {
+		public void J37_WithAVideoRefillVideoAndAskAreOfferedAndAWatchedVideoAddsALife() {
 			using (World world = new World()) {
 				world.StartAsGuest();
-				Again(world, p => Lives(1, 600));
+				Again(world, p => Lives(2, 600));
 				world.SkipTutorial();
 				OpenLives(world);
-				Assert.Contains("refillButtons[0]", world.Screen());
-				Assert.DoesNotContain("rewardButtons", world.Screen());
+				string screen = world.Screen();
+				Assert.Contains("refillButtons[0] [button]", screen);
+				Assert.Contains("\"5\"", screen);
+				Assert.Contains("rewardButtons[0] [button]", screen);
+				Assert.Contains("askFriendsButtons[0] [button]", screen);
+				world.Click("rewardButtons[0]");
+				Assert.True(world.RunUntil(() => LifeManager.Instance.lifeQuantity == 3));
 			}
 		}
 

@@ -209,14 +209,18 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J50_NoFillLeavesTheEndOfTurnBannerPlaceEmpty() {
+		public void J50_TheDiscoverIconOpensAnAdAndTheEndOfTurnBannerShowsOne() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
+				world.Click("discoverAd/clickButton");
+				world.WaitFor<DiscoverAdPopUp>();
+				Assert.Contains("\"Ad YOUR_FACEBOOK_PLACEMENT_ID_2\"", world.Screen());
+				world.Click("skip");
 				EndLevelScene end = LostTurn(world);
-				Assert.False(end.banner.isShown);
-				Assert.Equal(0, end.banner.bannerParent.transform.childCount);
-				Assert.Equal(EndLevelScene.Mode.Lose, end.layoutModes.layout);
+				Assert.True(end.banner.isShown);
+				Assert.Equal(EndLevelScene.Mode.Ads, end.layoutModes.layout);
+				Assert.Contains("\"Ad YOUR_FACEBOOK_PLACEMENT_ID_1\"", world.Screen());
 				world.Click("continueButton");
 				world.WaitFor<SocialLogInPopUp>();
 				world.Click("skipButton");
@@ -225,18 +229,20 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J51_NoVideoLivesPopUpOffersNoneAndNothingHangs() {
+		public void J51_AfterAWatchedVideoTheNextIsOfferedAgain() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
 				SpendALife(world);
 				world.Click("buttonSkip");
+				SpendALife(world);
+				world.Click("buttonSkip");
 				world.Click("livesButton");
-				Assert.Equal(LivesPopUp.Mode.NotFullNoVideo, world.WaitFor<LivesPopUp>().layoutModes.layout);
-				Close();
-				Assert.True(world.RunUntil(() => world.Open<LivesPopUp>() == null));
-				world.Click("livesButton");
-				world.WaitFor<LivesPopUp>();
+				LivesPopUp popup = world.WaitFor<LivesPopUp>();
+				world.Click("rewardButtons[0]");
+				Assert.True(world.RunUntil(() => world.Open<LivesPopUp>() != popup && world.Open<LivesPopUp>() != null));
+				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
+				Assert.Equal(LivesPopUp.Mode.NotFullVideo, world.Open<LivesPopUp>().layoutModes.layout);
 			}
 		}
 
@@ -311,12 +317,20 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J55_MusicAndSoundSwitchesSurviveARestart() {
+		public void J55_MusicAndSoundSwitchesSurviveARestartAndSoundOffSilencesEffects() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
-				world.Click("musicButton/button");
-				world.Click("soundButton/button");
+				StringWriter output = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(output);
+				try {
+					world.Click("musicButton/button");
+					world.Click("soundButton/button");
+				} finally {
+					Console.SetOut(console);
+				}
+				Assert.Equal("[NGUI] sound onClickSound\n", output.ToString());
 				Assert.False(NGUITools.isSoundOn);
 				StartAgain(world);
 				world.Run(1);

@@ -124,6 +124,7 @@ namespace Game.Tests {
 				world.WaitFor<LivesPopUp>();
 				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill")));
 				Assert.Equal(new[] { "refillButtons[0]" }, Clickable(world));
+				Assert.Contains("askFriendsButtons[0] [button, blocked]", world.Screen());
 				world.Click("refillButtons[0]");
 				world.WaitFor<NewGamePopUp>();
 				Assert.Empty(list.GetComponentsInChildren<Tutorial>());

@@ -99,6 +99,9 @@ namespace Game.Tests {
 				Player(world, "200", 2);
 				Start(world, "100");
 				Reach(world, null);
+				NewGame(world);
+				Back(world);
+				Reach(world, null);
 				world.Click("livesButton");
 				world.WaitFor<LivesPopUp>();
 				world.Click("askFriendsButtons[0]");
@@ -107,7 +110,6 @@ namespace Game.Tests {
 				world.Click("friendButton");
 				world.WaitFor<LivesPopUp>();
 				Reach(world, null);
-				NewGame(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
 				Engine.Pause(true);
 
@@ -190,20 +192,26 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J42_ReferralRewardForAFriendWhoJoinedSharesAndAddsCoins() {
+		public void J42_ReferralRewardForAFriendWhoJoinedSharesAndAddsCoinsOnce() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				GameServer.Player ann = Player(world, "100", 8);
-				ann.Referral.Add(Player(world, "200", 2).Id);
+				Start(world, "200");
+				string bob = Api.Instance.currentPlayer.playerId;
 				Start(world, "100");
 				Assert.True(Reach(world, "ReferralFriendPopUp"));
 				Assert.Equal("Free coins", world.Open<MessagePopUp>().popUpBackground.popUpTitle.text);
+				Assert.Contains("\"Bob Ray\"", world.Screen());
 				world.Click("continueButton");
 				Assert.True(Reach(world, "SharePermissionsPopUp"));
 				world.Click("yesButton");
 				Assert.True(world.RunUntil(() => Api.Instance.currentPlayer.coins == GameServer.Rules.StartCoins + 10));
 				Assert.Empty(ann.Referral);
 				Assert.Contains("I have received the gift! x10 coins!", printed.ToString());
+				bool? claimed = null;
+				ApiFriends.Instance.useReferralToken(bob, ok => claimed = ok);
+				Assert.True(world.RunUntil(() => claimed != null));
+				Assert.False(claimed);
 			}
 		}
 

@@ -16,8 +16,8 @@ namespace Game.Tests {
 		}
 
 		/// <summary>A guest past the tutorial games (server state arranged, then a fresh start) starts a game
-		/// against the built-in opponent and spins the wheel; returns the confirm pop-up.</summary>
-		static ChooseCategoryBlackPopUp Spin(World world, Action<GameServer.Player> arrange = null) {
+		/// against the built-in opponent and spins the wheel, up to the confirm pop-up.</summary>
+		static void Spin(World world, Action<GameServer.Player> arrange = null) {
 			world.StartAsGuest();
 			lock (world.Server.State) {
 				world.Me.TutorialGames = GameServer.Rules.TutorialGameCount;
@@ -32,7 +32,7 @@ namespace Game.Tests {
 			world.Click("_okButton");
 			world.WaitFor<WheelScene>();
 			world.Click("wheel");
-			return world.WaitFor<ChooseCategoryBlackPopUp>();
+			world.WaitFor<ChooseCategoryBlackPopUp>();
 		}
 
 		/// <summary>Changes my side of the game on the server, then buys a category change (the client reads
@@ -42,7 +42,7 @@ namespace Game.Tests {
 			lock (world.Server.State) {
 				arrange(Game(world).Sides[0]);
 			}
-			NewWheel(world, "changeQuestionButton");
+			NewWheel(world, "changeQuestionButtonCoins");
 			world.Click("wheel");
 			Next(world, old);
 		}
@@ -114,7 +114,7 @@ namespace Game.Tests {
 			Play(world => {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
-				NewWheel(world, "changeQuestionButton");
+				NewWheel(world, "changeQuestionButtonCoins");
 				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, world.Me.Coins);
 				Assert.Equal(world.Me.Coins, Api.Instance.currentPlayer.coins);
 				Assert.NotEqual(wheel, Game(world).Sides[0].Move.Wheel);
@@ -125,7 +125,7 @@ namespace Game.Tests {
 		public void J15_WithoutEnoughCoinsTheShopOpensFirstAndClosingItReturnsToTheCategory() {
 			Play(world => {
 				Spin(world, me => me.Coins = 4);
-				world.Click("changeQuestionButton");
+				world.Click("changeQuestionButtonCoins");
 				world.WaitFor<CoinsPopUp>();
 				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
 				Assert.True(world.RunUntil(() => world.Open<CoinsPopUp>() == null && world.Open<ChooseCategoryBlackPopUp>() != null));
@@ -134,12 +134,13 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J16_WithoutAVideoOnlyTheCoinsButtonsAreOfferedAndWork() {
+		public void J16_AWatchedVideoChangesTheCategoryWithoutCoins() {
 			Play(world => {
-				ChooseCategoryBlackPopUp popup = Spin(world);
-				Assert.False(popup.changeQuestionButtonVideo.gameObject.activeInHierarchy);
-				NewWheel(world, "changeQuestionButtonCoins");
-				Assert.Equal(GameServer.Rules.StartCoins - GameServer.Rules.ChangeCategoryPrice, world.Me.Coins);
+				Spin(world);
+				int wheel = Game(world).Sides[0].Move.Wheel;
+				NewWheel(world, "changeQuestionButtonVideo");
+				Assert.Equal(GameServer.Rules.StartCoins, world.Me.Coins);
+				Assert.NotEqual(wheel, Game(world).Sides[0].Move.Wheel);
 			});
 		}
 

@@ -1,6 +1,7 @@
-// Stand-in for the Audience Network SDK's native ads (namespace AudienceNetwork): no ad is ever
-// loaded (no fill). LoadAd reports its failure through NativeAdDidFailWithError on the next frame,
-// so the game's own fallbacks run.
+// Stand-in for the Audience Network SDK's native ads (namespace AudienceNetwork), a network with
+// fill: LoadAd reports a plain ad through NativeAdDidLoad on the next frame, its title, body and
+// call-to-action made from the placement id and its images blank (missing art). The impression and
+// click calls print and reach the game's callbacks as the SDK's own would.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -11,6 +12,8 @@ namespace AudienceNetwork {
 
 	public class NativeAd : IDisposable {
 		readonly string _placementId;
+		readonly Sprite _cover = new Sprite { name = "CoverImage" };
+		readonly Sprite _icon = new Sprite { name = "IconImage" };
 		bool _disposed;
 
 		public NativeAd(string placementId) {
@@ -22,18 +25,18 @@ namespace AudienceNetwork {
 		public FBNativeAdBridgeCallback NativeAdDidClick { get; set; }
 		public FBNativeAdBridgeErrorCallback NativeAdDidFailWithError { get; set; }
 
-		public string Title { get { return null; } }
-		public string Body { get { return null; } }
-		public string CallToAction { get { return null; } }
+		public string Title { get { return "Ad " + _placementId; } }
+		public string Body { get { return "An ad for placement " + _placementId; } }
+		public string CallToAction { get { return "Open " + _placementId; } }
 		public string CoverImageURL { get { return null; } }
 		public string IconImageURL { get { return null; } }
-		public Sprite CoverImage { get { return null; } }
-		public Sprite IconImage { get { return null; } }
+		public Sprite CoverImage { get { return _cover; } }
+		public Sprite IconImage { get { return _icon; } }
 
 		public void LoadAd() {
 			Engine.Post(() => {
-				if (!_disposed && NativeAdDidFailWithError != null) {
-					NativeAdDidFailWithError("No fill for placement " + _placementId);
+				if (!_disposed && NativeAdDidLoad != null) {
+					NativeAdDidLoad();
 				}
 			});
 		}
@@ -50,9 +53,17 @@ namespace AudienceNetwork {
 		}
 
 		public void ExternalLogImpression() {
+			Debug.Log("[Audience Network] impression " + _placementId);
+			if (NativeAdWillLogImpression != null) {
+				NativeAdWillLogImpression();
+			}
 		}
 
 		public void ExternalClick() {
+			Debug.Log("[Audience Network] click " + _placementId);
+			if (NativeAdDidClick != null) {
+				NativeAdDidClick();
+			}
 		}
 
 		public void Dispose() {

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK's FB class (Facebook.Unity), a sign-in service that cannot be had
 // here. Init succeeds; a log-in succeeds as FB_USER_ID / FB_USER_NAME when set, else it answers
-// cancelled. The session is kept in GAME_DATA_DIR/facebook.json
+// cancelled; its access token carries the user's name ("standin-<n>:<name, URL-escaped>"), which
+// the game server stand-in reads. The session is kept in GAME_DATA_DIR/facebook.json
 // ({"user_id":..,"user_name":..,"token":..,"permissions":[..]}), so a second start stays logged in.
 // Graph calls and app requests are answered by FacebookGraph. Every answer comes on the next frame.
 using System;
@@ -105,7 +106,8 @@ namespace Facebook.Unity {
 						granted.Add(p);
 					}
 				}
-				string token = "standin-" + Guid.NewGuid().ToString("N");
+				// The token carries the user's name, which a game server learns from Facebook with it.
+				string token = "standin-" + Guid.NewGuid().ToString("N") + ":" + Uri.EscapeDataString(userName);
 				Dictionary<string, object> session = new Dictionary<string, object>();
 				session["user_id"] = userId;
 				session["user_name"] = userName;

@@ -1,7 +1,7 @@
 // Stand-in for NGUI's NGUITools: cloning a prefab under a parent, destroying an object after
 // taking it out of its parent at once, adding a component only when missing, finding the root of
-// an object, and playing a sound (audio plays nothing here; isSoundOn, which the game's copy of
-// NGUI added and src/SoundManager.cs sets, silences it).
+// an object, and playing a sound (there is no audio here: it prints the clip's name; isSoundOn,
+// which the game's copy of NGUI added and src/SoundManager.cs sets, silences it).
 using UnityEngine;
 
 public static class NGUITools {
@@ -12,14 +12,12 @@ public static class NGUITools {
 		set { _isSoundOn = value; }
 	}
 
-	/// <summary>Would play the clip once on the UI's audio source; there is no audio here, so it
-	/// plays nothing and prints nothing. Returns the source that played it: none.</summary>
+	/// <summary>Plays the clip once on the UI's audio source: there is no audio here, so it prints the
+	/// clip's name, unless sound effects are off. Returns the source that played it: none.</summary>
 	public static AudioSource PlaySound(AudioClip clip) {
-		if (!_isSoundOn || clip == null) {
-			// Sound effects are off: nothing would play.
-			return null;
+		if (_isSoundOn && clip != null) {
+			Debug.Log("[NGUI] sound " + clip.name);
 		}
-		// The clip would play once here; the stand-in has no audio.
 		return null;
 	}
 

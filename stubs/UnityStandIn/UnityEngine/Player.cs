@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's services: Debug, Time, Application, Screen, SystemInfo, Input,
-// PlayerPrefs (a JSON file in GAME_DATA_DIR), the inspector attributes, audio, sprites and
-// textures (blank placeholders), cameras, GUI, and Android JNI classes that stand in for the device.
+// PlayerPrefs (a JSON file in GAME_DATA_DIR), the inspector attributes, audio (prints what starts
+// and stops), sprites and textures (blank placeholders), cameras, GUI, and Android JNI classes that
+// stand in for the device.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -185,7 +186,7 @@ namespace UnityEngine {
 	public class AudioClip : Object {
 	}
 
-	/// <summary>Plays nothing; a looping clip counts as playing until stopped.</summary>
+	/// <summary>Plays nothing but prints when the clip starts or stops; a looping clip counts as playing until stopped.</summary>
 	public class AudioSource : Behaviour {
 		bool _playing;
 
@@ -195,9 +196,13 @@ namespace UnityEngine {
 
 		public void Play() {
 			_playing = true;
+			Debug.Log("[Audio] play " + clip.name);
 		}
 
 		public void Stop() {
+			if (_playing) {
+				Debug.Log("[Audio] stop " + clip.name);
+			}
 			_playing = false;
 		}
 	}

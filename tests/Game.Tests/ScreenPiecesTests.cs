@@ -120,6 +120,7 @@ namespace Game.Tests {
 				Assert.Null(world.Open<NewGamePopUp>());
 				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill")));
 				Assert.Equal(new[] { "refillButtons[0]" }, Clickable(world));
+				Assert.Contains("askFriendsButtons[0] [button, blocked]", world.Screen());
 				world.Click("tutorialRefill/buttonSkip");
 				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Length == 0));
 				world.Click("refillButtons[0]");

@@ -103,8 +103,8 @@ namespace UnityEngine.Purchasing {
 		public ProductMetadata metadata { get; private set; }
 		public bool availableToPurchase { get { return true; } }
 		public bool hasReceipt { get { return receipt != null; } }
-		public string receipt { get; internal set; }
-		public string transactionID { get; internal set; }
+		public string receipt { get; }
+		public string transactionID { get; }
 	}
 
 	public class ProductCollection {
@@ -116,11 +116,8 @@ namespace UnityEngine.Purchasing {
 		}
 	}
 
+	/// <summary>Never made: the unpaid stand-in reaches no ProcessPurchase.</summary>
 	public class PurchaseEventArgs {
-		internal PurchaseEventArgs(Product purchasedProduct) {
-			this.purchasedProduct = purchasedProduct;
-		}
-
-		public Product purchasedProduct { get; private set; }
+		public Product purchasedProduct { get; }
 	}
 }

@@ -121,15 +121,7 @@ public class Crypto
 
     public static string decode(string ciphertext_str, string key)
     {
-        byte[] ciphertext;
-        try
-        {
-            ciphertext = Convert.FromBase64String(ciphertext_str);
-        }
-        catch (FormatException)
-        {
-            return null;
-        }
+        byte[] ciphertext = Convert.FromBase64String(ciphertext_str);
         const int BLOCK_SIZE = AES_IV_SIZE;
         const int KEY_SIZE = AES_IV_SIZE;
 

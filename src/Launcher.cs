@@ -1,7 +1,7 @@
 /*
  * The root script of the first scene, "Launch": sets up the services nothing else starts (social
- * network, translation, store, storage) and then starts loading the game. Scenes opened later
- * keep only their main camera.
+ * network, translation, store, storage), starts the background music and then starts loading
+ * the game. Scenes opened later keep only their main camera.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +9,8 @@ using UnityEngine;
 public class Launcher : MonoBehaviour
 {
 	public static bool disableCameras;
+
+	public AudioClip backgroundMusic;
 
 	void Start()
 	{
@@ -24,6 +26,7 @@ public class Launcher : MonoBehaviour
 		PaymentProvider.Instance.init();
 
 		KeyValue.init();
+		SoundManager.playBackgroundMusic(backgroundMusic);
 
 		LoadGame.loadGame();
 	}

@@ -155,13 +155,15 @@ public class LivesRoute
 
     private void callCallback(bool success)
     {
-        if (_last_callback != null)
-        {
-            _last_callback(success);
-        }
+        CallbackSuccess callback = _last_callback;
 
         _last_callback = null;
         _params = null;
+
+        if (callback != null)
+        {
+            callback(success);
+        }
     }
 
     #region static methods

@@ -243,11 +243,21 @@ public class QuestionScene: GameScene
 	void OnEnable()
 	{
 		BoosterManager.Instance.signalBoosterUsed.AddListener(onBoosterUsed);
+		BoosterManager.Instance.signalInitiateBoosterBuyPopUp.AddListener(onOpenBuyBoosterPopUp);
 	}
 
 	void OnDisable()
 	{
 		BoosterManager.Instance.signalBoosterUsed.RemoveListener(onBoosterUsed);
+		BoosterManager.Instance.signalInitiateBoosterBuyPopUp.RemoveListener(onOpenBuyBoosterPopUp);
+	}
+
+	void onOpenBuyBoosterPopUp(Booster booster_id)
+	{
+		buyBoosterRoute.startBuyBoosterRoute(booster_id, delegate(bool success)
+		{
+
+		});
 	}
 
 	void Start()

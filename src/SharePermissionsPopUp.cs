@@ -9,6 +9,7 @@ public class SharePermissionsPopUp
 
 		option.onYes = on_ask_permissions;
 		option.onNo = on_skip;
+		option.onClose = on_skip;
 
 		MessagePopUp.createPopUp(parent, "SharePermissionsPopUp", option, delegate(MessagePopUp scene) 
 			{

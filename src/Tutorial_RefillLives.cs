@@ -1,22 +1,21 @@
 /*
- * Shown once, the first time the lives pop-up opens with no lives left: it points at the refill
- * button and ends when that button is clicked; the refill is then bought as usual.
+ * Shown while the player's tutorial step is at most GameStory.RefillLives_MaxGameTutorial, when the
+ * lives pop-up opens with no lives left: it points at the refill button and ends when that button
+ * is clicked, on skip or continue, or when the pop-up closes; a refill is then bought as usual.
  */
 using UnityEngine;
 
 public class Tutorial_RefillLives
 {
-	const string ShownKey = "tutorial_refill_lives";
-
 	public static bool isTimeToShow()
 	{
 		LifeManager lives = LifeManager.Instance;
-		return KeyValue.readInt(ShownKey, 0) == 0 && !lives.isUnlimitedLives() && lives.lifeQuantity == 0;
+		int step = Api.Instance.currentPlayer.gameTutorialStep;
+		return step <= GameStory.RefillLives_MaxGameTutorial && !lives.isUnlimitedLives() && lives.lifeQuantity == 0;
 	}
 
 	public static void showRefillLivesTutorial(LivesPopUp popup)
 	{
-		KeyValue.writeInt(ShownKey, 1);
 		new Tutorial_RefillLives
 		{
 			_popup = popup
@@ -52,6 +51,7 @@ public class Tutorial_RefillLives
 		_overlay.signalSkipTutorialClick.AddListener(onEnd);
 		_overlay.signalContinueTutorialClick.AddListener(onEnd);
 		_popup.hookRefillLives = onRefill;
+		_popup.signalOnClose.AddListener(onEnd);
 
 		_blockGUI = new BlockGUI(_popup.gameObject);
 		_blockGUI.ignoreLayer(_overlay.gameObject);

@@ -259,7 +259,12 @@ namespace Game.Tests {
 				world.Click("gamesEnded/listGrid/oneItemPrefab");
 				world.WaitFor<EndedGameScene>();
 				world.Run(1);
+				for (int i = 0; i < 3; i++) {
+					LifeManager.Instance.useLife();
+				}
 				world.Click("rematchButton");
+				world.WaitFor<LivesPopUp>();
+				world.Click("refillButtons[0]");
 				world.WaitFor<WheelScene>();
 				ServerGame rematch = world.Server.State.Games.Last();
 				Assert.NotSame(old, rematch);

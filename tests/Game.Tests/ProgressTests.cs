@@ -314,13 +314,18 @@ namespace Game.Tests {
 		public void J55_MusicAndSoundSwitchesSurviveARestart() {
 			using (World world = new World()) {
 				world.StartAsGuest();
+				AudioSource music = SoundManager.Instance.GetComponent<AudioSource>();
+				Assert.True(music.isPlaying);
 				world.Click("buttonSkip");
 				world.Click("musicButton/button");
+				Assert.False(music.isPlaying);
 				world.Click("soundButton/button");
 				Assert.False(NGUITools.isSoundOn);
 				StartAgain(world);
 				world.Run(1);
 				Assert.False(SoundManager.isMusicOn);
+				music = SoundManager.Instance.GetComponent<AudioSource>();
+				Assert.False(music.isPlaying);
 				Assert.False(NGUITools.isSoundOn);
 				foreach (SettingsButton button in world.Open<GamesListScene>().GetComponentsInChildren<SettingsButton>()) {
 					Assert.Equal("spriteOff", button.icon.sprite2D.name);
@@ -328,6 +333,8 @@ namespace Game.Tests {
 				world.Click("buttonSkip");
 				world.Click("soundButton/button");
 				Assert.True(NGUITools.isSoundOn);
+				world.Click("musicButton/button");
+				Assert.True(music.isPlaying);
 			}
 		}
 

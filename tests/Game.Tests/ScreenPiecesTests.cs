@@ -120,9 +120,18 @@ namespace Game.Tests {
 				GameServer.Player me = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
 				int coins = me.Coins;
 
+				Func<bool> tutorialShows = () => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill");
 				world.Click("newGameButton");
 				world.WaitFor<LivesPopUp>();
-				Assert.True(world.RunUntil(() => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill")));
+				Assert.True(world.RunUntil(tutorialShows));
+				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
+				world.WaitFor<CrossPromoPopUp>();
+				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
+				Assert.True(world.RunUntil(() => Host.Commands.OpenRoots().Count == 1 && list.GetComponentsInChildren<Tutorial>().Length == 0), world.Screen());
+
+				world.Click("newGameButton");
+				world.WaitFor<LivesPopUp>();
+				Assert.True(world.RunUntil(tutorialShows));
 				Assert.Equal(new[] { "refillButtons[0]" }, Clickable(world));
 				world.Click("refillButtons[0]");
 				world.WaitFor<NewGamePopUp>();

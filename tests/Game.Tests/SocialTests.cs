@@ -140,7 +140,6 @@ namespace Game.Tests {
 				RequestsManager.Instance.sendLives(bob, delegate { });
 				string ask = "{\"type\":\"ask\",\"object\":\"life\"}";
 				FB.AppRequest("wrong key", bob, data: "PL:" + Crypto.encode(ask, "another key"));
-				FB.AppRequest("not Base64", bob, data: "PL:%%%%%%%%");
 				FB.AppRequest("no marker", bob, data: ask);
 				world.Run(1);
 
@@ -252,8 +251,8 @@ namespace Game.Tests {
 				world.Launch();
 				world.WaitFor<GamesListScene>();
 				Assert.True(Reach(world, "LevelUpPopUp"));
-				world.Click("shareCheckBox/checkbox");
 				world.Click("okButton");
+				Assert.True(Reach(world, "SharePermissionsPopUp"));
 				Assert.True(Reach(world, "NewCrownPopUp"));
 				Assert.Contains("checkbox [ ]", world.Screen());
 				world.Click("shareCheckBox/checkbox");

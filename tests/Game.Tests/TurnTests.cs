@@ -250,6 +250,9 @@ namespace Game.Tests {
 				QuestionScene second = Next(world, first);
 				Assert.NotEqual(first.questionLabel.text, second.questionLabel.text);
 				Assert.False(second.boosterPanel.getBoosterButton(Booster.SkipQuestion).isEnabled);
+				world.Click("placesBooster[0]/prefabBoosterButton/button");
+				Assert.Equal("The bomb will remove two wrong answers", world.WaitFor<BuyBoosterPopUp>().boosterDecription.text);
+				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
 				world.Run(1);
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
 				Answer(world, first, 'w');

@@ -86,10 +86,14 @@ namespace Game.Tests {
 			return scene;
 		}
 
-		/// <summary>Waits until the turn's result reached the server.</summary>
+		/// <summary>Waits until the server has applied the turn's result (read under its lock, as it applies it whole).</summary>
 		static void TurnSent(World world) {
 			world.WaitFor<EndLevelScene>();
-			Assert.True(world.RunUntil(() => Game(world).Sides[0].Turns == 1));
+			Assert.True(world.RunUntil(() => {
+				lock (world.Server.State) {
+					return Game(world).Sides[0].Turns == 1;
+				}
+			}));
 		}
 
 		[Fact]

@@ -267,21 +267,21 @@ namespace Game.Tests {
 		public void J55_MusicAndSoundSwitchesSurviveARestartAndSoundOffSilencesEffects() {
 			using (World world = new World()) {
 				world.StartAsGuest();
+				AudioSource music = SoundManager.Instance.GetComponent<AudioSource>();
+				Assert.True(music.isPlaying);
 				world.Click("buttonSkip");
-				StringWriter output = new StringWriter();
-				TextWriter console = Console.Out;
-				Console.SetOut(output);
-				try {
+				using (Printed printed = new Printed()) {
 					world.Click("musicButton/button");
+					Assert.False(music.isPlaying);
 					world.Click("soundButton/button");
-				} finally {
-					Console.SetOut(console);
+					Assert.Equal("[Audio] stop backgroundMusic\n[NGUI] sound onClickSound\n", printed.ToString());
 				}
-				Assert.Equal("[NGUI] sound onClickSound\n", output.ToString());
 				Assert.False(NGUITools.isSoundOn);
 				StartAgain(world);
 				world.Run(1);
 				Assert.False(SoundManager.isMusicOn);
+				music = SoundManager.Instance.GetComponent<AudioSource>();
+				Assert.False(music.isPlaying);
 				Assert.False(NGUITools.isSoundOn);
 				foreach (SettingsButton button in world.Open<GamesListScene>().GetComponentsInChildren<SettingsButton>()) {
 					Assert.Equal("spriteOff", button.icon.sprite2D.name);
@@ -289,6 +289,8 @@ namespace Game.Tests {
 				world.Click("buttonSkip");
 				world.Click("soundButton/button");
 				Assert.True(NGUITools.isSoundOn);
+				world.Click("musicButton/button");
+				Assert.True(music.isPlaying);
 			}
 		}
 

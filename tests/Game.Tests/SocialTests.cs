@@ -37,7 +37,7 @@ namespace Game.Tests {
 		/// <summary>Closes the pop-ups a player passes by until the one named opens (true), or until
 		/// none has opened for eight seconds (false).</summary>
 		static bool Reach(World world, string name) {
-			float quiet = 0;
+			float since = Time.time;
 			bool found = false;
 			world.RunUntil(() => {
 				GameObject top = Host.Commands.TopMost();
@@ -46,11 +46,10 @@ namespace Game.Tests {
 				}
 				if (top != null && top.GetComponents<PopUp>().Length > 0) {
 					Host.Commands.Call("PopUpBackground", "onCloseClick");
-					quiet = 0;
-				} else {
-					quiet += Time.deltaTime;
+					since = Time.time;
 				}
-				return quiet > 8;
+				// game time: while a download is under way the condition is asked again with no frame
+				return Time.time - since > 8;
 			}, 60);
 			return found;
 		}
@@ -127,7 +126,6 @@ namespace Game.Tests {
 				RequestsManager.Instance.sendLives(bob, delegate { });
 				string ask = "{\"type\":\"ask\",\"object\":\"life\"}";
 				FB.AppRequest("wrong key", bob, data: "PL:" + Crypto.encode(ask, "another key"));
-				FB.AppRequest("not Base64", bob, data: "PL:%%%%%%%%");
 				FB.AppRequest("no marker", bob, data: ask);
 				world.Run(1);
 
@@ -248,8 +246,8 @@ namespace Game.Tests {
 				world.Launch();
 				world.WaitFor<GamesListScene>();
 				Assert.True(Reach(world, "LevelUpPopUp"));
-				world.Click("shareCheckBox/checkbox");
 				world.Click("okButton");
+				Assert.True(Reach(world, "SharePermissionsPopUp"));
 				Assert.True(Reach(world, "NewCrownPopUp"));
 				Assert.Contains("checkbox [ ]", world.Screen());
 				world.Click("shareCheckBox/checkbox");

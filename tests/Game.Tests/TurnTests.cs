@@ -76,10 +76,14 @@ namespace Game.Tests {
 			return scene;
 		}
 
-		/// <summary>Waits until the turn's result reached the server.</summary>
+		/// <summary>Waits until the server has applied the turn's result (read under its lock, as it applies it whole).</summary>
 		static void TurnSent(World world) {
 			world.WaitFor<EndLevelScene>();
-			Assert.True(world.RunUntil(() => Game(world).Sides[0].Turns == 1));
+			Assert.True(world.RunUntil(() => {
+				lock (world.Server.State) {
+					return Game(world).Sides[0].Turns == 1;
+				}
+			}));
 		}
 
 		[Fact]
@@ -227,6 +231,9 @@ namespace Game.Tests {
 				QuestionScene second = Next(world, first);
 				Assert.NotEqual(first.questionLabel.text, second.questionLabel.text);
 				Assert.False(second.boosterPanel.getBoosterButton(Booster.SkipQuestion).isEnabled);
+				world.Click("placesBooster[0]/prefabBoosterButton/button");
+				Assert.Equal("The bomb will remove two wrong answers", world.WaitFor<BuyBoosterPopUp>().boosterDecription.text);
+				Assert.Equal("", Host.Commands.Call("PopUpBackground", "onCloseClick"));
 				world.Run(1);
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
 				Answer(world, first, 'w');

@@ -20,7 +20,7 @@ namespace Game.Tests {
 
 				world.Device("device1", "111", "Alice", "[{\"id\":\"222\",\"name\":\"Bob Friend\"},{\"id\":\"333\",\"name\":\"Never Played\"}]");
 				LogIn(world);
-				GameServer.Player me = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+				GameServer.Player me = world.Me;
 				Assert.Same(me, world.Server.State.FindBySocial("111"));
 				Assert.Same(me, world.Server.State.FindByDevice(SystemInfo.deviceUniqueIdentifier));
 				Assert.True(ApiAuth.Instance.isSocialLoggedIn);
@@ -41,7 +41,7 @@ namespace Game.Tests {
 
 				world.Click("skipButton");
 				world.WaitFor<GamesListScene>();
-				Assert.Null(world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId).FacebookId);
+				Assert.Null(world.Me.FacebookId);
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace Game.Tests {
 				GamesListScene list = world.StartAsGuest();
 				Assert.True(world.RunUntil(() => list.hookNewGameClick != null));
 				world.Click("buttonSkip");
-				GameServer.Player me = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+				GameServer.Player me = world.Me;
 				int coins = me.Coins;
 
 				world.Click("coinsButton");

@@ -81,7 +81,7 @@ namespace Game.Tests {
 					game.CreatedMs = game.UpdatedMs = GameServer.Rules.NowMs();
 					game.DeadlineMs = game.UpdatedMs + GameServer.Rules.TurnTimeMs;
 					game.Sides[0] = new GameServer.GameSide(state.CreatePlayer()) { Confirmed = true };
-					game.Sides[1] = new GameServer.GameSide(state.FindPlayer(Api.Instance.currentPlayer.playerId)) { Confirmed = true };
+					game.Sides[1] = new GameServer.GameSide(world.Me) { Confirmed = true };
 					state.Games.Add(game);
 				}
 				world.Restart();
@@ -112,7 +112,7 @@ namespace Game.Tests {
 					list = world.WaitFor<GamesListScene>();
 					Assert.True(world.RunUntil(() => list.hookNewGameClick != null), world.Screen());
 				}
-				GameServer.Player me = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+				GameServer.Player me = world.Me;
 				int coins = me.Coins;
 
 				Func<bool> tutorialShows = () => list.GetComponentsInChildren<Tutorial>().Any(t => t.name == "tutorialRefill");

@@ -266,7 +266,7 @@ namespace Game.Tests {
 				world.Device("ann", "100", "Ann Lee", AnnFriends);
 				world.StartAsGuest();
 				lock (world.Server.State) {
-					GameServer.Player guest = world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId);
+					GameServer.Player guest = world.Me;
 					guest.GameTutorial = 2;
 					guest.TutorialGames = GameServer.Rules.TutorialGameCount;
 				}
@@ -288,7 +288,7 @@ namespace Game.Tests {
 				world.Click("logInButton");
 				world.WaitFor<LoadingScene>();
 				Assert.True(world.RunUntil(() => world.Open<LoadingScene>() == null && world.Open<GamesListScene>() != null));
-				Assert.Equal("100", world.Server.State.FindPlayer(Api.Instance.currentPlayer.playerId).FacebookId);
+				Assert.Equal("100", world.Me.FacebookId);
 				Assert.True(ApiAuth.Instance.isSocialLoggedIn);
 			}
 		}

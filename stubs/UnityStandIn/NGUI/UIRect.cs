@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UIRect: the abstract base of widgets and panels. It holds the alpha, the
-// corners in world space and the four anchors: a side set on a target follows that target's rectangle (relative 0 = its left/bottom
-// edge, 1 = its right/top edge, plus an absolute offset). Anchors are applied at Start, every
-// frame for AnchorUpdate.OnUpdate, once more after ResetAnchors, and at once by UpdateAnchors.
+// corners in world space and the four anchors: a side set on a target follows that target's
+// rectangle (relative 0 = its left/bottom edge, 1 = its right/top edge, plus an absolute offset).
+// Anchors are applied at Start, every frame for AnchorUpdate.OnUpdate, once more after
+// ResetAnchors, and at once by UpdateAnchors.
 using System;
 using UnityEngine;
 

@@ -233,7 +233,7 @@ public class Api
 			// sign-in.
 			player.createdLocal = player.created + serverTimeDiff;
 
-			if (_current_player == null)
+			if (_current_player.playerId == null || _current_player.playerId.Length == 0)
 			{
 				_current_player = player;
 				signalPlayerLoaded.Invoke(player);

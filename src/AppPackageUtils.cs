@@ -42,6 +42,7 @@ public class IsPackageInstalled
                 {
                     AndroidJavaObject obj = obj_Activity_Intent.Call<AndroidJavaObject>("get", i);
                     string package = obj.Get<string>("packageName");
+                    obj.Dispose();
                     _packages.Add(package);
                 }
 
@@ -124,11 +125,12 @@ public class IsPackageInstalled
         AndroidJavaObject obj_PackageManager = obj_Activity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject intent = null;
         bool success = true;
-        // Only a Java exception while fetching the launch intent counts as failure; the activity
-        // start is outside the try.
+        // A Java exception while fetching the launch intent, or no launch intent, counts as
+        // failure; the activity start is outside the try.
         try
         {
             intent = obj_PackageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", package_id);
+            success = intent != null;
         }
         catch (Exception)
         {

@@ -28,6 +28,7 @@ public class BannerPlace : MonoBehaviour
     private void showBanner(BannerAds.Banner banner, BannerPlace.AdProvider provider)
     {
         this._banner = banner;
+        this._banner.retain();
         this._banner.showInPlace(new ChildPrefab(this.bannerParent, provider.prefab));
     }
 

@@ -147,10 +147,9 @@ public class Crypto
         y.IV = encodeParams.IV;
         y.Key = encodeParams.Key;
         var decrypted = y.CreateDecryptor().TransformFinalBlock(encrypted, 0, encrypted.Length);
-        // Padding zeros are not stripped, so text whose UTF-8 length is not a multiple of 16 comes
-        // back with trailing NUL characters; a wrong password yields garbled text rather than an
-        // exception.
-        var result = System.Text.Encoding.UTF8.GetString(decrypted); 
+        // The padding zeros are stripped, so the text comes back as it was encoded; a wrong
+        // password yields garbled text rather than an exception.
+        var result = System.Text.Encoding.UTF8.GetString(decrypted).TrimEnd('\0'); 
         return result;
     }
 }

@@ -29,7 +29,7 @@ public class CurrencyFormat {
 		{"CHF", new CurrencyInfo("Fr.")},
 		{"NIO", new CurrencyInfo("C$", true)},
 		{"JPY", new CurrencyInfo("¥", true, true)},
-		{"ISK", new CurrencyInfo("kr;")},
+		{"ISK", new CurrencyInfo("kr")},
 		{"TWD", new CurrencyInfo("NT$", true)},
 		{"NZD", new CurrencyInfo("NZ$", true)},
 		{"CZK", new CurrencyInfo("Kč", true)},
@@ -52,7 +52,7 @@ public class CurrencyFormat {
 		{"CAD", new CurrencyInfo("C$", true)},
 		{"LVL", new CurrencyInfo("Ls", true)},
 		{"INR", new CurrencyInfo("₹", true)},
-		{"LTL", new CurrencyInfo("Lt;")},
+		{"LTL", new CurrencyInfo("Lt")},
 		{"KRW", new CurrencyInfo("₩", true, true)},
 		{"GTQ", new CurrencyInfo("Q", true)},
 		{"AED", new CurrencyInfo("AED")},
@@ -114,7 +114,7 @@ public class CurrencyFormat {
 			amount = decimal.Round(amount, 2);
 		}
 		
-		string am = amount.ToString(locale_info);
+		string am = amount.ToString(cur_info.nodecimal ? "F0" : "F2", locale_info);
 		
 		if(cur_info.pre) {
 			return cur_info.symbol + am;

@@ -89,6 +89,7 @@ public class TriviaGameList : MonoBehaviour
 
 	private void appendNewRows( List<TriviaGame> games)
 	{
+		if (games == null) return;
 		for (int i = 0; i < games.Count; i++)
 		{
 			GameObject obj = NGUITools.AddChild(listGrid.gameObject, oneItemPrefab);

@@ -122,7 +122,7 @@ public class WebSprite : MonoBehaviour {
                 }
                 showSpriteAt.sprite2D = null;
                 ptr.retain(() => {
-                    if (ptr.texture != null && showSpriteAt != null) {
+                    if (ptr.texture != null && showSpriteAt != null && ptr == getUrlPointer(_url)) {
                         showSpriteAt.sprite2D = ptr.texture;
                         if(button != null)
                             button.normalSprite2D = ptr.texture;

@@ -197,6 +197,16 @@ namespace Game.Tests {
 				world.WaitFor<SocialLogInPopUp>();
 				world.Click("skipButton");
 				world.WaitFor<OpponentTurnBlackPopUp>();
+				world.Click("continueButton");
+				Assert.True(world.RunUntil(() => world.Open<EndLevelScene>() == null && world.Open<WheelScene>() == null));
+
+				// The same banner is shown again after its place let it go, and goes back to the pool once more.
+				Assert.True(LostTurn(world).banner.isShown);
+				world.Click("continueButton");
+				world.WaitFor<OpponentTurnBlackPopUp>();
+				world.Click("continueButton");
+				Assert.True(world.RunUntil(() => world.Open<EndLevelScene>() == null));
+				Assert.True(BannerAds.Instance.hasFill(BannerAds.ProviderId.FacebookNative));
 			}
 		}
 

@@ -138,5 +138,20 @@ namespace Game.Tests {
 				Assert.Equal(LifeManager.Instance.fullLivesCount, LifeManager.Instance.lifeQuantity);
 			}
 		}
+
+		[Fact]
+		public void PhotoKeepsTheLastUrlsImageWhenAnEarlierUrlsDownloadEndsLater() {
+			using (World world = new World()) {
+				WebSprite photo = new GameObject("photo").AddComponent<WebSprite>();
+				photo.showSpriteAt = photo.gameObject.AddComponent<UI2DSprite>();
+				photo.spriteUrl = world.Server.Url + "/b.png";
+				Assert.True(world.RunUntil(() => photo.showSpriteAt.sprite2D != null));
+				Sprite b = photo.showSpriteAt.sprite2D;
+				photo.spriteUrl = world.Server.Url + "/a.png";
+				photo.spriteUrl = world.Server.Url + "/b.png";
+				world.Run(1);
+				Assert.Same(b, photo.showSpriteAt.sprite2D);
+			}
+		}
 	}
 }

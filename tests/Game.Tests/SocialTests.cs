@@ -125,6 +125,7 @@ namespace Game.Tests {
 				List<string> bob = new List<string> { "200" };
 				RequestsManager.Instance.sendLives(bob, delegate { });
 				string ask = "{\"type\":\"ask\",\"object\":\"life\"}";
+				Assert.Equal(ask, Crypto.decode(Crypto.encode(ask, "a key"), "a key"));
 				FB.AppRequest("wrong key", bob, data: "PL:" + Crypto.encode(ask, "another key"));
 				FB.AppRequest("no marker", bob, data: ask);
 				world.Run(1);

@@ -7,6 +7,8 @@ namespace Game.Tests {
 		[Fact]
 		public void J01_GuestStartReachesGamesListAndSecondStartIsSamePlayer() {
 			using (World world = new World()) {
+				List<Player> loaded = new List<Player>();
+				Api.Instance.signalPlayerLoaded.AddListener(loaded.Add);
 				world.Launch();
 				LoadingScene loading = world.WaitFor<LoadingScene>();
 				world.WaitFor<SocialLogInPopUp>();
@@ -25,6 +27,7 @@ namespace Game.Tests {
 				GameServer.Player created = world.Server.State.FindPlayer(id);
 				Assert.False(created.IsBot);
 				Assert.Equal(1, created.Launch);
+				Assert.Equal(id, Assert.Single(loaded).playerId);
 
 				world.Restart();
 				world.StartAsGuest();

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	/// <summary>Coins, offers and lives (J29-J37), played from the games list as a player would.</summary>
+	/// <summary>Coins, offers and lives, played from the games list as a player would.</summary>
 	public class EconomyTests {
 		const long DayMs = 24L * 3600 * 1000;
 
@@ -48,7 +48,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J29_PendingPaymentIsAcceptedAtStartAndShown() {
+		public void PendingPaymentIsAcceptedAtStartAndShown() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				GameServer.Player me = Again(world, p => AddPendingPayment(p, "coins_55"));
@@ -62,7 +62,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J30_BoosterPackForCoinsAndBuyCoinsWhenShort() {
+		public void BoosterPackForCoinsAndBuyCoinsWhenShort() {
 			using (World world = new World()) {
 				Wheel(world);
 				world.Click("placesBooster[1]/prefabBoosterButton/button");
@@ -83,7 +83,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J31_InnerPaymentRefusedByServerShowsFailureAndOffersAgain() {
+		public void InnerPaymentRefusedByServerShowsFailureAndOffersAgain() {
 			using (World world = new World()) {
 				Wheel(world);
 				lock (world.Server.State) {
@@ -101,7 +101,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J32_StarterPackInFirstDaysAndBuyingFailsUnpaid() {
+		public void StarterPackInFirstDaysAndBuyingFailsUnpaid() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.SkipTutorial();
@@ -120,7 +120,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J33_WeekendSaleInItsHoursAndBuyingFailsUnpaid() {
+		public void WeekendSaleInItsHoursAndBuyingFailsUnpaid() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => {
@@ -146,7 +146,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J34_DailyBonusClaimedOnceADay() {
+		public void DailyBonusClaimedOnceADay() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				GameServer.Player me = Again(world, p => p.GameTutorial = 6);
@@ -163,7 +163,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J35_GameSpendsALifeThePopUpCountsAndTheClockRefills() {
+		public void GameSpendsALifeThePopUpCountsAndTheClockRefills() {
 			using (World world = new World()) {
 				Wheel(world);
 				Assert.Equal(2, LifeManager.Instance.lifeQuantity);
@@ -171,7 +171,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J35_UnlimitedLivesFromTheServerWindow() {
+		public void UnlimitedLivesFromTheServerWindow() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => {
@@ -187,7 +187,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J36_RefillLivesForCoinsAndBuyCoinsWhenShort() {
+		public void RefillLivesForCoinsAndBuyCoinsWhenShort() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				GameServer.Player me = Again(world, p => {
@@ -210,7 +210,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J37_WithAVideoRefillVideoAndAskAreOfferedAndAWatchedVideoAddsALife() {
+		public void WithAVideoRefillVideoAndAskAreOfferedAndAWatchedVideoAddsALife() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				Again(world, p => Lives(2, 600));

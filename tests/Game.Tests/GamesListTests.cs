@@ -58,7 +58,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J04_ListsShowGamesRefreshReloadsAndNoServerRetries() {
+		public void ListsShowGamesRefreshReloadsAndNoServerRetries() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				AddGame(world, me, Bot(world), true);
@@ -92,7 +92,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J05_LaunchPopUpsComeInOrderAndTheChainEnds() {
+		public void LaunchPopUpsComeInOrderAndTheChainEnds() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				lock (world.Server.State) {
@@ -111,7 +111,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J06_RowOpensWheelForActiveGameAndEndedSceneForEndedOne() {
+		public void RowOpensWheelForActiveGameAndEndedSceneForEndedOne() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				AddGame(world, me, Bot(world), true);
@@ -126,7 +126,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J07_DeleteClosedGamesEmptiesAndHidesTheEndedList() {
+		public void DeleteClosedGamesEmptiesAndHidesTheEndedList() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				ServerGame ended = AddGame(world, me, Bot(world), false, true, true);
@@ -140,7 +140,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J08_BackLeavesTheWheelForTheListAndTheListForTheBackground() {
+		public void BackLeavesTheWheelForTheListAndTheListForTheBackground() {
 			using (World world = new World()) {
 				Guest(world);
 				world.NewGame<WheelScene>();
@@ -157,7 +157,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J09_NewRandomGameInTheChosenLanguageSpendsALife() {
+		public void NewRandomGameInTheChosenLanguageSpendsALife() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				world.NewGame<WheelScene>("_flagsGroup/checkboxes[1]/button");
@@ -170,7 +170,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J10_FriendWhoPlaysIsListedAndTheGameIsMadeAgainstThem() {
+		public void FriendWhoPlaysIsListedAndTheGameIsMadeAgainstThem() {
 			using (World world = new World()) {
 				world.Device("friend", "fb2", "Bob");
 				world.Launch();
@@ -194,7 +194,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J10_WithNoFriendsWhoPlayTheNoFriendsLayoutAndClosingOffersARandomGame() {
+		public void WithNoFriendsWhoPlayTheNoFriendsLayoutAndClosingOffersARandomGame() {
 			using (World world = new World()) {
 				Guest(world);
 				ChooseOpponentPopUp choose = world.NewGame<ChooseOpponentPopUp>("_opponentsGroup/checkboxes[0]/button");
@@ -210,7 +210,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J11_RematchStartsANewGameAgainstTheSameOpponent() {
+		public void RematchStartsANewGameAgainstTheSameOpponent() {
 			using (World world = new World()) {
 				ServerPlayer me = Guest(world);
 				ServerGame old = AddGame(world, me, null, false, true, false);

@@ -12,7 +12,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J02_LogInSignsInWithFacebookAndDeviceAndLoadsGameFriends() {
+		public void LogInSignsInWithFacebookAndDeviceAndLoadsGameFriends() {
 			using (World world = new World()) {
 				world.Device("friend", "222", "Bob Friend");
 				LogIn(world);
@@ -30,7 +30,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J02_CancelledLogInShowsThePopUpAgain() {
+		public void CancelledLogInShowsThePopUpAgain() {
 			using (World world = new World()) {
 				world.Launch();
 				SocialLogInPopUp first = world.WaitFor<SocialLogInPopUp>();
@@ -46,7 +46,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J28_CoinPackPurchaseFailsAndCoinsStay() {
+		public void CoinPackPurchaseFailsAndCoinsStay() {
 			using (World world = new World()) {
 				GamesListScene list = world.StartAsGuest();
 				Assert.True(world.RunUntil(() => list.hookNewGameClick != null));

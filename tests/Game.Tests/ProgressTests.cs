@@ -1,4 +1,4 @@
-// Jobs J46-J57 (progress, HUD, ads, promotion and services), each played from "Launch" as a player would.
+// Progress, HUD, ads, promotion and services, each played from "Launch" as a player would.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,7 +78,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J46_LevelUpShowsOnceForANewLevel() {
+		public void LevelUpShowsOnceForANewLevel() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				lock (world.Server.State) {
@@ -96,7 +96,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J47_NewCrownShowsOnceThenTheCrownTab() {
+		public void NewCrownShowsOnceThenTheCrownTab() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				lock (world.Server.State) {
@@ -128,7 +128,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J48_RankTabsShowTheServersLeaderboards() {
+		public void RankTabsShowTheServersLeaderboards() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
@@ -154,7 +154,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J49_HudFollowsTheServersPlayerAndTheLives() {
+		public void HudFollowsTheServersPlayerAndTheLives() {
 			using (World world = new World()) {
 				GamesListScene list = world.StartAsGuest();
 				world.Click("buttonSkip");
@@ -181,7 +181,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J50_TheDiscoverIconOpensAnAdAndTheEndOfTurnBannerShowsOne() {
+		public void TheDiscoverIconOpensAnAdAndTheEndOfTurnBannerShowsOne() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
@@ -211,7 +211,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J51_AfterAWatchedVideoTheNextIsOfferedAgain() {
+		public void AfterAWatchedVideoTheNextIsOfferedAgain() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
@@ -229,7 +229,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J52_MoreGamesFromTheServersPromoList() {
+		public void MoreGamesFromTheServersPromoList() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				world.Click("buttonSkip");
@@ -244,7 +244,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J54_AnalyticsProvidersGetTheGamesEvents() {
+		public void AnalyticsProvidersGetTheGamesEvents() {
 			string log;
 			using (Printed printed = new Printed()) {
 				using (World world = new World()) {
@@ -274,7 +274,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J55_MusicAndSoundSwitchesSurviveARestartAndSoundOffSilencesEffects() {
+		public void MusicAndSoundSwitchesSurviveARestartAndSoundOffSilencesEffects() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				AudioSource music = SoundManager.Instance.GetComponent<AudioSource>();
@@ -305,7 +305,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J56_LanguageCountryAndPricesFromTheLocale() {
+		public void LanguageCountryAndPricesFromTheLocale() {
 			CultureInfo culture = CultureInfo.CurrentCulture;
 			try {
 				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -327,7 +327,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J57_PrefsAndSecuredValuesSurviveARestart() {
+		public void PrefsAndSecuredValuesSurviveARestart() {
 			using (World world = new World()) {
 				world.StartAsGuest();
 				PaymentsManager.PaymentResult payment = new PaymentsManager.PaymentResult { paymentId = "pay-7", transactionId = "tr-7" };

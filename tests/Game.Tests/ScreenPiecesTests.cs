@@ -26,7 +26,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J12_ClickNewGameTutorialBlocksAllButNewGameUntilSkipped() {
+		public void ClickNewGameTutorialBlocksAllButNewGameUntilSkipped() {
 			using (World world = new World()) {
 				GamesListScene list = StartAndWaitForTutorial(world);
 				Assert.Equal(new[] { "newGameButton", "buttonSkip", "buttonContinue" }, Clickable(world));
@@ -41,7 +41,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J13_WheelSpinsToTheServersCategoryAndOpensTheCategoryPopUp() {
+		public void WheelSpinsToTheServersCategoryAndOpensTheCategoryPopUp() {
 			using (World world = new World()) {
 				StartAndWaitForTutorial(world);
 				WheelScene scene = world.NewGame<WheelScene>();
@@ -70,7 +70,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J13_WheelDoesNotSpinOnTheOpponentsTurn() {
+		public void WheelDoesNotSpinOnTheOpponentsTurn() {
 			using (World world = new World()) {
 				StartAndWaitForTutorial(world);
 				GameServer.State state = world.Server.State;
@@ -102,7 +102,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J27_RefillLivesTutorialEndsOnSkipAndTheRefillIsStillBought() {
+		public void RefillLivesTutorialEndsOnSkipAndTheRefillIsStillBought() {
 			using (World world = new World()) {
 				GamesListScene list = StartAndWaitForTutorial(world);
 				for (int i = 0; i < LifeManager.Instance.fullLivesCount; i++) {

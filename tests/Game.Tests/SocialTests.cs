@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	/// <summary>Jobs of Facebook friends, sharing, like and rate (J38-J45, J03), played by two devices
+	/// <summary>Facebook friends, sharing, like and rate, played by two devices
 	/// Ann (Facebook 100) and Bob (Facebook 200), friends of each other, against one server.</summary>
 	public class SocialTests {
 		const string AnnFriends = "[{\"id\":\"200\",\"name\":\"Bob Ray\"},{\"id\":\"300\",\"name\":\"Cid Fox\"}]";
@@ -69,7 +69,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J38_J40_AskedFriendSendsALifeBackAndAcceptingTheGiftAddsIt() {
+		public void AskedFriendSendsALifeBackAndAcceptingTheGiftAddsIt() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				Player(world, "100", 2);
@@ -118,7 +118,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J40_RequestsWhosePayloadDoesNotDecodeAreDropped() {
+		public void RequestsWhosePayloadDoesNotDecodeAreDropped() {
 			using (World world = new World()) {
 				Player(world, "100", 2);
 				Start(world, "100");
@@ -139,7 +139,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J39_SendLivesIsOfferedOnAFreshStartAndNotAgainWithin36Hours() {
+		public void SendLivesIsOfferedOnAFreshStartAndNotAgainWithin36Hours() {
 			using (World world = new World()) {
 				Player(world, "100", 12).Launch = 4;
 				Start(world, "100");
@@ -161,7 +161,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J41_InviteFromMessagesPromisesCoinsOpensTheInviteAndComesBack() {
+		public void InviteFromMessagesPromisesCoinsOpensTheInviteAndComesBack() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				Player(world, "100", 2);
@@ -179,7 +179,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J42_ReferralRewardForAFriendWhoJoinedSharesAndAddsCoinsOnce() {
+		public void ReferralRewardForAFriendWhoJoinedSharesAndAddsCoinsOnce() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				GameServer.Player ann = Player(world, "100", 8);
@@ -203,7 +203,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J43_ShareAfterATurnAsksToPublishThenPostsTheQuestion() {
+		public void ShareAfterATurnAsksToPublishThenPostsTheQuestion() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				GameServer.Player ann = Player(world, "100", 2);
@@ -232,7 +232,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J43_UntickedShareBoxIsRememberedFromLevelUpToNewCrown() {
+		public void UntickedShareBoxIsRememberedFromLevelUpToNewCrown() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				GameServer.Player ann = Player(world, "100", 2);
@@ -262,7 +262,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J43_J03_ShareOfAnEndedGameWithoutFacebookOffersLogInThatRestartsOnLoading() {
+		public void ShareOfAnEndedGameWithoutFacebookOffersLogInThatRestartsOnLoading() {
 			using (World world = new World()) {
 				world.Device("ann", "100", "Ann Lee", AnnFriends);
 				world.StartAsGuest();
@@ -295,7 +295,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J44_LikeIsOfferedOnceOnAGamesListOpenedAgainAndOpensTheGamesPage() {
+		public void LikeIsOfferedOnceOnAGamesListOpenedAgainAndOpensTheGamesPage() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				Player(world, "100", 13);
@@ -314,7 +314,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J45_RateIsOfferedOnceEverAndOpensTheStorePage() {
+		public void RateIsOfferedOnceEverAndOpensTheStorePage() {
 			using (World world = new World())
 			using (Printed printed = new Printed()) {
 				Player(world, "100", 3);

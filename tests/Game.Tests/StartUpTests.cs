@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests {
 	public class StartUpTests {
 		[Fact]
-		public void J01_GuestStartReachesGamesListAndSecondStartIsSamePlayer() {
+		public void GuestStartReachesGamesListAndSecondStartIsSamePlayer() {
 			using (World world = new World()) {
 				List<Player> loaded = new List<Player>();
 				Api.Instance.signalPlayerLoaded.AddListener(loaded.Add);
@@ -38,7 +38,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J01_NoServerShowsNoInternetAndItsButtonSignsInOnceServerListens() {
+		public void NoServerShowsNoInternetAndItsButtonSignsInOnceServerListens() {
 			using (World world = new World()) {
 				int port = world.Server.Port;
 				world.Server.Stop();

@@ -1,4 +1,4 @@
-// The end of a turn and of a game (jobs J22-J27): the result sent, the turn passed, invitations,
+// The end of a turn and of a game: the result sent, the turn passed, invitations,
 // capitulation, the ended game and the guided games' tutorials, clicked as a player would.
 using System.Linq;
 using Xunit;
@@ -90,7 +90,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J22_TurnEndReachesServerShowsRightAnswerAndExperienceAndContinueLeadsOn() {
+		public void TurnEndReachesServerShowsRightAnswerAndExperienceAndContinueLeadsOn() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
@@ -110,7 +110,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J22_UnreachableServerShowsRetryAndRetrySendsTheTurn() {
+		public void UnreachableServerShowsRetryAndRetrySendsTheTurn() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
@@ -140,7 +140,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J23_J53_WrongAnswerPassesTheTurnThenTheListAndTheOpponentPlays() {
+		public void WrongAnswerPassesTheTurnThenTheListAndTheOpponentPlays() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				Spin(world);
@@ -159,7 +159,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J23_ThirdRightBoxInARowPassesTheTurnAsForced() {
+		public void ThirdRightBoxInARowPassesTheTurnAsForced() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				lock (world.Server.State) {
@@ -216,7 +216,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J24_InviteeAcceptsAGameAFriendStarted() {
+		public void InviteeAcceptsAGameAFriendStarted() {
 			Play(world => {
 				ServerGame game = AnnOpensBobsGame(world);
 				WheelScene wheel = world.Open<WheelScene>();
@@ -230,7 +230,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J24_InviteeDeclinesAGameAFriendStarted() {
+		public void InviteeDeclinesAGameAFriendStarted() {
 			Play(world => {
 				ServerGame game = AnnOpensBobsGame(world);
 				world.Click("noButton");
@@ -244,7 +244,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J25_CapitulateNoLeavesTheGameYesEndsItLost() {
+		public void CapitulateNoLeavesTheGameYesEndsItLost() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				world.Run(1);
@@ -265,7 +265,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J26_WonGameShowsTitlePlayersAndScoresAndBackLeadsToTheList() {
+		public void WonGameShowsTitlePlayersAndScoresAndBackLeadsToTheList() {
 			Play(world => {
 				ServerGame game = NewGame(world);
 				lock (world.Server.State) {
@@ -290,7 +290,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J27_FirstGuidedGameOverlaysShowTheirTextsAndEndOnSkipOrContinue() {
+		public void FirstGuidedGameOverlaysShowTheirTextsAndEndOnSkipOrContinue() {
 			Play(world => {
 				ServerGame game = NewGame(world, 0);
 				Assert.Equal("Let's spin the wheel!", Overlay(world, "tutorialWheelSpin"));
@@ -335,7 +335,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J27_SecondGuidedGameBoosterOverlaysEndOnTheBoosterOrContinue() {
+		public void SecondGuidedGameBoosterOverlaysEndOnTheBoosterOrContinue() {
 			Play(world => {
 				ServerGame game = NewGame(world, 1);
 				Spin(world);
@@ -355,7 +355,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J27_ThirdGuidedGameOpponentTurnShowsTheContinueArrow() {
+		public void ThirdGuidedGameOpponentTurnShowsTheContinueArrow() {
 			Play(world => {
 				ServerGame game = NewGame(world, 2);
 				Spin(world);

@@ -1,4 +1,4 @@
-// Playing a turn (jobs J14-J21): the category, the boxes, the questions, the boosters and the crown,
+// Playing a turn: the category, the boxes, the questions, the boosters and the crown,
 // clicked as a player would against the server stand-in.
 using System;
 using System.Linq;
@@ -87,7 +87,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J14_ConfirmShowsCategoryAndPerformanceAndPlayOpensItsBoxes() {
+		public void ConfirmShowsCategoryAndPerformanceAndPlayOpensItsBoxes() {
 			Play(world => {
 				Spin(world, me => {
 					foreach (GameServer.CategoryStat stat in me.Stats) {
@@ -104,7 +104,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J15_ChangeCategoryForCoinsCostsThePriceAndOpensANewWheel() {
+		public void ChangeCategoryForCoinsCostsThePriceAndOpensANewWheel() {
 			Play(world => {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
@@ -116,7 +116,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J15_WithoutEnoughCoinsTheShopOpensFirstAndClosingItReturnsToTheCategory() {
+		public void WithoutEnoughCoinsTheShopOpensFirstAndClosingItReturnsToTheCategory() {
 			Play(world => {
 				Spin(world, me => me.Coins = 4);
 				world.Click("changeQuestionButtonCoins");
@@ -128,7 +128,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J16_AWatchedVideoChangesTheCategoryWithoutCoins() {
+		public void AWatchedVideoChangesTheCategoryWithoutCoins() {
 			Play(world => {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
@@ -139,7 +139,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J17_ABoxIsChosenOnceShowsItsContentAndPlayStartsItsQuestion() {
+		public void ABoxIsChosenOnceShowsItsContentAndPlayStartsItsQuestion() {
 			Play(world => {
 				Spin(world);
 				OpenBox(world, 'q');
@@ -152,7 +152,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J18_BoxBoostersCountDownOnTheServerAndKingBoxesLeavesTheCrownAndOneOther() {
+		public void BoxBoostersCountDownOnTheServerAndKingBoxesLeavesTheCrownAndOneOther() {
 			Play(world => {
 				Spin(world);
 				world.Click("playButton");
@@ -174,7 +174,7 @@ namespace Game.Tests {
 		[Theory]
 		[InlineData("qqqqqqqqq")]
 		[InlineData("QQQQQQQcq")]
-		public void J18_KingBoxesIsDisabledWithoutACrownBoxOrWithFewerThanThreeClosed(string board) {
+		public void KingBoxesIsDisabledWithoutACrownBoxOrWithFewerThanThreeClosed(string board) {
 			Play(world => {
 				Spin(world);
 				Rearrange(world, side => side.Board = board);
@@ -194,7 +194,7 @@ namespace Game.Tests {
 		[InlineData('d', "rrr", true)]
 		[InlineData('d', "t", false)]
 		[InlineData('q', "t", false)]
-		public void J19_EachBoxKindCountsItsAnswersByItsRule(char kind, string answers, bool success) {
+		public void EachBoxKindCountsItsAnswersByItsRule(char kind, string answers, bool success) {
 			Play(world => {
 				Spin(world);
 				int wheel = Game(world).Sides[0].Move.Wheel;
@@ -213,7 +213,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J20_QuestionBoostersChangeTheQuestionAndCountDown() {
+		public void QuestionBoostersChangeTheQuestionAndCountDown() {
 			Play(world => {
 				Spin(world);
 				OpenBox(world, 'q');
@@ -247,7 +247,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J21_ACrownBoxOffersTheCategoriesAndARightAnswerWinsTheChosenCrown() {
+		public void ACrownBoxOffersTheCategoriesAndARightAnswerWinsTheChosenCrown() {
 			Play(world => {
 				Spin(world);
 				OpenBox(world, 'c');
@@ -266,7 +266,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J21_TwoRightOfferOnlyTheCrownsNotOwnedAndAWrongCrownAnswerWinsNone() {
+		public void TwoRightOfferOnlyTheCrownsNotOwnedAndAWrongCrownAnswerWinsNone() {
 			Play(world => {
 				Spin(world);
 				Rearrange(world, side => side.Crowns.AddRange(new[] { 0, 2 }));

@@ -70,7 +70,7 @@ public class CategoryManager
         Player player = Api.Instance.currentPlayer;
 
         List<CategoryAndPerformace> sorted_list = new List<CategoryAndPerformace>();
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < Player.CATEGORIES_COUNT; ++i)
         {
             CategoryStats stats = player.stats[i];
             int total = stats.right + stats.wrong;

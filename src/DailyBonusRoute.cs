@@ -25,7 +25,7 @@ public class DailyBonusRoute {
     
     private static bool isTimeToShowPopUp()
     {
-        if (Api.Instance.currentPlayer.gameTutorialStep < 6)
+        if (Api.Instance.currentPlayer.gameTutorialStep < GameStory.DailyBonus_MinGameTutorial)
         {
             return false;
         }

@@ -122,7 +122,7 @@ public class EndLevelScene : GameScene {
                 callback(sendToServerResult);
             }
 
-            setLoadingToGo(3f);
+            setLoadingToGo(LOADING_MIN);
         };
 
         oneIteration = delegate {

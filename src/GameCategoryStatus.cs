@@ -19,7 +19,7 @@ public class GameCategoryStatus : MonoBehaviour
 	}
 
 	void updateCrownsVisibility() {
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < TriviaCategoryCrowns.CATEGORIES; ++i)
 		{
 			if (_crowns.hasCrown(i))
 			{

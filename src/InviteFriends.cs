@@ -59,7 +59,7 @@ public class InviteFriends {
     
     private void showPrizeForInvitePopUp()
     {
-        InviteForCoinsPopUp.create(_scene, 10, startMainRoute);
+        InviteForCoinsPopUp.create(_scene, PriceList.CoinsForFriend, startMainRoute);
     }
 
     private void performAction()

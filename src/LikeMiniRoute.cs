@@ -40,7 +40,7 @@ public class LikeMiniRoute {
 
     public static bool isTimeToShow() {
         int step = Api.Instance.currentPlayer.gameTutorialStep;
-        if (step < 5 ) return false;
+        if (step < GameStory.LikeMe_MinGameTutorial ) return false;
         if (step >= 14) return false;
         if (LikeGamePopUp.isShown()) return false;
         if (LikeGamePopUp.isLiked()) return false;

@@ -32,7 +32,7 @@ public class RateMiniRoute {
 
     public static bool isTimeToShow() {
         int step = Api.Instance.currentPlayer.gameTutorialStep;
-        if(step < 3) return false;
+        if(step < GameStory.RateMe_MinGameTutorial) return false;
         if(RateGamePopUp.isShown()) return false;
         if(RateGamePopUp.isRated()) return false;
         return true;

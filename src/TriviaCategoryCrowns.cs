@@ -8,7 +8,7 @@ public class TriviaCategoryCrowns
 {
 	public const int CATEGORIES = 6;
 	
-	private bool[] _categories = new bool[6];
+	private bool[] _categories = new bool[CATEGORIES];
 	
 	/// <summary>
 	/// Clears every flag first, then sets the flags whose index is in range. For example, [0, 3, 7]
@@ -16,17 +16,17 @@ public class TriviaCategoryCrowns
 	/// </summary>
 	private void fillWithValues(List<int> list = null)
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < CATEGORIES; i++)
 		{
 			this._categories[i] = false;
 		}
 		if (list != null)
 		{
-			foreach (int num in list)
+			foreach (int id in list)
 			{
-				if (num < 6 && num >= 0)
+				if (id < CATEGORIES && id >= 0)
 				{
-					this._categories[num] = true;
+					this._categories[id] = true;
 				}
 			}
 		}
@@ -35,7 +35,7 @@ public class TriviaCategoryCrowns
 	public bool hasCrown(int id)
 	{
 		// Out-of-range ids report no crown instead of throwing.
-		return id >= 0 && id < 6 && this._categories[id];
+		return id >= 0 && id < CATEGORIES && this._categories[id];
 	}
 	
 	public bool hasCrown(Category category)

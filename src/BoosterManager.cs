@@ -165,19 +165,19 @@ public class BoosterManager  {
         // each, so 1 - 90/100 = 0.1 gives discount 10.
         for (int i = 1, n = result.Count; i < n; ++i)
         {
-            BoosterPurchase r0 = result[0];
-            BoosterPurchase ri = result[i];
+            BoosterPurchase basePack = result[0];
+            BoosterPurchase pack = result[i];
 
-            float c = (float)r0.product.coinsPrice / (float)r0.boosterQuantity;
-            float d = (float)ri.product.coinsPrice / (float)ri.boosterQuantity;
+            float baseUnitPrice = (float)basePack.product.coinsPrice / basePack.boosterQuantity;
+            float unitPrice = (float)pack.product.coinsPrice / pack.boosterQuantity;
 
-            float ratio = 1f - d / c;
-			ri.discount = Mathf.RoundToInt(ratio * 100f);
+            float ratio = 1f - unitPrice / baseUnitPrice;
+			pack.discount = Mathf.RoundToInt(ratio * 100f);
 
             // Only the first pack after the reference whose price exceeds the threshold is marked.
-            if ((ri.product.coinsPrice > avCoins) && (!addedPopular))
+            if ((pack.product.coinsPrice > avCoins) && (!addedPopular))
             {
-                ri.isPopular = true;
+                pack.isPopular = true;
                 addedPopular = true;
 
             }
@@ -258,11 +258,11 @@ public class BoosterManager  {
     }
 
     private void serverCall(Booster booster) {
-        // Box boosters are sent to the server with the is_owner flag set.
-        bool is_owner = isStartingBooster(booster);
+        // Box boosters are sent to the server with the is_starting flag set.
+        bool is_starting = isStartingBooster(booster);
         int server_id = ServerIdCache[(int)booster];
 
-        ApiBooster.useBooster(server_id, is_owner, (success, result) => {
+        ApiBooster.useBooster(server_id, is_starting, (success, result) => {
             if (!success)
             {
                 onUseFail(booster);

@@ -64,14 +64,14 @@ public class ExperienceProgress : MonoBehaviour
 		end = _params.nextValue - _params.prevValue;
 		level.level = _params.level;
 		
-		var val = _params.value - _params.prevValue;
-		if (val < 0) { val = 0; }
-		start_value = val;
-		setRelativeValue(val);
+		var relative_value = _params.value - _params.prevValue;
+		if (relative_value < 0) { relative_value = 0; }
+		start_value = relative_value;
+		setRelativeValue(relative_value);
 	}
 	
 	private void setRelativeValue(int value) {
-		var progressPart = Mathf.Min((float)value / (float)end, 1.0f);
+		var progressPart = Mathf.Min((float)value / end, 1.0f);
 		progress.value = progressPart;
 		progressLabel.text = value.ToString() + '/' + end.ToString();
 	}

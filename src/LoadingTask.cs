@@ -70,7 +70,7 @@ public class LoadingTaskList : LoadingTask {
     public void addTask(LoadingTask task, int percents) {
         var holder = new Holder();
         holder.task = task;
-        holder.multiplier = (float)percents / (float)100.0f; 
+        holder.multiplier = (float)percents / 100.0f; 
         holder.percents = percents;
         _pending_tasks.Add(holder);
     }

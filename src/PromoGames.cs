@@ -113,19 +113,17 @@ public class PromoGames : JSONSupport
 	
 	public override void fromJSON(JSONObject obj)
 	{
-		JSONObject @object = obj.getObject("zones");
-		JSONObject object2 = obj.getObject("games");
-		if (@object != null && object2 != null)
+		JSONObject zones = obj.getObject("zones");
+		JSONObject games = obj.getObject("games");
+		if (zones != null && games != null)
 		{
 			// Only these three zone ids are read. Other keys under "zones" are ignored.
-			string[] array = PromoGames.default_zones;
-			for (int i = 0; i < array.Length; i++)
+			foreach (string zone_id in PromoGames.default_zones)
 			{
-				string str = array[i];
-				if (@object.hasKey(str))
+				if (zones.hasKey(zone_id))
 				{
-					List<string> games_ids = JSONArray.readString(@object.getArray(str));
-					this.readZone(str, games_ids, object2);
+					List<string> games_ids = JSONArray.readString(zones.getArray(zone_id));
+					this.readZone(zone_id, games_ids, games);
 				}
 			}
 		}

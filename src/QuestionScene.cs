@@ -7,7 +7,7 @@ public class QuestionScene: GameScene
 	const float BOOSTER_TIME = 20f;
 
 	const string SceneFile = "QuestionScene";
-	public delegate void Callback (Result callback);
+	public delegate void Callback (Result result);
 
 	public class Params
 	{
@@ -150,20 +150,20 @@ public class QuestionScene: GameScene
 	void applyBooster_50x50()
 	{
 		List<int> indexes = new List<int>();
-		TriviaQuestion.Answer[] answers = this._question.answers;
+		TriviaQuestion.Answer[] question_answers = this._question.answers;
 		for(int i = 0; i < 4; i++){
-			if (answers[i].isRight == false){
+			if (question_answers[i].isRight == false){
 				indexes.Add(i);
 			}
 		}
 		URandom.shuffleArray(indexes);
-		AnswerButton w1 = this.answers[indexes[0]];
-		AnswerButton w2 = this.answers[indexes[1]];
+		AnswerButton wrong1 = this.answers[indexes[0]];
+		AnswerButton wrong2 = this.answers[indexes[1]];
 
-		w1.state = AnswerButton.State.Disabled;
-		w2.state = AnswerButton.State.Disabled;
-		w1.isEnabled = false;
-		w2.isEnabled = false;
+		wrong1.state = AnswerButton.State.Disabled;
+		wrong2.state = AnswerButton.State.Disabled;
+		wrong1.isEnabled = false;
+		wrong2.isEnabled = false;
 		this.boosterPanel.disableBooster(Booster.DoubleChance);
 	}
 
@@ -292,10 +292,10 @@ public class QuestionScene: GameScene
 		}
 	}
 
-	void showAnswerTitle(AnswerTitleType classname, string text){
+	void showAnswerTitle(AnswerTitleType title_type, string text){
 		this.answerStatusLabel.text = text;
-		this.answerStatusLabel.color = answerLabelColors[(int)classname];
-		this.answerStatusLabel.effectColor = answerShadowColors[(int)classname];
+		this.answerStatusLabel.color = answerLabelColors[(int)title_type];
+		this.answerStatusLabel.effectColor = answerShadowColors[(int)title_type];
 		this.answerStatusLabel.gameObject.SetActive(true);
 
 		answerStatusNode.setScale(new Vector2(0.02f, 0.02f));
@@ -461,7 +461,7 @@ public class QuestionScene: GameScene
 			this.time_left -= delta;
 			if (this.time_left < 0)
 				this.time_left = 0;
-			setTimerLabelText((int)Mathf.RoundToInt(time_left));
+			setTimerLabelText(Mathf.RoundToInt(time_left));
 			setTimerPercents(1f - this.time_left / this.time_left_total);
 
 			if (this.time_left <= 0)

@@ -87,29 +87,29 @@ public class TriviaGame : JSONSupport
             this.tutorialId = obj.getInt("tutorial");
             this.tutorialQuestionId = obj.getInt("question_id");
         }
-        bool @bool = obj.getBool("finished");
-        bool bool2 = obj.getBool("my_win");
-        bool bool3 = obj.getBool("opp_win");
-        this.me.winner = bool2;
-        this.opponent.winner = bool3;
-        bool bool4 = obj.getBool("my_confirmed");
-        bool bool5 = obj.getBool("opp_confirmed");
-        this.me.confirmed = bool4;
-        this.opponent.confirmed = bool5;
+        bool finished = obj.getBool("finished");
+        bool myWin = obj.getBool("my_win");
+        bool oppWin = obj.getBool("opp_win");
+        this.me.winner = myWin;
+        this.opponent.winner = oppWin;
+        bool myConfirmed = obj.getBool("my_confirmed");
+        bool oppConfirmed = obj.getBool("opp_confirmed");
+        this.me.confirmed = myConfirmed;
+        this.opponent.confirmed = oppConfirmed;
         // The end reason is picked from the win flags. If neither side won, an unconfirmed me is
         // checked first, then an unconfirmed opponent, and otherwise nobody won. If someone won,
         // "timeout" selects the timeout variant. For example, my_win false, opp_win false,
         // my_confirmed true and opp_confirmed false give OpponentNotConfirmed.
-        if (@bool)
+        if (finished)
         {
             this.mode = TriviaGameMode.Ended;
-            if (!bool2 && !bool3)
+            if (!myWin && !oppWin)
             {
-                if (!bool4)
+                if (!myConfirmed)
                 {
                     this.endReason = TriviaGame.EndReason.MyNotConfirmed;
                 }
-                else if (!bool5)
+                else if (!oppConfirmed)
                 {
                     this.endReason = TriviaGame.EndReason.OpponentNotConfirmed;
                 }
@@ -121,10 +121,9 @@ public class TriviaGame : JSONSupport
             else
             {
                 // "timeout" is read only when one side won.
-                bool bool6 = obj.getBool("timeout");
-                if (bool6)
+                if (obj.getBool("timeout"))
                 {
-                    if (bool2)
+                    if (myWin)
                     {
                         this.endReason = TriviaGame.EndReason.MyWonTimeout;
                     }
@@ -133,7 +132,7 @@ public class TriviaGame : JSONSupport
                         this.endReason = TriviaGame.EndReason.OpponentWonTimeout;
                     }
                 }
-                else if (bool2)
+                else if (myWin)
                 {
                     this.endReason = TriviaGame.EndReason.MyWon;
                 }
@@ -154,8 +153,7 @@ public class TriviaGame : JSONSupport
         }
         else
         {
-            bool bool7 = obj.getBool("my_turn");
-            if (bool7)
+            if (obj.getBool("my_turn"))
             {
                 this.mode = TriviaGameMode.MyTurn;
             }

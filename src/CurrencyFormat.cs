@@ -91,14 +91,14 @@ public class CurrencyFormat {
 		}
 	}
 
-	private static CultureInfo _info = null;
+	private static CultureInfo _culture_info = null;
 	
 	private static CultureInfo cultureInfo {
 		get {
-			if (_info == null) {
-				_info = CultureInfo.CurrentCulture;
+			if (_culture_info == null) {
+				_culture_info = CultureInfo.CurrentCulture;
 			}
-			return _info;
+			return _culture_info;
 		}
 	}
 
@@ -114,12 +114,12 @@ public class CurrencyFormat {
 			amount = decimal.Round(amount, 2);
 		}
 		
-		string am = amount.ToString(cur_info.nodecimal ? "F0" : "F2", locale_info);
+		string amount_text = amount.ToString(cur_info.nodecimal ? "F0" : "F2", locale_info);
 		
 		if(cur_info.pre) {
-			return cur_info.symbol + am;
+			return cur_info.symbol + amount_text;
 		}else{
-			return am + cur_info.symbol;
+			return amount_text + cur_info.symbol;
 		}
 	}
 }

@@ -8,8 +8,8 @@ using UnityEngine;
 
 public class DailyBonusManager 
 {
-    private DailyBonusStatus DAILY_BONUS_STATUS;
-    private int DAILY_BONUS_LAST_UPDATE;
+    private DailyBonusStatus cached_status;
+    private int last_update_time;
 
     /// <summary>
     /// Guards against overlapping requests: a second caller gets null at once instead of waiting
@@ -34,8 +34,8 @@ public class DailyBonusManager
             // A null reply keeps the older cached status and its timestamp.
             if (status != null)
             {
-                DAILY_BONUS_STATUS = status;
-                DAILY_BONUS_LAST_UPDATE = TimeUtils.Now;
+                cached_status = status;
+                last_update_time = TimeUtils.Now;
             }
             
             callback.Invoke(status);
@@ -49,8 +49,8 @@ public class DailyBonusManager
 
         if (reward.status != null)
         {
-			DAILY_BONUS_STATUS = reward.status;
-			DAILY_BONUS_LAST_UPDATE = TimeUtils.Now;
+			cached_status = reward.status;
+			last_update_time = TimeUtils.Now;
         }
 
         return reward.gift;
@@ -70,7 +70,7 @@ public class DailyBonusManager
 
 	public void refreshDailyBonusStatus(CallbackDailyBonusStatus callback)
 	{
-        if (DAILY_BONUS_STATUS == null)
+        if (cached_status == null)
         {
             updateDailyBonusStatus(callback);
             return;
@@ -79,19 +79,19 @@ public class DailyBonusManager
             int time_now = TimeUtils.Now;
             // Example: fetched at 1000, a time of 2801 gives 1801 and refetches, while 2800
             // returns the cached status.
-            if (time_now - DAILY_BONUS_LAST_UPDATE > 1800)
+            if (time_now - last_update_time > 1800)
             {
                 updateDailyBonusStatus(callback);
                 return;
             }
         }
 
-        callback(DAILY_BONUS_STATUS);
+        callback(cached_status);
 	}
 
 	public DailyBonusStatus getDailyBonusStatus()
 	{
-        return DAILY_BONUS_STATUS;
+        return cached_status;
     }
 
     public void init() {

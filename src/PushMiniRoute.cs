@@ -4,7 +4,7 @@ public class PushMiniRoute {
     public PushMiniRoute() {
     }
 
-    public static void startRateRoute(GameScene scene, CallbackVoid callback) {
+    public static void startPushRoute(GameScene scene, CallbackVoid callback) {
         Debug.Log("PushMiniRoute started");
         callback();
     }

@@ -13,14 +13,14 @@ public class RankManager
 
     private struct LeagueInfo
     {
-        public int prev;
-        public int next;
+        public int minRank;
+        public int maxRank;
         public int experience;
 
-        public LeagueInfo(int prev, int next, int experience)
+        public LeagueInfo(int minRank, int maxRank, int experience)
         {
-            this.prev = prev;
-            this.next = next;
+            this.minRank = minRank;
+            this.maxRank = maxRank;
             this.experience = experience;
         }
     }
@@ -142,8 +142,8 @@ public class RankManager
             CrownInfo info = new CrownInfo();
             LeagueInfo league = leagues[league_id];
 
-            info.minRank = league.prev;
-            info.maxRank = league.next;
+            info.minRank = league.minRank;
+            info.maxRank = league.maxRank;
             info.experienceRightAnswer = league.experience * Experience_RightAnswer;
             info.experienceWonGame = league.experience * Experience_Win;
             info.title = getRankCrownName(league_id);
@@ -183,8 +183,8 @@ public class RankManager
                 // if current player already in leaderboard - set max length as one less
                 // and if current player will be greater than last in the list (added to the list) - this is also fine.
                 // in case current player is less than last one - add it as last.
-                PlayerShort my_short = list[list.Count - 1];
-                if (current_player.rank >= my_short.rank)
+                PlayerShort last_player = list[list.Count - 1];
+                if (current_player.rank >= last_player.rank)
                 {
                     max_length = (TOP_LENGTH - 1);
                 }

@@ -128,7 +128,7 @@ public class RequestsManager
         if (!ApiAuth.Instance.isSocialLoggedIn)
             return false;
         Player player = Api.Instance.currentPlayer;
-        if (player.launch > 4 && player.gameTutorialStep >= 12 && FriendsManager.Instance.invitableFriends.Count > 0)
+        if (player.launch > 4 && player.gameTutorialStep >= GameStory.SendLives_MinGameTutorial && FriendsManager.Instance.invitableFriends.Count > 0)
         {
             int lastSend = KeyValue.readInt(SEND_LIVES_KEY, 0);
             int now = TimeUtils.Now;
@@ -153,7 +153,7 @@ public class RequestsManager
     /// seconds ago. Example: accepted at 1000, at 1300 the difference is 300 and the request stays
     /// hidden; at 1301 it shows again.
     /// </summary>
-    private bool isAcceptedId(string prefix, string id)
+    private bool isNotRecentlyAccepted(string prefix, string id)
     {
         string index = prefix + "_" + id;
         if (requestsCache.ContainsKey(index))
@@ -276,7 +276,7 @@ public class RequestsManager
         List<SocialRequests.ObjectRequest> result = new List<SocialRequests.ObjectRequest>();
         foreach (SocialRequests.ObjectRequest obj in pending_requests)
         {
-            if (obj.mode == type && obj.objectId == LIFE_OBJECT && isAcceptedId(cache_key, obj.friend.id))
+            if (obj.mode == type && obj.objectId == LIFE_OBJECT && isNotRecentlyAccepted(cache_key, obj.friend.id))
             {
                 result.Add(obj);
             }

@@ -72,13 +72,13 @@ public class ShareManager
     /// <summary>
     /// Always uses the same text and appends "_A" to refId.
     /// </summary>
-    private void getRandomDescription(SocialShare.Share share)
+    private void setDefaultDescription(SocialShare.Share share)
     {
         string kind = "_A";
-        string text = Translation._("This quiz is the best game! Do you know the answers to all questions? Play now!");
+        string description = Translation._("This quiz is the best game! Do you know the answers to all questions? Play now!");
 
         share.refId += kind;
-        share.description = text;
+        share.description = description;
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ public class ShareManager
     private void performShare(SocialShare.Share share, CallbackSuccess callback)
     {
         if (share.description == null) {
-            getRandomDescription(share); 
+            setDefaultDescription(share); 
         }
         if (share.caption == null) { share.caption = "Trivia World"; }
         if (share.url == null) { share.url = "https://fb.me/YOUR_APP_LINK_ID"; }

@@ -188,7 +188,7 @@ public class WeekendSalePopUp : PopUp
         });
     }
 
-    public static void hideStarterIcon(GamesListScene scene) {
+    public static void hideSaleIcon(GamesListScene scene) {
         scene.saleButton.gameObject.SetActive(false);
     }
 }

@@ -154,7 +154,7 @@ public class CategoryRoute {
             // go to queue screen
             GamesListScene.openScene(null);
             if(_callback != null) {
-                _callback();;
+                _callback();
             }
         }
 

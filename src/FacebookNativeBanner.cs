@@ -8,7 +8,6 @@
 using System.Collections;
 using AudienceNetwork;
 using UnityEngine;
-using System.Runtime.CompilerServices;
 
 public class FacebookNativeBanner : BannerAds.Banner
 {

@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 public class TriviaLeaderboard : JSONSupport
 {

@@ -143,13 +143,13 @@ public class ApiGame
 	/// </summary>
 	private ApiGameList readList(List<TriviaGame> list) {
 		ApiGameList result = new ApiGameList();
-		foreach (TriviaGame i in list) {
-			if (i.mode == TriviaGameMode.Ended) {
-				result.ended.Add(i);
-			} else if (i.mode == TriviaGameMode.OpponentTurn) {
-				result.opponentTurn.Add(i);
+		foreach (TriviaGame game in list) {
+			if (game.mode == TriviaGameMode.Ended) {
+				result.ended.Add(game);
+			} else if (game.mode == TriviaGameMode.OpponentTurn) {
+				result.opponentTurn.Add(game);
 			} else {
-				result.myTurn.Add(i);
+				result.myTurn.Add(game);
 			}
 		}	
 		Comparison<TriviaGame> byUpdatedTime = delegate(TriviaGame a, TriviaGame b) 
@@ -358,10 +358,10 @@ public class ApiGame
 	}
 	
 	public ApiPaymentsCustomPayment getChangeQuestionEndpoint(TriviaGame game, CallbackApiGame game_callback) {
-		// The payment flow invokes this delegate and ignores the product id. On success
+		// The payment flow invokes this delegate and ignores the product. On success
 		// game_callback receives the new game before the payment callback reports true; on failure
 		// only the payment callback runs, with false.
-		ApiPaymentsCustomPayment result = new ApiPaymentsCustomPayment(delegate(InnerProduct product_id, CallbackSuccess callback) {
+		ApiPaymentsCustomPayment result = new ApiPaymentsCustomPayment(delegate(InnerProduct product, CallbackSuccess callback) {
 			changeQuestionPurchase(game, delegate(bool success, TriviaGame new_game) 
 			{
 				if (success) {

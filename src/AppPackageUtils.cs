@@ -36,20 +36,20 @@ public class IsPackageInstalled
                 AndroidJavaObject obj_PackageManager = obj_activity.Call<AndroidJavaObject>("getPackageManager");
                 // Flags value 0 asks for basic package info, which is enough to read each
                 // packageName.
-                AndroidJavaObject obj_Activity_Intent = obj_PackageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
-                int count = obj_Activity_Intent.Call<int>("size");
+                AndroidJavaObject obj_PackageList = obj_PackageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
+                int count = obj_PackageList.Call<int>("size");
                 for (int i = 0; i < count; i++)
                 {
-                    AndroidJavaObject obj = obj_Activity_Intent.Call<AndroidJavaObject>("get", i);
-                    string package = obj.Get<string>("packageName");
-                    obj.Dispose();
+                    AndroidJavaObject obj_PackageInfo = obj_PackageList.Call<AndroidJavaObject>("get", i);
+                    string package = obj_PackageInfo.Get<string>("packageName");
+                    obj_PackageInfo.Dispose();
                     _packages.Add(package);
                 }
 
                 cls_UnityPlayer.Dispose();
                 obj_activity.Dispose();
                 obj_PackageManager.Dispose();
-                obj_Activity_Intent.Dispose(); 
+                obj_PackageList.Dispose(); 
             }
             return _packages;
         }

@@ -216,9 +216,9 @@ public class BannerAds
 		// disabled.
 		if (this.isEnabled)
 		{
-			foreach (KeyValuePair<BannerAds.ProviderId, BannerAds.Provider> current in this._provider)
+			foreach (KeyValuePair<BannerAds.ProviderId, BannerAds.Provider> entry in this._provider)
 			{
-				current.Value.start();
+				entry.Value.start();
 			}
 		}
 	}

@@ -38,12 +38,12 @@ public class BannerPlace : MonoBehaviour
         {
             // The order of providersOrder sets the priority. Providers with no fill, or with no
             // registered provider, yield null and are skipped.
-            foreach (BannerPlace.AdProvider current in this.providersOrder)
+            foreach (BannerPlace.AdProvider ad_provider in this.providersOrder)
             {
-                BannerAds.Banner banner = BannerAds.Instance.getBanner(current.provider);
+                BannerAds.Banner banner = BannerAds.Instance.getBanner(ad_provider.provider);
                 if (banner != null)
                 {
-                    this.showBanner(banner, current);
+                    this.showBanner(banner, ad_provider);
                     this._is_shown = true;
                     return true;
                 }

@@ -35,8 +35,8 @@ public class BoosterPopUpOneRow : MonoBehaviour {
 		
 		priceButton.setCoinsQuantity(purchase_info.product.coinsPrice);
 		
-		var bix = (int) purchase_info.boosterInfo.booster;
-		boosterIcon.sprite2D = boostersSprites[bix];
+		var booster_index = (int) purchase_info.boosterInfo.booster;
+		boosterIcon.sprite2D = boostersSprites[booster_index];
 		priceButton.signalOnClick.AddListener(onPriceButtonClick);
 	}
 	

@@ -29,10 +29,10 @@ public class BuyBoosterPopUp : PopUp
 
         for (int i = 0; i < boosters_list.Count; i++)
         {
-            BoosterPurchase i_booster = boosters_list[i];
+            BoosterPurchase booster_purchase = boosters_list[i];
             BoosterPopUpOneRow one_row = rows[i];
 
-            one_row.createRow(i_booster);
+            one_row.createRow(booster_purchase);
             one_row.signalBoosterClick.AddListener(onButtonClick);
         }
     }

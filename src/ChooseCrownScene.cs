@@ -14,7 +14,7 @@ public class ChooseCrownScene : GameScene
     {
         public Category crownCategory;
     }
-    public delegate void Callback(Result callback);
+    public delegate void Callback(Result result);
 
     ChooseCrownScene.Params _params;
     TriviaGame _game;
@@ -81,14 +81,14 @@ public class ChooseCrownScene : GameScene
     }
 
     bool callback_called = false;
-    void onCategoryChosen(Category id)
+    void onCategoryChosen(Category category)
     {
         if (callback_called)
             return;
         callback_called = true;
 
         ChooseCrownScene.Result result = new ChooseCrownScene.Result();
-        result.crownCategory = id;
+        result.crownCategory = category;
         if (_params.callback != null)
             _params.callback(result);
     }
@@ -186,15 +186,15 @@ public class ChooseCrownScene : GameScene
         for (int i = 0; i < _crownsAvaliable.Count; i++)
         {
             ButtonCheckbox checkbox = _checkboxes[i];
-            Category info = _crownsAvaliable[i];
+            Category category = _crownsAvaliable[i];
 
             CategorySprite sprite = checkbox.GetComponentInChildren<CategorySprite>();
             CategoryLabel label = checkbox.GetComponentInChildren<CategoryLabel>();
 
-            sprite.category = info;
+            sprite.category = category;
             sprite._texture.ResetAnchors();
 
-            label.category = info;
+            label.category = category;
             label.label.uilabel.ResetAnchors();
         }
     }

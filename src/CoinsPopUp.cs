@@ -17,10 +17,10 @@ public class CoinsPopUp : PopUp
 
         for (int i = 0; i < coins_list.Count; i++)
         {
-            CoinsPurchase i_coin = coins_list[i];
+            CoinsPurchase coins_info = coins_list[i];
             CoinsPopUpOneRow one_row = rows[i];
 
-            one_row.createRow(i_coin);
+            one_row.createRow(coins_info);
             one_row.signalCoinsClick.AddListener(onButtonClick);
         }
     }

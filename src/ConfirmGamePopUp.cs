@@ -11,8 +11,8 @@ public class ConfirmGamePopUp
         my_params.onNo = on_no;
 
         MessagePopUp.createPopUp(parent, "ConfirmGamePopUp", my_params, (MessagePopUp popup) =>{
-            TriviaPlayerPhoto player_prefab = popup.childPrefab.create<TriviaPlayerPhoto>();
-            player_prefab.player = opponent;
+            TriviaPlayerPhoto player_photo = popup.childPrefab.create<TriviaPlayerPhoto>();
+            player_photo.player = opponent;
         });
     }
 }

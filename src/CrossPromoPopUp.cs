@@ -28,12 +28,12 @@ public class CrossPromoPopUp : PopUp
         }
     }
 
-    List<PromoGame> buildGamesList(List<PromoGame> original_game)
+    List<PromoGame> buildGamesList(List<PromoGame> original_games)
     {
         List<PromoGame> installed = new List<PromoGame>();
         List<PromoGame> not_installed = new List<PromoGame>();
 
-        foreach (PromoGame game_info in original_game)
+        foreach (PromoGame game_info in original_games)
         {
             if (IsPackageInstalled.isPackageInstalled(game_info.package))
             {
@@ -50,9 +50,9 @@ public class CrossPromoPopUp : PopUp
         return not_installed;
     }
 
-    private void init(List<PromoGame> original_game, CallbackVoid callback)
+    private void init(List<PromoGame> original_games, CallbackVoid callback)
     {
-        games = buildGamesList(original_game);
+        games = buildGamesList(original_games);
         this.callback = callback;
 
         foreach (PromoGame info in games)

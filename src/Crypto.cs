@@ -48,17 +48,17 @@ public class Crypto
         byte[] salt = new byte[8];
         using (var rng = new RNGCryptoServiceProvider())
             rng.GetBytes(salt);
-        EncodeParams encode = deriveKey(key, salt);
+        EncodeParams encodeParams = deriveKey(key, salt);
 
-        var y = new AesManaged();
-        y.Mode = CipherMode.CBC;
+        var aes = new AesManaged();
+        aes.Mode = CipherMode.CBC;
         // Zero padding fills the last 16-byte block with zero bytes, so "abc" becomes one 16-byte
         // block and the packed data is 32 bytes.
-        y.Padding = PaddingMode.Zeros;
-        y.IV = encode.IV;
-        y.Key = encode.Key;
-        byte[] array = UTF8Encoding.UTF8.GetBytes(text);
-        byte[] encrypted = y.CreateEncryptor().TransformFinalBlock(array, 0, array.Length);
+        aes.Padding = PaddingMode.Zeros;
+        aes.IV = encodeParams.IV;
+        aes.Key = encodeParams.Key;
+        byte[] textBytes = UTF8Encoding.UTF8.GetBytes(text);
+        byte[] encrypted = aes.CreateEncryptor().TransformFinalBlock(textBytes, 0, textBytes.Length);
 
         byte[] data = ConcatArrays(AES_PREFIX, salt, encrypted);
         string encoded = Convert.ToBase64String(data);
@@ -123,7 +123,6 @@ public class Crypto
     {
         byte[] ciphertext = Convert.FromBase64String(ciphertext_str);
         const int BLOCK_SIZE = AES_IV_SIZE;
-        const int KEY_SIZE = AES_IV_SIZE;
 
         // Sixteen bytes or fewer hold at most the marker and salt with no ciphertext, so null is
         // returned.
@@ -136,17 +135,17 @@ public class Crypto
         var encrypted = ciphertext.SubArray(BLOCK_SIZE, ciphertext.Length - BLOCK_SIZE);
         // CBC ciphertext must be whole 16-byte blocks; any other length returns null instead of
         // throwing.
-        if (encrypted.Length % KEY_SIZE != 0)
+        if (encrypted.Length % BLOCK_SIZE != 0)
             return null;
 
         EncodeParams encodeParams = deriveKey(key, salt);
 
-        var y = new AesManaged();
-        y.Mode = CipherMode.CBC;
-        y.Padding = PaddingMode.Zeros;
-        y.IV = encodeParams.IV;
-        y.Key = encodeParams.Key;
-        var decrypted = y.CreateDecryptor().TransformFinalBlock(encrypted, 0, encrypted.Length);
+        var aes = new AesManaged();
+        aes.Mode = CipherMode.CBC;
+        aes.Padding = PaddingMode.Zeros;
+        aes.IV = encodeParams.IV;
+        aes.Key = encodeParams.Key;
+        var decrypted = aes.CreateDecryptor().TransformFinalBlock(encrypted, 0, encrypted.Length);
         // The padding zeros are stripped, so the text comes back as it was encoded; a wrong
         // password yields garbled text rather than an exception.
         var result = System.Text.Encoding.UTF8.GetString(decrypted).TrimEnd('\0'); 

@@ -33,9 +33,9 @@ public class FacebookNativeProvider : BannerAds.Provider
 	public override void loadNewBanner()
 	{
 		base.loadNewBanner();
-		FacebookNativeBanner facebookNativeBanner = new FacebookNativeBanner();
-		this._loading.Add(facebookNativeBanner);
-		facebookNativeBanner.load(this._placement_id, new FacebookNativeBanner.Callback(this.onBannerReady));
+		FacebookNativeBanner banner = new FacebookNativeBanner();
+		this._loading.Add(banner);
+		banner.load(this._placement_id, new FacebookNativeBanner.Callback(this.onBannerReady));
 	}
 	
 	public FacebookNativeProvider(string placement_id)

@@ -109,11 +109,11 @@ public class FacebookRequests : SocialRequests
     /// </summary>
     private Request readFBRequest(JSONObject r)
     {
-        var f = r.getObject("from");
+        var sender = r.getObject("from");
 
         var friend = new SocialFriend();
-        friend.id = f.getString("id");
-        friend.name = f.getString("name");
+        friend.id = sender.getString("id");
+        friend.name = sender.getString("name");
         friend.firstName = friend.firstNameFromName;
         friend.photo = "https://graph.facebook.com/" + friend.id + "/picture?type=large&width=150&height=150";
 
@@ -175,13 +175,13 @@ public class FacebookRequests : SocialRequests
 
         if (type != null && object_id != null && (type == "ask" || type == "send"))
         {
-            var actxrequest = new ObjectRequest();
-            actxrequest.request = request;
-            actxrequest.objectId = object_id;
-            actxrequest.mode = RequestMode.Ask;
+            var object_request = new ObjectRequest();
+            object_request.request = request;
+            object_request.objectId = object_id;
+            object_request.mode = RequestMode.Ask;
             if (type == "send")
-                actxrequest.mode = RequestMode.Send;
-            return actxrequest;
+                object_request.mode = RequestMode.Send;
+            return object_request;
         }
         return null;
     }
@@ -218,8 +218,8 @@ public class FacebookRequests : SocialRequests
             List<ObjectRequest> results = new List<ObjectRequest>();
             foreach (var req in requests)
             {
-                var o = readObjectRequest(req);
-                if (o != null) results.Add(o);
+                var object_request = readObjectRequest(req);
+                if (object_request != null) results.Add(object_request);
             }
             callback(results);
         });

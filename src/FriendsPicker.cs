@@ -37,18 +37,18 @@ public class FriendsPicker : MonoBehaviour {
     }
     
     protected void updateSelectAllCheckbox() {
-        bool toPost = false;
+        bool all_selected = false;
         if (selected.Count > 0 && selected.Count >= visible_friends.Count) {
-            toPost = true;
+            all_selected = true;
             foreach (SocialFriend friend in visible_friends) {
-                if (toPost && !isSelected(friend)) {
-                    toPost = false;
+                if (all_selected && !isSelected(friend)) {
+                    all_selected = false;
                     break;
                 }
             }
         }
-        if (toPost != select_all_checked) {
-            select_all_checked = toPost;
+        if (all_selected != select_all_checked) {
+            select_all_checked = all_selected;
             signalSelectAllChanged.Invoke(select_all_checked ? 1 : 0);
         }
     }

@@ -26,15 +26,15 @@ public class MultipleLayouts<Type>
 	}
 	
 	void makeLayoutActive(UIWidget active) {
-		foreach (UIWidget graph in _layouts) {
-			if (graph != null) {
-				if (ReferenceEquals(graph, active)) {
-					graph.gameObject.SetActive(true);
+		foreach (UIWidget widget in _layouts) {
+			if (widget != null) {
+				if (ReferenceEquals(widget, active)) {
+					widget.gameObject.SetActive(true);
 				} else {
 					if (hideFn != null) {
-						hideFn(graph.gameObject);
+						hideFn(widget.gameObject);
 					} else {
-						graph.gameObject.SetActive(false);
+						widget.gameObject.SetActive(false);
 					}
 				}
 			} 

@@ -105,10 +105,10 @@ public class NewGamePopUp : PopUp
     }
 
     void Start() {
-        Params new_my_params = _params;
+        Params popup_params = _params;
 
-        this.forceRandomPlayer = new_my_params.forceRandomPlayer;
-        this.tutorial = new_my_params.tutorial;
+        this.forceRandomPlayer = popup_params.forceRandomPlayer;
+        this.tutorial = popup_params.tutorial;
 
         if (tutorial.forceRandom) {
             forceRandomPlayer = true;

@@ -50,10 +50,10 @@ public class Player : PlayerShort {
         JSONArray stats_array = obj.getArray ("stats");
         for (int i = 0; i < Player.CATEGORIES_COUNT; ++i) {
             JSONObject stat = stats_array.getObject (i);
-            int w = stat.getInt ("r");
-            int l = stat.getInt ("w");
+            int right = stat.getInt ("r");
+            int wrong = stat.getInt ("w");
 
-            stats[i] = new CategoryStats(w, l);
+            stats[i] = new CategoryStats(right, wrong);
         }
     }
 

@@ -29,10 +29,10 @@ public class PlayerFlag : MonoBehaviour {
             return Translation._("Unknown");
         }
         string key = "country." + code;
-        string str = Translation._(key);
-        if (key == str) {
+        string translated = Translation._(key);
+        if (key == translated) {
             return Translation._("Unknown");
         }
-        return str;
+        return translated;
     }
 }

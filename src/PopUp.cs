@@ -73,7 +73,7 @@ public class PopUp : MonoBehaviour
     static PopUp.Callback<PopUp> _next_callback = null;
     static GameScene _next_parent = null;
 
-    public delegate void Callback<T>(T scene) where T : PopUp;
+    public delegate void Callback<T>(T popup) where T : PopUp;
 
     private static bool planPopUpOpen<T>(GameScene parent, Callback<T> callback) where T : PopUp
     {
@@ -82,10 +82,10 @@ public class PopUp : MonoBehaviour
             return false;
         }
         _is_scene_pending = true;
-        _next_callback = delegate(PopUp scene) {
+        _next_callback = delegate(PopUp popup) {
             if (callback != null)
             {
-                callback((T)scene);
+                callback((T)popup);
             }
         };
         _next_scene_type = typeof(T);

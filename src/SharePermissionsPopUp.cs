@@ -11,7 +11,7 @@ public class SharePermissionsPopUp
 		option.onNo = on_skip;
 		option.onClose = on_skip;
 
-		MessagePopUp.createPopUp(parent, "SharePermissionsPopUp", option, delegate(MessagePopUp scene) 
+		MessagePopUp.createPopUp(parent, "SharePermissionsPopUp", option, delegate(MessagePopUp popup) 
 			{
 
 			});

@@ -19,12 +19,12 @@ public class Social {
 		return string.Empty;
 	}
 
-	public static void init(Social fabric) {
-		SocialAuthenticate.Instance = fabric.getAuthenticate();
-		SocialFriends.Instance = fabric.getFriends();
-		SocialRequests.Instance = fabric.getRequests();
-		SocialShare.Instance = fabric.getShare();
+	public static void init(Social factory) {
+		SocialAuthenticate.Instance = factory.getAuthenticate();
+		SocialFriends.Instance = factory.getFriends();
+		SocialRequests.Instance = factory.getRequests();
+		SocialShare.Instance = factory.getShare();
 
-		SocialFriend.socialIdPrefix = fabric.getSocialIdPrefix();
+		SocialFriend.socialIdPrefix = factory.getSocialIdPrefix();
 	}
 }

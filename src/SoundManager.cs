@@ -152,19 +152,19 @@ public class SoundManager : MonoBehaviour
     {
         string name = clip.name;
         float seconds = miliseconds * 0.001f;
-        float passed = Time.realtimeSinceStartup;
+        float now = Time.realtimeSinceStartup;
         // A clip never played counts as last played at 0, so with a 500 ms window a first call 0.3
         // s after startup is dropped.
         float last = 0;
         if (LastPlayed.ContainsKey(name))
             last = LastPlayed[name];
 
-        float delta = passed - last;
+        float delta = now - last;
         // The stamp moves only when the clip plays: with 200 ms, a play at 10.0 s blocks a call at
         // 10.1 s but allows one at 10.25 s.
         if (delta > seconds)
         {
-            LastPlayed[name] = passed;
+            LastPlayed[name] = now;
             return true;
         }
         else

@@ -87,14 +87,14 @@ public class TriviaBox
     {
         str = str.ToLower();
         
-        int num = 1;
+        int seed = 1;
         for (int i = 0; i < str.Length; i++)
         {
             char ch = str[i];
-            num += (i + 1) * (int)ch;
+            seed += (i + 1) * (int)ch;
         }
 
-        return new System.Random(num);
+        return new System.Random(seed);
     }
 
     public static List<TriviaBox> createFromString(string boxes_str)
@@ -116,19 +116,19 @@ public class TriviaBox
     {
         // An uppercase letter marks an opened box, because lowering it changes it and sets
         // isOpened to true. Lowercase letters and non-letters count as closed.
-        char ch2 = char.ToLower(ch);
+        char lower = char.ToLower(ch);
         TriviaBox box = new TriviaBox();
 
-        if (ContentCodes.ContainsKey(ch2))
+        if (ContentCodes.ContainsKey(lower))
         {
-            box.content = ContentCodes[ch2];
+            box.content = ContentCodes[lower];
         }
         else
         {
             box.content = BoxContent.Question;
         }
 
-        box.isOpened = (ch2 != ch);
+        box.isOpened = (lower != ch);
         box.boxId = box_id;
 
         // Next(0, 3) yields 0, 1 or 2, so one of the three backgrounds is always set.

@@ -32,17 +32,17 @@ public class TriviaNextMove : JSONSupport
 		// The wheel questions take the wheel category. Crown questions below take their own
 		// category.
 		this.questions = TriviaQuestion.readQuestionArray(obj.getArray("questions"), this.wheel);
-		JSONArray array = obj.getArray("crowns");
+		JSONArray crownArray = obj.getArray("crowns");
 		// Index i of "crowns" is the category number. Null entries mean that category has no crown
 		// questions, and they are left out of crownsAvaliable.
-		for (int i = 0; i < array.Count; i++)
+		for (int i = 0; i < crownArray.Count; i++)
 		{
 			Category category = (Category)i;
-			JSONArray object2 = array.getArray(i);
-			if (object2 != null)
+			JSONArray questionArray = crownArray.getArray(i);
+			if (questionArray != null)
 			{
 				this.crownsAvaliable.Add(category);
-				this.crowns[category] = TriviaQuestion.readQuestionArray(object2, category);
+				this.crowns[category] = TriviaQuestion.readQuestionArray(questionArray, category);
 			}
 		}
 	}

@@ -40,14 +40,14 @@ public class TriviaQuestion : JSONSupport
         {
             this.id = obj.getString("id");
         }
-        JSONArray array = obj.getArray("a");
+        JSONArray answerTexts = obj.getArray("a");
         for (int i = 0; i < 4; i++)
         {
             Answer item = new Answer();
             // The server lists the right answer at index 0. For example, ["A","B","C","D"] marks A
             // right before the shuffle moves it.
             item.isRight = (i == 0);
-            item.answer = array.getString(i);
+            item.answer = answerTexts.getString(i);
             this.answers[i] = item;
         }
         URandom.shuffleArray<Answer>(this.answers);
@@ -78,9 +78,9 @@ public class TriviaQuestion : JSONSupport
         {
         }
 
-        public Answer(string right, bool is_right)
+        public Answer(string answer, bool is_right)
         {
-            this.answer = right;
+            this.answer = answer;
             this.isRight = is_right;
         }
     }

@@ -32,7 +32,7 @@ public class Tutorial_OpenBox
     {
         _overlay = Tutorial.create(_scene, _scene.tutorialOpenBox);
         _overlay.tutorialText = _info.boxTutorial_text;
-        _scene.signalOnBoxClick.AddListener(delegate(int arg0) { onEnd(); } );
+        _scene.signalOnBoxClick.AddListener(delegate(int box_id) { onEnd(); } );
         _overlay.signalSkipTutorialClick.AddListener(onEnd);
         _overlay.signalContinueTutorialClick.AddListener(onEnd);
 

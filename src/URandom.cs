@@ -23,15 +23,15 @@ internal static class URandomExtensions
 		}
 	}
 
-    public static void Shuffle<T>(this System.Random rng, List<T> array)
+    public static void Shuffle<T>(this System.Random rng, List<T> list)
     {
-        int n = array.Count;
+        int n = list.Count;
         while (n > 1)
         {
             int k = rng.Next(n--);
-            T temp = array[n];
-            array[n] = array[k];
-            array[k] = temp;
+            T temp = list[n];
+            list[n] = list[k];
+            list[k] = temp;
         }
     }
 }
